@@ -1,0 +1,384 @@
+#pragma warning disable 1591
+
+namespace Evteria
+{
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
+	public partial class Resource
+	{
+		static Resource()
+		{
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+
+		public static void UpdateIdValues()
+		{
+		}
+
+		public partial class Animation
+		{
+			public const int left_slide_in = 2130968576;
+			public const int left_slide_out = 2130968577;
+			public const int right_slide_in = 2130968578;
+			public const int right_slide_out = 2130968579;
+
+			static Animation()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Animation()
+			{
+			}
+		}
+
+		public partial class Attribute
+		{
+			static Attribute()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Attribute()
+			{
+			}
+		}
+
+		public partial class Color
+		{
+			public const int app_background = 2131099648;
+			public const int function_button_background = 2131099650;
+			public const int function_button_selected = 2131099651;
+			public const int title_background = 2131099649;
+
+			static Color()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Color()
+			{
+			}
+		}
+
+		public partial class Dimension
+		{
+			public const int checkbox_margin = 2131165185;
+			public const int input_width = 2131165184;
+
+			static Dimension()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Dimension()
+			{
+			}
+		}
+
+		public partial class Drawable
+		{
+			public const int AddIcon = 2130837504;
+			public const int back = 2130837505;
+			public const int button_red = 2130837506;
+			public const int button_white = 2130837507;
+			public const int dialog = 2130837508;
+			public const int ExitIcon = 2130837509;
+			public const int FunctionButtonSelector = 2130837510;
+			public const int gradient_gray = 2130837511;
+			public const int gradient_red = 2130837512;
+			public const int GroupIcon = 2130837513;
+			public const int hand = 2130837514;
+			public const int hand1 = 2130837515;
+			public const int HelpIcon = 2130837516;
+			public const int Icon = 2130837517;
+			public const int InfoIcon = 2130837518;
+			public const int MenuIcon = 2130837519;
+			public const int MLIcon = 2130837520;
+			public const int MRIcon = 2130837521;
+			public const int OpenGlLoading = 2130837522;
+			public const int pause = 2130837523;
+			public const int play = 2130837524;
+			public const int PLCIcon = 2130837525;
+			public const int PLCinitIcon = 2130837526;
+			public const int PLConIcon = 2130837527;
+			public const int refresh = 2130837528;
+			public const int RefreshIcon = 2130837529;
+			public const int rounded_corners = 2130837530;
+			public const int selectedListItem = 2130837531;
+			public const int SettingsIcon = 2130837532;
+			public const int splash = 2130837533;
+			public const int Textures_CALIBRATION = 2130837534;
+			public const int Textures_INFO_MODE = 2130837535;
+			public const int Textures_KP_CD = 2130837536;
+			public const int Textures_KP_CM = 2130837537;
+			public const int Textures_KP_CW = 2130837538;
+			public const int Textures_KP_DEC = 2130837539;
+			public const int Textures_KP_HEX = 2130837540;
+			public const int Textures_KP_LIMIT_BS = 2130837541;
+			public const int Textures_KP_LIMIT_DEL = 2130837542;
+			public const int Textures_RedX = 2130837543;
+			public const int Textures_SD_BROWSE = 2130837544;
+			public const int Textures_SYSTEM_MODE = 2130837545;
+			public const int TouchView = 2130837546;
+			public const int EvteriaLogo = 2130837547;
+
+			static Drawable()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Drawable()
+			{
+			}
+		}
+
+		public partial class Id
+		{
+			public const int btn_add = 2131361821;
+			public const int btn_back = 2131361838;
+			public const int btn_cancel = 2131361796;
+			public const int btn_changePass = 2131361909;
+			public const int btn_check_conn = 2131361817;
+			public const int btn_exit = 2131361823;
+			public const int btn_get_info = 2131361889;
+			public const int btn_help = 2131361794;
+			public const int btn_info = 2131361825;
+			public const int btn_menu = 2131361818;
+			public const int btn_menuleft = 2131361819;
+			public const int btn_menuright = 2131361836;
+			public const int btn_ok = 2131361797;
+			public const int btn_plc_info = 2131361892;
+			public const int btn_refresh = 2131361820;
+			public const int btn_settings = 2131361824;
+			public const int btn_share = 2131361908;
+			public const int button2 = 2131361912;
+			public const int chk_addtofavorites = 2131361816;
+			public const int chk_remember = 2131361840;
+			public const int chk_sound = 2131361905;
+			public const int chk_touch = 2131361907;
+			public const int content_com = 2131361802;
+			public const int content_loc = 2131361846;
+			public const int content_sys = 2131361844;
+			public const int divider = 2131361827;
+			public const int footer = 2131361795;
+			public const int group_list = 2131361837;
+			public const int grp_ic = 2131361834;
+			public const int grp_name = 2131361835;
+			public const int header = 2131361792;
+			public const int item_name = 2131361910;
+			public const int l_buttons = 2131361832;
+			public const int lbl_additional = 2131361875;
+			public const int lbl_address = 2131361865;
+			public const int lbl_answer = 2131361898;
+			public const int lbl_binver = 2131361885;
+			public const int lbl_bootver = 2131361883;
+			public const int lbl_city = 2131361867;
+			public const int lbl_comment = 2131361800;
+			public const int lbl_confirm = 2131361893;
+			public const int lbl_contact = 2131361861;
+			public const int lbl_country = 2131361871;
+			public const int lbl_facboot = 2131361887;
+			public const int lbl_favorites = 2131361815;
+			public const int lbl_forgot = 2131361841;
+			public const int lbl_group = 2131361813;
+			public const int lbl_groupName = 2131361798;
+			public const int lbl_hwrev = 2131361879;
+			public const int lbl_ip = 2131361807;
+			public const int lbl_language = 2131361902;
+			public const int lbl_location = 2131361859;
+			public const int lbl_model = 2131361877;
+			public const int lbl_name = 2131361851;
+			public const int lbl_network = 2131361811;
+			public const int lbl_nickname = 2131361853;
+			public const int lbl_osver = 2131361881;
+			public const int lbl_password = 2131361830;
+			public const int lbl_phone = 2131361863;
+			public const int lbl_plcname = 2131361805;
+			public const int lbl_plcnick = 2131361803;
+			public const int lbl_port = 2131361809;
+			public const int lbl_question = 2131361828;
+			public const int lbl_retries = 2131361847;
+			public const int lbl_sound = 2131361904;
+			public const int lbl_startup = 2131361900;
+			public const int lbl_state = 2131361869;
+			public const int lbl_sysname = 2131361857;
+			public const int lbl_timeout = 2131361849;
+			public const int lbl_timezone = 2131361873;
+			public const int lbl_touch = 2131361906;
+			public const int lbl_viewmode = 2131361855;
+			public const int logo = 2131361826;
+			public const int numberPicker1 = 2131361911;
+			public const int pass_recovery = 2131361895;
+			public const int plc_ic = 2131361890;
+			public const int plc_list = 2131361822;
+			public const int plc_name = 2131361891;
+			public const int questionList = 2131361897;
+			public const int spinner_group = 2131361814;
+			public const int spinner_timezone = 2131361874;
+			public const int spinner_viewmode = 2131361856;
+			public const int startup_list = 2131361899;
+			public const int subtitle = 2131361896;
+			public const int title = 2131361793;
+			public const int title_com = 2131361842;
+			public const int title_loc = 2131361845;
+			public const int title_sys = 2131361843;
+			public const int txt_additional = 2131361876;
+			public const int txt_address = 2131361866;
+			public const int txt_answer = 2131361829;
+			public const int txt_binver = 2131361886;
+			public const int txt_bootver = 2131361884;
+			public const int txt_city = 2131361868;
+			public const int txt_comment = 2131361801;
+			public const int txt_confirm = 2131361894;
+			public const int txt_contact = 2131361862;
+			public const int txt_country = 2131361872;
+			public const int txt_facboot = 2131361888;
+			public const int txt_function_button = 2131361833;
+			public const int txt_groupName = 2131361799;
+			public const int txt_hwrev = 2131361880;
+			public const int txt_ip = 2131361808;
+			public const int txt_language = 2131361903;
+			public const int txt_location = 2131361860;
+			public const int txt_model = 2131361878;
+			public const int txt_name = 2131361852;
+			public const int txt_network = 2131361812;
+			public const int txt_nickname = 2131361854;
+			public const int txt_osver = 2131361882;
+			public const int txt_password = 2131361831;
+			public const int txt_phone = 2131361864;
+			public const int txt_plcname = 2131361806;
+			public const int txt_plcnick = 2131361804;
+			public const int txt_port = 2131361810;
+			public const int txt_retries = 2131361848;
+			public const int txt_startup = 2131361901;
+			public const int txt_state = 2131361870;
+			public const int txt_sysname = 2131361858;
+			public const int txt_timeout = 2131361850;
+			public const int web_content = 2131361839;
+
+			static Id()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Id()
+			{
+			}
+		}
+
+		public partial class Layout
+		{
+			public const int AddGroup = 2130903040;
+			public const int AddPlc = 2130903041;
+			public const int Favorites = 2130903042;
+			public const int ForgotPassword = 2130903043;
+			public const int FunctionButton = 2130903044;
+			public const int GroupListItem = 2130903045;
+			public const int Groups = 2130903046;
+			public const int Help = 2130903047;
+			public const int Info = 2130903048;
+			public const int Login = 2130903049;
+			public const int PlcInfo = 2130903050;
+			public const int PlcInfoComm = 2130903051;
+			public const int PlcInfoLoc = 2130903052;
+			public const int PlcInfoSys = 2130903053;
+			public const int PlcListItem = 2130903054;
+			public const int Register = 2130903055;
+			public const int SecurityQuestion = 2130903056;
+			public const int SelectStartup = 2130903057;
+			public const int Settings = 2130903058;
+			public const int spinner_view = 2130903059;
+			public const int Splash = 2130903060;
+			public const int StartupItem = 2130903061;
+
+			static Layout()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Layout()
+			{
+			}
+		}
+
+		public partial class Raw
+		{
+			public const int Click = 2131034112;
+			public const int Indication = 2131034113;
+			public const int TodoSQLite = 2131034114;
+
+			static Raw()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Raw()
+			{
+			}
+		}
+
+		public partial class String
+		{
+			public const int ApplicationName = 2131230720;
+
+			static String()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private String()
+			{
+			}
+		}
+
+		public partial class Style
+		{
+			public const int AppTheme = 2131296256;
+			public const int Theme_Splash = 2131296257;
+
+			static Style()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Style()
+			{
+			}
+		}
+	}
+
+	/// <summary>
+	/// Helper class that generates unique Ids for UI controls
+	/// </summary>
+	internal class Tools
+	{
+		private static readonly Java.Util.Concurrent.Atomic.AtomicInteger NextGeneratedId = new Java.Util.Concurrent.Atomic.AtomicInteger(1);
+
+		public static int GenerateViewId()
+		{
+			for (;;)
+			{
+				var result = NextGeneratedId.Get();
+				var newValue = result + 1;
+				if (newValue > 0x00FFFFFF)
+					newValue = 1; // Roll over to 1, not 0.
+				if (NextGeneratedId.CompareAndSet(result, newValue))
+					return result;
+			}
+		}
+
+		/// <summary>
+		/// Convert the pixels image to dp
+		/// </summary>
+		public static int ConvertToDp(int pixels)
+		{
+			var pp = (int)(pixels / Android.App.Application.Context.Resources.DisplayMetrics.Density);
+			return pp;
+		}
+		public static int ConvertToPixels(int dp)
+		{
+			var pp = (int)(dp * Android.App.Application.Context.Resources.DisplayMetrics.Density);
+			return pp;
+		}
+	}
+}

@@ -1,0 +1,308 @@
+using System;
+using Communication;
+using Xamarin.Forms;
+using DrawingUtils;
+using Evteria.RemoteOperator.ImageHandler;
+using Evteria.RemoteOperator.Entities;
+using Evteria.RemoteOperator.Fonts;
+using Evteria.ComDriver;
+
+namespace Evteria.RemoteOperator.Presenters
+{
+    public partial class GraphicColorVisionPresenter : Presenter
+    {
+        #region Members
+        Evteria.RemoteOperator.Fonts.FontDrawer m_FontDrawer;
+        Evteria.RemoteOperator.ImageHandler.ImageDrawer m_ImageDrawer;
+        private Utils.MainDluInfoData m_AlarmsDluStruct;
+        #endregion
+        
+        #region private methods
+        /// <summary>
+        /// Draws the fixed parts of the alarm list screen: the background, the arrows and the
+        /// column headers. Each label is a stored string read from the controller by its id in the
+        /// alarm display structure. The background image is drawn first because everything after it
+        /// is painted over it.
+        /// </summary>
+        private void drawAlarmsListDisplayStaticElementsV2()
+        {
+            int iLen = 0;
+            string sStr = "";
+
+            // clear background
+            m_ImageDrawer.DrawImageByIndex(33, 0, 0, RemotePLC.DisplayWidth, RemotePLC.DisplayHeight);
+            //draw back arrow
+            m_ImageDrawer.DrawImageByIndex(35, 680, 5, 0, 0);
+            //draw UP & DOWN arrows
+            m_ImageDrawer.DrawImageByIndex(36, 680, RemotePLC.DisplayHeight - 40, 0, 0);
+
+            // Print SortBy
+            short tmp = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            // The length returned by the read is replaced with 1 before this label is drawn.
+            iLen = 1;
+            SimpleTextEntity entity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print Active Alarms
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecActiveAlarms;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(300, 15, sStr, m_FontDrawer, iLen, 0xFF, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print ESC
+            tmp = m_AlarmsDluStruct.tADS.iSSEsc;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(720, 15, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // draw Header lines
+            // Print Alarm ID
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayID;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(55, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print Alarm Name
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAlarmName;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(180, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print time On
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayTimeOn;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            // Only the exact, case-sensitive text " On" is removed, every time it occurs. A label
+            // without it is drawn unchanged.
+            sStr = sStr.Replace(" On", "");
+            entity = new SimpleTextEntity(330, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print Date
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayDate;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(400, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print WAS ACTIVE
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayActive;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(470, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print Priority
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayPriority;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(540, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print Details
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayDetails;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(630, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+
+            // Print ACK
+            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAck;
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            entity = new SimpleTextEntity(730, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Drawer.Draw(entity);
+        }
+
+        /// <summary>
+        /// Draws one framed alarm row 35 pixels high, centred in a 320-pixel-wide band, and moves
+        /// recordStart down by the row height. The caller passes the same variable for each row, so
+        /// the rows stack without overlapping.
+        /// </summary>
+        private void drawSingleAlarmRecord(ref int recordStart, Utils.AlarmRecord groupRecord)
+        {
+            int iRecordHight, iRecordWidth;
+            iRecordHight = 35;
+            iRecordWidth = 24;
+            DrawingUtils.en_ButtonState state = DrawingUtils.en_ButtonState.Pressed;
+            int iColor = 0;
+            int iStrID = 0;
+            string sStr;
+            SimpleTextEntity textEntity;
+            byte[] TimeByte = new byte[4];
+            int priorityImage = 1517961004; // low
+            // main rectangle
+            var rect = new GradientRectangleEntity { Left = (RemotePLC.DisplayWidth - 320) / 2, Top = recordStart, Width = 320, Height = iRecordHight + 1, ButtonState = DrawingUtils.en_ButtonState.Unpressed, GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame };
+            Drawer.Draw(rect);
+
+            // id background
+            var rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 5, 5 + recordStart, 36, iRecordWidth + 1);
+            rect = new GradientRectangleEntity(rect1) {  ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            Drawer.Draw(rect);
+            // id
+            sStr = groupRecord.iID.ToString().PadLeft(3, '0');
+            // iColor is 0 at this point. Later it is overwritten by the third value each string
+            // read returns, and that value is then used for positioning and drawing.
+            var coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            Drawer.Draw(textEntity);
+
+            // time background
+            rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 43, 5 + recordStart, 60, iRecordWidth + 1);
+            rect = new GradientRectangleEntity(rect1) {  ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            Drawer.Draw(rect);
+            // time in string
+            Array.Copy(groupRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
+            sStr = convertTimeByteArrayToString(TimeByte, en_TimeFormat.HH_MM_SS);
+            coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            Drawer.Draw(textEntity);
+
+            // ACK background
+            rect = new GradientRectangleEntity { Left = (RemotePLC.DisplayWidth - 320) / 2 + 105, Top = 5 + recordStart, Width = 23, Height = iRecordWidth + 1, ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            Drawer.Draw(rect);
+            // ack var
+            switch (groupRecord.byAckStatus)
+            {
+                // Status 1 shows the "yes" string and 2 the "no" string. Any other status leaves
+                // the ACK cell empty.
+                case 1: iStrID = m_AlarmsDluStruct.tADS.iAckYesStrID; break;
+                case 2: iStrID = m_AlarmsDluStruct.tADS.iAckNoStrID; break;
+                default: iStrID = -1; break;
+            }
+            // ACK display
+            if (iStrID != -1)
+            {
+                rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 106, 5 + recordStart, 22, iRecordWidth + 1);
+                sStr = "";
+                Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iColor, Plc);
+                coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
+                textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+                Drawer.Draw(textEntity);
+            }
+
+            // Alarm Name backGround
+            rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 130, 5 + recordStart, 149, iRecordWidth + 1);
+            rect = new GradientRectangleEntity(rect1) { ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            Drawer.Draw(rect);
+            // Alarm Name
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iColor, Plc);
+            coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
+            // The text stays vertically centred but is left-aligned, 5 pixels in from the cell
+            // edge.
+            coords.X = rect1.Left + 5;
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            Drawer.Draw(textEntity);
+
+            // Only bit 0 of byPriority is checked. Any value with that bit set gets the high
+            // image; everything else keeps the low one.
+            ByteBits priority = new ByteBits(groupRecord.byPriority);
+            if (priority[0] != 0)
+            {
+                priorityImage = -314660852; // high
+            } // else leave low priority
+            m_ImageDrawer.DrawSystemImage(priorityImage, ((RemotePLC.DisplayWidth - 320) / 2) + 282, recordStart + 5);
+
+            // Without this advance, the next row would be drawn over this one.
+            recordStart += iRecordHight;
+        }
+        /// <summary>
+        /// Draws one unframed row of the column-header layout: id, description, active state, time,
+        /// date, priority, separator and ack. It advances recordStart by 32 pixels. The x positions
+        /// match the header columns drawn in drawAlarmsListDisplayStaticElementsV2.
+        /// </summary>
+        private void drawSingleAlarmRecordV2(ref int recordStart, Utils.AlarmRecord groupRecord)
+        {
+            int iRecordHight;
+            iRecordHight = 32;
+            int iColor = 0;
+            int iStrID = 0;
+            string sStr;
+            SimpleTextEntity textEntity;
+            byte[] TimeByte = new byte[4];
+            
+            // id
+            sStr = groupRecord.iID.ToString().PadLeft(3, '0');
+            textEntity = new SimpleTextEntity(60, recordStart, sStr, m_FontDrawer, 1, 6, 0, -1,true);
+            Drawer.Draw(textEntity);
+            
+            // time
+            Array.Copy(groupRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
+            sStr = convertTimeByteArrayToString(TimeByte, en_TimeFormat.HH_MM_SS);
+            textEntity = new SimpleTextEntity(330, recordStart, sStr, m_FontDrawer, 1, 6, 0, -1,true);
+            Drawer.Draw(textEntity);
+            
+            // date
+            Array.Copy(groupRecord.byTimeOn, 4, TimeByte, 0, TimeByte.Length);
+            // The date layout comes from the controller's byDateFormat value, cast straight to
+            // en_DateFormat.
+            sStr = convertDateByteArrayToString(TimeByte, (en_DateFormat)m_AlarmsDluStruct.tAGP.byDateFormat);
+            textEntity = new SimpleTextEntity(400, recordStart, sStr, m_FontDrawer, 1, 6, 0, -1,true);
+            Drawer.Draw(textEntity);
+            
+            // ack
+            if (groupRecord.byAckStatus == 1)
+            {
+                // Only status 1 draws the ack image. Status 2 and all other values draw nothing in
+                // this column.
+                m_ImageDrawer.DrawImageByIndex(30, 715, recordStart-7, 0, 0);
+            }
+            
+            // description
+            sStr = "";
+            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iColor, Plc);
+            // Descriptions are cut to at most 26 characters so they stay inside the column before
+            // the next one. A string of exactly 26 characters is unchanged by the cut.
+            if (sStr.Length >= 26)
+            {
+                sStr = sStr.Substring(0, 26);
+            }
+            textEntity = new SimpleTextEntity(150, recordStart, sStr, m_FontDrawer, 1, 6, 0, -1,true);
+            Drawer.Draw(textEntity);
+            
+            // priority
+            switch ((en_Priority)groupRecord.byPriority)
+            {
+                case en_Priority.Low: iStrID = m_AlarmsDluStruct.tADS.iPriorityLowStrID; break;
+                case en_Priority.Medium: iStrID = m_AlarmsDluStruct.tADS.iPriorityMedStrID; break;
+                case en_Priority.High: iStrID = m_AlarmsDluStruct.tADS.iPriorityHiStrID; break;
+                case en_Priority.Emergency: iStrID = m_AlarmsDluStruct.tADS.iPriorityCriStrID; break;
+                default: iStrID = -1;break;
+            }
+            if (iStrID != -1)
+            {
+                Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iColor, Plc);
+                // The colour read with the priority string is passed as the font parameter. The
+                // other columns in this row use a fixed 1.
+                textEntity = new SimpleTextEntity(550, recordStart, sStr, m_FontDrawer, iColor, 6, 0, -1,true);
+                Drawer.Draw(textEntity);
+            }
+            
+            // active alarms
+            SystemImages imageInactive;
+            // Any non-zero bySpare01 is shown as an active alarm, and zero as inactive.
+            if(groupRecord.bySpare01 != 0)
+            {
+                imageInactive = SystemImages.AlarmActiveSmall;
+            }
+            else
+            {
+                imageInactive = SystemImages.AlarmInactiveSmall;
+            }
+            m_ImageDrawer.DrawImageByIndex((int)imageInactive, (470), recordStart - 7, 0, 0);
+                        
+            // separator
+            m_ImageDrawer.DrawImageByIndex(46, (630), recordStart-5, 0, 0);
+                        
+            recordStart += iRecordHight;
+        }
+        #endregion
+    }
+}
