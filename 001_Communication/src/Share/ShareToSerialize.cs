@@ -1,4 +1,4 @@
-using Communication.Data.Database;
+using static Communication.Data.Database;
 using Communication.Models;
 using ProtoBuf;
 using System.Collections.Generic;
