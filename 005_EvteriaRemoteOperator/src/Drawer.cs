@@ -4,7 +4,6 @@ using Evteria.RemoteAccess.Portable.Resources;
 
 using Xamarin.Forms;
 using Communication;
-using Communication.Images;
 
 namespace Evteria.RemoteOperator
 {

@@ -8,7 +8,7 @@ using xForm = Xamarin.Forms;
 
 namespace Evteria.RemoteOperator
 {
-    public static class DrawingUtils
+    public static partial class DrawingUtils
     {
         #region Fields
 

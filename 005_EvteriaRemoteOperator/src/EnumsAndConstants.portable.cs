@@ -72,6 +72,7 @@ namespace Evteria.RemoteOperator
     public enum en_ViewMode
     {
         DisplayOnly,
-        DisplayWithCase
+        DisplayWithCase,
+        EnStatus
     }
 }

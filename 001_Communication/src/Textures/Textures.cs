@@ -9,40 +9,56 @@ namespace Communication.Textures
         /// <summary>
         /// Calibration Texture id
         /// </summary>
-        CALIBRATION = 0,
+        CalibrationScreen = 0,
         /// <summary>
         /// InfoMode Texture id
         /// </summary>
-        INFO_MODE = 1,
+        InfoScreen = 1,
         /// <summary>
-        /// The KP_ entries are keypad images and have no summaries of their own.
+        /// The keypad and date-picker entries below have no summaries of their own.
         /// </summary>
-        KP_CD = 2,
-        KP_CM = 3,
-        KP_CW = 4,
-        KP_DEC = 5,
-        KP_HEX = 6,
-        KP_LIMIT_BS = 7,
-        KP_LIMIT_DEL = 8,
+        TAG_ChooseDate = 2,
+        TAG_ChooseDayOfMonth = 3,
+        TAG_ChooseDayOfWeek = 4,
+        ComplexNumeric = 5,
+        ComplexNumericHex = 6,
+        SimpleNumericBack = 7,
+        SimpleNumericDel = 8,
         /// <summary>
         /// RedX Texture id
         /// </summary>
-        RedX = 9,
+        MISSING = 9,
         /// <summary>
         /// Sd Browse Texture id
         /// </summary>
-        SD_BROWSE = 10,
+        TAG_FileBrowser = 10,
         /// <summary>
         /// System Mode Texture id
         /// </summary>
-        SYSTEM_MODE = 11,
+        IgicConfigure = 11,
         /// <summary>
         /// Touch View Texture id
         /// </summary>
-        TouchView = 12,
+        Led_Red = 12,
         /// <summary>
         /// OpenGL loading Texture id
         /// </summary>
-        OpenGlLoading = 13
+        opengl_icon = 13,
+        /// <summary>
+        /// The same red-X picture as MISSING.
+        /// </summary>
+        ERROR = 14,
+        led_0 = 15,
+        led_1 = 16,
+        led_2 = 17,
+        led_3 = 18,
+        led_4 = 19,
+        led_5 = 20,
+        led_6 = 21,
+        led_7 = 22,
+        led_8 = 23,
+        led_9 = 24,
+        Led_Grey = 25,
+        Led_Green = 26
     }
 }

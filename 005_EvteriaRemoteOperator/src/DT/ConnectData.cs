@@ -1,7 +1,6 @@
 using System;
 using Communication;
 using Evteria.ComDriver;
-using Evteria.RemoteOperator.Properties;
 
 namespace Evteria.RemoteOperator.DT {
     /// <summary>

@@ -3,9 +3,6 @@ using System.Threading.Tasks;
 
 using Communication;
 using Evteria.ComDriver;
-using Evteria.RemoteOperator.ImageDrawers;
-using Evteria.RemoteOperator.Properties;
-using Evteria.RemoteOperator.Sounds;
 using Evteria.RemoteOperator.DT;
 using Xamarin.Forms;
 
@@ -103,7 +100,7 @@ namespace Evteria.RemoteOperator.DT {
         public void Run()
         {
             InitializePresenter();
-            m_Presenter.Drawer = new ImageDrawers.Drawer(m_Presenter.RemotePLC, new Size(400, 400), en_ViewMode.DisplayOnly);
+            m_Presenter.Drawer = new Drawer(m_Presenter.RemotePLC, new Size(400, 400), en_ViewMode.DisplayOnly);
             BuildingListThread = new Task(() =>
                                           {
 			try
@@ -214,8 +211,6 @@ namespace Evteria.RemoteOperator.DT {
                 throw new RemoteDisplayException("PLC object cannot be null.\r\n Please make sure you set the PLC object in the Remote Access Usercontrol before calling Run.",
                                                             eRemotePlcException.GeneralException);
             }
-
-            ushort plcFirmwareVersion = Plc.Version;
 
             m_Presenter = PresenterFactory.getPresenter(Plc);
 

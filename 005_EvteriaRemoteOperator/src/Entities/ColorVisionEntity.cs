@@ -14,7 +14,7 @@ namespace Evteria.RemoteOperator.Entities
     /// A rectangle whose fill follows the controller element's binary data and the page's state
     /// colours.
     /// </summary>
-    class ColorVisionEntity : DisplayEntity
+    partial class ColorVisionEntity : DisplayEntity
     {
         #region Types
 

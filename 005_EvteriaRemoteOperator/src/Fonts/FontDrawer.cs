@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Portable.Text;
 using Evteria.RemoteOperator.Fonts;
-using OpenTK.Graphics.OpenGL;
 using Xamarin.Forms;
 
 #endregion
@@ -17,7 +16,7 @@ namespace Evteria.RemoteOperator.Fonts
     /// Draws operator-panel text either from the panel's bitmap fonts, keyed by font index as a
     /// string, or from the device fonts described by the fonts-info block.
     /// </summary>
-    class FontDrawer
+    partial class FontDrawer
     {
         /// <summary>
         /// None means the caller's left and top are used as is; every other value makes DrawText

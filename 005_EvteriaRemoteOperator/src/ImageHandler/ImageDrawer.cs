@@ -39,61 +39,6 @@ namespace Evteria.RemoteOperator.ImageHandler {
 			}
 		}
 
-	    private int getImage16bppCRC(int imageCrc)
-	    {
-	        switch (imageCrc)
-	        {
-                case 277698850:
-	                return 1865415640;
-                case -576873733:
-	                return 493984774;
-                case 92718333:
-	                return -742617261;
-                case -755000326:
-	                return 1629908944;
-                case -2107517213:
-	                return 1939019417;
-                case -639478981:
-	                return -1315790193;
-                case -687547828:
-	                return -6731556;
-                case -314660852:
-	                return 872124036;
-                case -536378542:
-	                return -805027431;
-                case 171572859:
-	                return -956282733;
-                case -1515080940:
-	                return -1690298473;
-                case 1244103312:
-	                return 361066088;
-                case 1348084616:
-	                return -1737243683;
-                case 640005614:
-	                return 363411532;
-                case 779118936:
-	                return 2014349727;
-                case 2104719582:
-	                return -1935429268;
-                case 646256236:
-	                return 646256236;
-                case 2055305425:
-	                return 1860792781;
-                case 1517961004:
-	                return -1536202465;
-                case 1141083806:
-	                return -1711784668;
-                case 1307397392:
-	                return -1470141137;
-                case 1586124250:
-	                return 1407690247;
-                case 378234250:
-	                return -905998949;
-            }
-	        return 0;
-	    }
-
-
         /// <summary>
         /// The structure layout is: bytes 0-3 display address, byte 4 action flag, byte 6 status,
         /// byte 7 frame flag, bytes 10-13 image CRC. A left or top of -1 means the position is

@@ -1,16 +1,12 @@
 using Communication.RemoteOperator.Enums;
-using Communication.RemoteOperator.Textures;
-using CommunicationWithPlc.RemoteOperator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Evteria.ComDriver;
-using Evteria.ComDriver.Messages;
 using Evteria.ComDriver.Messages.DataRequest;
 using Evteria.RemoteOperator.Entities;
 using Evteria.RemoteOperator.Fonts;
-using Evteria.ComDriver.Communication;
 using Evteria.RemoteOperator.ImageHandler;
 using Xamarin.Forms;
 

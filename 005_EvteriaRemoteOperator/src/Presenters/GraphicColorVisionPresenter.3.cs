@@ -3,7 +3,6 @@ namespace Evteria.RemoteOperator.Presenters
     using Fonts;
     using ImageHandler;
     using Evteria.RemoteOperator.Entities;
-    using Evteria.RemoteOperator.NativeInterfaces;
     using Xamarin.Forms;
 
     public partial class GraphicColorVisionPresenter : Presenter

@@ -1,7 +1,6 @@
 using System;
 using Communication;
 using Xamarin.Forms;
-using DrawingUtils;
 using Evteria.RemoteOperator.ImageHandler;
 using Evteria.RemoteOperator.Entities;
 using Evteria.RemoteOperator.Fonts;
@@ -11,12 +10,6 @@ namespace Evteria.RemoteOperator.Presenters
 {
     public partial class GraphicColorVisionPresenter : Presenter
     {
-        #region Members
-        Evteria.RemoteOperator.Fonts.FontDrawer m_FontDrawer;
-        Evteria.RemoteOperator.ImageHandler.ImageDrawer m_ImageDrawer;
-        private Utils.MainDluInfoData m_AlarmsDluStruct;
-        #endregion
-        
         #region private methods
         /// <summary>
         /// Draws the fixed parts of the alarm list screen: the background, the arrows and the

@@ -11,11 +11,6 @@ namespace Evteria.RemoteOperator.Presenters
 {
     public partial class GraphicColorVisionPresenter: Presenter
     {
-        //need to store information for screens 
-        private FontDrawer m_FontDrawer;
-        private ImageDrawer m_ImageDrawer;
-        private Utils.MainDluInfoData m_AlarmsDluStruct;
-
         /// <summary>
         /// Draws the alarm details in the framed layout. It uses a 320x240 block centered on the
         /// display, a 38 px header and 24 px data rows stacked with 5 px gaps.

@@ -1,9 +1,7 @@
 using System;
-using Evteria.Components.Client.ComponentModel.Status;
 using Evteria.RemoteOperator.Fonts;
 using Xamarin.Forms;
 using Rectangle = Xamarin.Forms.Rectangle;
-using com.evteria.ProtocolX;
 using Evteria.RemoteOperator.Entities;
 
 namespace Evteria.RemoteOperator.Presenters

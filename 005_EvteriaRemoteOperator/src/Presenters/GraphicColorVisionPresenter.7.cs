@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Evteria.RemoteOperator.HelperClasses;
 using Evteria.ComDriver;
 using Evteria.RemoteOperator.Entities;
 using Xamarin.Forms;
@@ -10,7 +9,7 @@ using Evteria.RemoteOperator.Fonts;
 
 namespace Evteria.RemoteOperator.Presenters
 {
-    public partial class GraphicColorVisionPresenter : Evteria.RemoteOperator.Presenters.Presenter
+    public partial class GraphicColorVisionPresenter : Presenter
     {
         // METHODS
 

@@ -2,14 +2,8 @@ using System;
 
 using Communication;
 using Evteria.ComDriver;
-using Evteria.AceDataViewer;
 using Evteria.RemoteOperator.Entities;
 using Evteria.RemoteOperator;
-using Evteria.ImageLinker;
-using Evteria.RemoteOperator.ImageDrawers;
-using Evteria.RemoteOperator.Drawers;
-using Evteria.RemoteOperator.Utils;
-using Evteria.RemoteOperator.Properties;
 using System.Diagnostics.Contracts;
 using Evteria.RemoteOperator.DT;
 using Xamarin.Forms;

@@ -1,8 +1,6 @@
 #region
 
 using System;
-using Evteria.RemoteOperator.Widget;
-using Evteria.RemoteOperator.Widget.DrawingTools;
 
 #endregion
 

@@ -3,8 +3,6 @@
 using System;
 
 using Evteria.RemoteOperator.Fonts;
-using Evteria.RemoteOperator.Widget;
-using Evteria.RemoteOperator.Widget.DrawingTools;
 
 #endregion
 

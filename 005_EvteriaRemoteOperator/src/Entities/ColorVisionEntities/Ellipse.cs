@@ -2,8 +2,6 @@
 
 using System;
 
-using Evteria.RemoteOperator.Widget;
-using Evteria.RemoteOperator.Widget.DrawingTools;
 
 #endregion
 

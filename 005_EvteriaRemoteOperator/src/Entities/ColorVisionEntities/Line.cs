@@ -2,9 +2,7 @@ using Evteria.RemoteOperator.Entities;
 using Xamarin.Forms;
 using Evteria.RemoteOperator.Entities.ColorVisionEntities;
 using Evteria.ComDriver;
-using Evteria.ComDriver.Protocol;
 using System.Linq;
-using Evteria.ComDriver.Enums;
 using Evteria.RemoteOperator.Fonts;
 using System;
 

@@ -2,8 +2,6 @@ using Evteria.RemoteOperator.Entities;
 using Xamarin.Forms;
 using Evteria.RemoteOperator.Entities.ColorVisionEntities;
 using Evteria.ComDriver;
-using Evteria.ComDriver.Protocol;
-using Evteria.ComDriver.Enums;
 using Evteria.RemoteOperator.Fonts;
 using System;
 

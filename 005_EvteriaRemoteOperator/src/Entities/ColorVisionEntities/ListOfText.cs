@@ -1,10 +1,8 @@
 using Evteria.ComDriver;
-using Evteria.ComDriver.Protocol;
 using Evteria.RemoteOperator.Entities.ColorVisionEntities;
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using Evteria.ComDriver.Enums;
 using Evteria.RemoteOperator.Fonts;
 
 namespace Evteria.RemoteOperator.Entities.ColorVisionEntities

@@ -1,10 +1,5 @@
 using System;
-using Evteria.ComponentLibrary.ImageProviders;
-using Evteria.ComponentLibrary.TagProviders;
-using Evteria.ComponentLibrary.UI;
 using Evteria.RemoteOperator.Entities.ColorVisionEntities;
-using Evteria.RemoteOperator.ImageDrawing;
-using Evteria.RemoteOperator.Screen;
 using Evteria.RemoteOperator.Fonts;
 using Xamarin.Forms;
 

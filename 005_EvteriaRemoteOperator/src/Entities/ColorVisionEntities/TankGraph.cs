@@ -1,9 +1,4 @@
 using System;
-using Evteria.ComponentLibrary.ImageProviders;
-using Evteria.ComponentLibrary.TagProviders;
-using Evteria.ComponentLibrary.UI;
-using Evteria.RemoteOperator.ImageDrawing;
-using Evteria.RemoteOperator.Screen;
 
 namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 {
