@@ -7,7 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 using Evteria.ComDriver;
 
 namespace PlcSimulator
@@ -36,7 +36,7 @@ namespace PlcSimulator
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            Task.Run(Accept);
+            new Thread(Accept) { IsBackground = true }.Start();
         }
 
         public int Port { get; }
@@ -73,7 +73,7 @@ namespace PlcSimulator
                 {
                     _clients.Add(client);
                 }
-                Task.Run(() => Serve(client));
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
             }
         }
 

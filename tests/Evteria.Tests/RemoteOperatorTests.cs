@@ -1,25 +1,34 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using System.IO;
+using System.Linq;
 using System.Text;
 using Evteria.ComDriver;
+using PlcSimulator;
 using Evteria.RemoteOperator;
 using Xunit;
 
 namespace Evteria.Tests
 {
-    public class RemoteOperatorTests
+    public class RemoteOperatorTests : IDisposable
     {
-        /// <summary>
-        /// A PLC as the driver hands it over after connecting; its Version has no setter, so the
-        /// test sets the property's backing field.
-        /// </summary>
-        static PLC plcOfModel(string model)
+        readonly List<Simulator> _controllers = new List<Simulator>();
+
+        public void Dispose()
         {
-            var plc = new PLC();
-            typeof(PLC).GetField("<Version>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(plc, new PlcVersion { OPLCModel = model, OSVersion = "3.12", OSBuildNum = "7", PlcBuffer = 512 });
-            return plc;
+            _controllers.ForEach(c => c.Dispose());
+        }
+
+        /// <summary>
+        /// Connects, as the app does, to a controller stand-in holding the model and these lines.
+        /// </summary>
+        PLC connect(string model, params string[] lines)
+        {
+            string image = Path.GetTempFileName();
+            File.WriteAllLines(image, new[] { "model " + model, "os 3.12", "build 7", "buffer 64" }.Concat(lines));
+            var controller = new Simulator(image, 0);
+            _controllers.Add(controller);
+            return PLCFactory.GetPLC(new Ethernet("127.0.0.1", controller.Port, EthProtocol.TCP, 1, 3000), 0, "plc");
         }
 
         [Fact]
@@ -43,18 +52,18 @@ namespace Evteria.Tests
 
             foreach (var family in families)
             {
-                var presenter = PresenterFactory.getPresenter(plcOfModel(family.Key));
+                var presenter = PresenterFactory.getPresenter(connect(family.Key));
                 Assert.Equal(family.Value, (presenter.RemotePLC.DisplayWidth, presenter.RemotePLC.DisplayHeight));
             }
 
             // A controller in its boot OS shows the text screen, so its family knows where it is.
-            Assert.True(PresenterFactory.getPresenter(plcOfModel("V350-35-BOOT")).RemotePLC.DosScreen.Length > 0);
+            Assert.True(PresenterFactory.getPresenter(connect("V350-35-BOOT")).RemotePLC.DosScreen.Length > 0);
         }
 
         [Fact]
         public void UnknownModelIsRefused()
         {
-            var error = Assert.Throws<RemoteDisplayException>(() => PresenterFactory.getPresenter(plcOfModel("V999-99-X")));
+            var error = Assert.Throws<RemoteDisplayException>(() => PresenterFactory.getPresenter(connect("V999-99-X")));
             Assert.Equal(eRemotePlcException.UnsupportedPlcModel, error.ErrorCode);
         }
 
@@ -88,6 +97,38 @@ namespace Evteria.Tests
             Assert.Equal(new[] { 10, 5 }, x);
             Assert.Equal(new[] { 20, 40 }, y);
             Assert.Equal(new[] { "On", "Pump" }, lines);
+        }
+    
+        [Fact]
+        public void OperandStructReadsItsOperandsFromTheController()
+        {
+            PLC plc = connect("V1040", "operand ML 100 2147483647 -2147483648");
+            var operandStruct = new byte[8];
+            operandStruct[0] = (byte)Utils.en_OperandTypes.MemoryLong;
+            BitConverter.GetBytes(100).CopyTo(operandStruct, 4);
+
+            OperandRequest read = Utils.GetOperandStructValue(operandStruct, 2, plc);
+
+            Assert.Equal(100, read.OperandAddress);
+            Assert.Equal(new[] { int.MaxValue, int.MinValue }, read.Values.Select(Convert.ToInt32));
+        }
+
+        [Fact]
+        public void BatchLargerThanOneBufferFillsEveryRequest()
+        {
+            byte[] memory = Enumerable.Range(0, 300).Select(i => (byte)(i * 3)).ToArray();
+            PLC plc = connect("V1040", "block 0x01 0 0x2000 " + string.Join(" ", memory.Select(b => b.ToString("X2"))));
+            var requests = new List<Utils.MultiReadStruct>
+            {
+                new Utils.MultiReadStruct { Address = 0x2100, Length = 40 },
+                new Utils.MultiReadStruct { Address = 0x2000, Length = 10 },
+                new Utils.MultiReadStruct { Address = 0x2050, Length = 150 }
+            };
+
+            Utils.MultiMemoryRead(ref requests, plc.Version.PlcBuffer, plc);
+
+            foreach (var request in requests)
+                Assert.Equal(memory.Skip(request.Address - 0x2000).Take(request.Length), request.ResultBuffer);
         }
     }
 }
