@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Widget;
-using Communication.Data.Database;
 using Communication.Models;
 using Ninject;
 using Evteria.IOC;

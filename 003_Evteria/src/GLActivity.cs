@@ -17,7 +17,6 @@ using Android.Database.Sqlite;
 
 using Evteria.Views;
 using Evteria.Models;
-using Communication.Data.Database;
 using Communication.Models;
 using System.Timers;
 using Communication.Tools;

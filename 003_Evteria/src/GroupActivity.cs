@@ -9,7 +9,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Communication.Data.Database;
+using Communication.Data;
 using Communication.Models;
 using Microsoft.AppCenter.Crashes;
 using Evteria.ComDriver;

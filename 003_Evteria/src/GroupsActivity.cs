@@ -7,7 +7,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Communication.Models;
-using Communication.Data.Database;
+using static Communication.Data.Database;
 using Evteria.IOC;
 using Evteria.Models;
 

@@ -4,7 +4,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Communication.Data.Database;
+using Communication.Data;
 using Communication.Models;
 using Ninject;
 using System;

@@ -20,6 +20,14 @@ namespace Evteria
 			public const int left_slide_out = 2130968577;
 			public const int right_slide_in = 2130968578;
 			public const int right_slide_out = 2130968579;
+			public const int fade_in = 2130968580;
+			public const int fade_out = 2130968581;
+			public const int fadein = 2130968582;
+			public const int fadeout = 2130968583;
+			public const int slide_from_left_in = 2130968584;
+			public const int slide_from_right_in = 2130968585;
+			public const int slide_to_left_out = 2130968586;
+			public const int slide_to_right_out = 2130968587;
 
 			static Animation()
 			{
@@ -91,7 +99,7 @@ namespace Evteria
 			public const int hand1 = 2130837515;
 			public const int HelpIcon = 2130837516;
 			public const int Icon = 2130837517;
-			public const int InfoIcon = 2130837518;
+			public const int infoIcon = 2130837518;
 			public const int MenuIcon = 2130837519;
 			public const int MLIcon = 2130837520;
 			public const int MRIcon = 2130837521;
@@ -121,6 +129,34 @@ namespace Evteria
 			public const int Textures_SYSTEM_MODE = 2130837545;
 			public const int TouchView = 2130837546;
 			public const int EvteriaLogo = 2130837547;
+			public const int backtouchablesmall = 2130837548;
+			public const int bound_line = 2130837549;
+			public const int bound_line_none = 2130837550;
+			public const int canprint = 2130837551;
+			public const int canprint_checked = 2130837552;
+			public const int connectedtouchablesmall = 2130837553;
+			public const int connecting = 2130837554;
+			public const int disconnectedtouchablesmall = 2130837555;
+			public const int GrayLogo = 2130837556;
+			public const int GreenLogo = 2130837557;
+			public const int led_0 = 2130837558;
+			public const int led_1 = 2130837559;
+			public const int led_2 = 2130837560;
+			public const int led_3 = 2130837561;
+			public const int led_4 = 2130837562;
+			public const int led_5 = 2130837563;
+			public const int led_6 = 2130837564;
+			public const int led_7 = 2130837565;
+			public const int led_8 = 2130837566;
+			public const int led_9 = 2130837567;
+			public const int Led_Green = 2130837568;
+			public const int Led_Grey = 2130837569;
+			public const int Led_Red = 2130837570;
+			public const int opengl_icon = 2130837571;
+			public const int pauseplayer = 2130837572;
+			public const int RedLogo = 2130837573;
+			public const int rowBackground = 2130837574;
+			public const int startplayer = 2130837575;
 
 			static Drawable()
 			{
@@ -255,6 +291,108 @@ namespace Evteria
 			public const int txt_sysname = 2131361858;
 			public const int txt_timeout = 2131361850;
 			public const int web_content = 2131361839;
+			public const int add = 2131361913;
+			public const int additional = 2131361914;
+			public const int addPlcButton = 2131361915;
+			public const int address = 2131361916;
+			public const int autoConnect = 2131361917;
+			public const int back = 2131361918;
+			public const int binlib = 2131361919;
+			public const int boot = 2131361920;
+			public const int bottomButtonLeft = 2131361921;
+			public const int bottomButtonRight = 2131361922;
+			public const int btnReset = 2131361923;
+			public const int button_help = 2131361924;
+			public const int cancel = 2131361925;
+			public const int cancel_button = 2131361926;
+			public const int cancel_button_Login = 2131361927;
+			public const int cancelButton = 2131361928;
+			public const int checkBoxAutoPassword_Login = 2131361929;
+			public const int chkShowTouchesOnScreen = 2131361930;
+			public const int chkSound = 2131361931;
+			public const int city = 2131361932;
+			public const int close = 2131361933;
+			public const int confirmPasswordText = 2131361934;
+			public const int connectionTestButton = 2131361935;
+			public const int contact = 2131361936;
+			public const int country = 2131361937;
+			public const int create = 2131361938;
+			public const int devicelist = 2131361939;
+			public const int expand = 2131361940;
+			public const int factoryboot = 2131361941;
+			public const int favorite_checkbox = 2131361942;
+			public const int favoritesCheckBox = 2131361943;
+			public const int footerButton = 2131361944;
+			public const int forgotText = 2131361945;
+			public const int groupname = 2131361946;
+			public const int groups = 2131361947;
+			public const int groups_list_view = 2131361948;
+			public const int groupsButton = 2131361949;
+			public const int groupSpinner = 2131361950;
+			public const int headerBackButton = 2131361951;
+			public const int headerHelpButton = 2131361952;
+			public const int help = 2131361953;
+			public const int help_button = 2131361954;
+			public const int hostText = 2131361955;
+			public const int hwrevision = 2131361956;
+			public const int icon = 2131361957;
+			public const int imageView1 = 2131361958;
+			public const int info = 2131361959;
+			public const int infoButton = 2131361960;
+			public const int infoImageView = 2131361961;
+			public const int languageSpinner = 2131361962;
+			public const int location = 2131361963;
+			public const int model = 2131361964;
+			public const int name = 2131361965;
+			public const int networkIDText = 2131361966;
+			public const int nicknameText = 2131361967;
+			public const int ok_button_Login = 2131361968;
+			public const int os = 2131361969;
+			public const int pageTitle = 2131361970;
+			public const int passwordText = 2131361971;
+			public const int phone = 2131361972;
+			public const int plcControl = 2131361973;
+			public const int plcinfo_ip = 2131361974;
+			public const int plcinfo_name = 2131361975;
+			public const int plcinfo_network = 2131361976;
+			public const int plcinfo_nickname = 2131361977;
+			public const int plcinfo_port = 2131361978;
+			public const int plcinfo_retries = 2131361979;
+			public const int plcinfo_timeout = 2131361980;
+			public const int plcListView = 2131361981;
+			public const int plcNameText = 2131361982;
+			public const int portText = 2131361983;
+			public const int project = 2131361984;
+			public const int questionsList = 2131361985;
+			public const int quitButton = 2131361986;
+			public const int quitImageView = 2131361987;
+			public const int rbOk = 2131361988;
+			public const int refresh = 2131361989;
+			public const int refresh_button = 2131361990;
+			public const int refreshButton = 2131361991;
+			public const int save_button = 2131361992;
+			public const int selHour = 2131361993;
+			public const int settings = 2131361994;
+			public const int settings_from_get_data = 2131361995;
+			public const int settingsButton = 2131361996;
+			public const int settingsHelpImageView = 2131361997;
+			public const int ShareSettings = 2131361998;
+			public const int startupItemText = 2131361999;
+			public const int startupList = 2131362000;
+			public const int state = 2131362001;
+			public const int tab1ImageView = 2131362002;
+			public const int tabViewButton = 2131362003;
+			public const int test_button = 2131362004;
+			public const int textView1 = 2131362005;
+			public const int timezone = 2131362006;
+			public const int txtAddGroupComment = 2131362007;
+			public const int txtAddGroupName = 2131362008;
+			public const int txtAnswer = 2131362009;
+			public const int txtOpen = 2131362010;
+			public const int txtPassword = 2131362011;
+			public const int txtQuestionName = 2131362012;
+			public const int txtStartupPage = 2131362013;
+			public const int webContent = 2131362014;
 
 			static Id()
 			{
@@ -268,28 +406,36 @@ namespace Evteria
 
 		public partial class Layout
 		{
-			public const int AddGroup = 2130903040;
+			public const int addGroup = 2130903040;
 			public const int AddPlc = 2130903041;
 			public const int Favorites = 2130903042;
-			public const int ForgotPassword = 2130903043;
+			public const int forgotPassword = 2130903043;
 			public const int FunctionButton = 2130903044;
 			public const int GroupListItem = 2130903045;
 			public const int Groups = 2130903046;
-			public const int Help = 2130903047;
-			public const int Info = 2130903048;
+			public const int help = 2130903047;
+			public const int info = 2130903048;
 			public const int Login = 2130903049;
-			public const int PlcInfo = 2130903050;
-			public const int PlcInfoComm = 2130903051;
-			public const int PlcInfoLoc = 2130903052;
-			public const int PlcInfoSys = 2130903053;
-			public const int PlcListItem = 2130903054;
+			public const int PlcInfoLayout = 2130903050;
+			public const int PlcInfoCommunitionPage = 2130903051;
+			public const int PlcInfoLocationPage = 2130903052;
+			public const int PlcInfoSystemPage = 2130903053;
+			public const int listview_item_plc = 2130903054;
 			public const int Register = 2130903055;
-			public const int SecurityQuestion = 2130903056;
-			public const int SelectStartup = 2130903057;
-			public const int Settings = 2130903058;
+			public const int securityQuestion = 2130903056;
+			public const int startupSettings = 2130903057;
+			public const int settings = 2130903058;
 			public const int spinner_view = 2130903059;
 			public const int Splash = 2130903060;
-			public const int StartupItem = 2130903061;
+			public const int startupItem = 2130903061;
+			public const int activity_add_plc = 2130903062;
+			public const int activity_favorites = 2130903063;
+			public const int activity_splash = 2130903064;
+			public const int ButtonLayout = 2130903065;
+			public const int group = 2130903066;
+			public const int languageSpinner = 2130903067;
+			public const int listitem = 2130903068;
+			public const int Refresh = 2130903069;
 
 			static Layout()
 			{
@@ -303,7 +449,7 @@ namespace Evteria
 
 		public partial class Raw
 		{
-			public const int Click = 2131034112;
+			public const int Button = 2131034112;
 			public const int Indication = 2131034113;
 			public const int TodoSQLite = 2131034114;
 
@@ -344,41 +490,6 @@ namespace Evteria
 			private Style()
 			{
 			}
-		}
-	}
-
-	/// <summary>
-	/// Helper class that generates unique Ids for UI controls
-	/// </summary>
-	internal class Tools
-	{
-		private static readonly Java.Util.Concurrent.Atomic.AtomicInteger NextGeneratedId = new Java.Util.Concurrent.Atomic.AtomicInteger(1);
-
-		public static int GenerateViewId()
-		{
-			for (;;)
-			{
-				var result = NextGeneratedId.Get();
-				var newValue = result + 1;
-				if (newValue > 0x00FFFFFF)
-					newValue = 1; // Roll over to 1, not 0.
-				if (NextGeneratedId.CompareAndSet(result, newValue))
-					return result;
-			}
-		}
-
-		/// <summary>
-		/// Convert the pixels image to dp
-		/// </summary>
-		public static int ConvertToDp(int pixels)
-		{
-			var pp = (int)(pixels / Android.App.Application.Context.Resources.DisplayMetrics.Density);
-			return pp;
-		}
-		public static int ConvertToPixels(int dp)
-		{
-			var pp = (int)(dp * Android.App.Application.Context.Resources.DisplayMetrics.Density);
-			return pp;
 		}
 	}
 }

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Widget;
 using Android.Views;
 using System.Collections.Generic;
-using Communication.Data.Database;
 using System.Linq;
 using Android.Util;
 using Android.Graphics;

@@ -6,7 +6,6 @@ using Android.Widget;
 using Communication.Models;
 using Communication.Share;
 using Android.Net;
-using Communication.Data.Database;
 using Ninject;
 using Evteria.IOC;
 using Evteria.Models;

@@ -15,6 +15,7 @@ namespace Evteria
     /// Entry activity: it routes to registration or login and finishes itself, so it never stays on
     /// the back stack.
     /// </summary>
+    [Activity(Label = "Remote Operator", MainLauncher = true, ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class SplashActivity : Android.App.Activity
     {
         public SplashActivity()

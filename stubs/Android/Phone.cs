@@ -36,8 +36,8 @@ namespace Android
         private View _menuView;
 
         /// <summary>
-        /// Boots the phone for an app. The app's documents folder (SpecialFolder.MyDocuments, which
-        /// is HOME here) becomes HOME/files, as on the phone.
+        /// Boots the phone for an app. The app's documents folder (SpecialFolder.MyDocuments, read
+        /// from XDG_DOCUMENTS_DIR here) becomes home/files, as on the phone.
         /// </summary>
         public Phone(string home, Assembly app)
         {
@@ -46,7 +46,7 @@ namespace Android
             Directory.CreateDirectory(Path.Combine(Home, "files"));
             Directory.CreateDirectory(Path.Combine(Home, "shared_prefs"));
             Directory.CreateDirectory(ExternalStorage);
-            System.Environment.SetEnvironmentVariable("HOME", Path.Combine(Home, "files"));
+            System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Path.Combine(Home, "files"));
             Current?.Dispose();
             Current = this;
             App = new AppPackage(app);
@@ -80,6 +80,11 @@ namespace Android
         public Exception Crash { get; private set; }
 
         public string LastToast { get; private set; }
+
+        /// <summary>
+        /// How many toasts were shown so far.
+        /// </summary>
+        public int ToastCount { get; private set; }
 
         /// <summary>
         /// The last intent no activity of the app took (it would leave the app, e.g. to share).
@@ -540,6 +545,7 @@ namespace Android
         internal void ShowToast(string text)
         {
             LastToast = text;
+            ToastCount++;
             Changed();
         }
 

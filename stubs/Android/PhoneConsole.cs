@@ -40,6 +40,9 @@ namespace Android
         private readonly object _print = new object();
         private List<View> _numbered = new List<View>();
         private int _shownVersion = -1;
+        private int _shownToasts;
+        private Content.Intent _shownIntent;
+        private volatile bool _busy;
 
         public PhoneConsole(Phone phone, TextWriter output)
         {
@@ -62,7 +65,7 @@ namespace Android
                 while (Volatile.Read(ref running))
                 {
                     Thread.Sleep(300);
-                    if (_phone.Version != _shownVersion && Idle())
+                    if (!_busy && _phone.Version != _shownVersion && Idle())
                     {
                         Show();
                     }
@@ -78,6 +81,7 @@ namespace Android
                     {
                         break;
                     }
+                    _busy = true;
                     try
                     {
                         Execute(line.Trim());
@@ -88,6 +92,7 @@ namespace Android
                     }
                     Settle();
                     Show();
+                    _busy = false;
                 }
             }
             finally
@@ -183,12 +188,14 @@ namespace Android
                         text.AppendLine("  " + string.Join("  ", dialog.Buttons.Select(b => "<" + b + ">")));
                     }
                 }
-                if (_phone.LastToast != null)
+                if (_phone.ToastCount != _shownToasts)
                 {
+                    _shownToasts = _phone.ToastCount;
                     text.AppendLine("  (toast: " + _phone.LastToast + ")");
                 }
-                if (_phone.LastSentIntent != null)
+                if (_phone.LastSentIntent != _shownIntent)
                 {
+                    _shownIntent = _phone.LastSentIntent;
                     text.AppendLine("  (sent out of the app: " + _phone.LastSentIntent + ")");
                 }
                 if (_phone.Crash != null)

@@ -526,8 +526,8 @@ namespace Android.Webkit
                     var at = html.IndexOf("id=\"" + Url.Substring(hash + 1) + "\"", StringComparison.Ordinal);
                     html = at >= 0 ? html.Substring(html.LastIndexOf('<', at)) : html;
                 }
-                var text = Regex.Replace(html, "<br ?/?>|</(p|h[1-6]|li|div)>", "\n");
-                text = Regex.Replace(Regex.Replace(text, "<[^>]*>", ""), "[ \t]+", " ");
+                var text = Regex.Replace(Regex.Replace(html, "\\s+", " "), "<br ?/?>|</(p|h[1-6]|li|div)>", "\n");
+                text = Regex.Replace(text, "<[^>]*>", "");
                 return Regex.Replace(System.Net.WebUtility.HtmlDecode(text), "\\s*\n\\s*", "\n").Trim();
             }
         }

@@ -24,6 +24,7 @@ using Communication;
 using Size = Xamarin.Forms.Size;
 using Color = Xamarin.Forms.Color;
 using PointF = Android.Graphics.PointF;
+using Rect = Android.Graphics.Rect;
 
 namespace Evteria.Views
 {
@@ -996,6 +997,43 @@ namespace Evteria.Views
         {
             switch (pTextures)
             {
+                case Textures.CalibrationScreen:
+                    return Resource.Drawable.Textures_CALIBRATION;
+
+                case Textures.InfoScreen:
+                    return Resource.Drawable.Textures_INFO_MODE;
+
+                case Textures.TAG_ChooseDate:
+                    return Resource.Drawable.Textures_KP_CD;
+
+                case Textures.TAG_ChooseDayOfMonth:
+                    return Resource.Drawable.Textures_KP_CM;
+
+                case Textures.TAG_ChooseDayOfWeek:
+                    return Resource.Drawable.Textures_KP_CW;
+
+                case Textures.ComplexNumeric:
+                    return Resource.Drawable.Textures_KP_DEC;
+
+                case Textures.ComplexNumericHex:
+                    return Resource.Drawable.Textures_KP_HEX;
+
+                case Textures.SimpleNumericBack:
+                    return Resource.Drawable.Textures_KP_LIMIT_BS;
+
+                case Textures.SimpleNumericDel:
+                    return Resource.Drawable.Textures_KP_LIMIT_DEL;
+
+                case Textures.MISSING:
+                case Textures.ERROR:
+                    return Resource.Drawable.Textures_RedX;
+
+                case Textures.TAG_FileBrowser:
+                    return Resource.Drawable.Textures_SD_BROWSE;
+
+                case Textures.IgicConfigure:
+                    return Resource.Drawable.Textures_SYSTEM_MODE;
+
                 case Textures.led_0:
                     return Resource.Drawable.led_0;
 
