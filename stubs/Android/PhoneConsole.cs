@@ -57,7 +57,7 @@ namespace Android
         public void Run(TextReader input)
         {
             _out.WriteLine(Help);
-            Settle();
+            Idle(30000);
             Show();
             var running = true;
             var watcher = new Thread(() =>
@@ -218,11 +218,11 @@ namespace Android
             }
         }
 
-        private bool Idle()
+        private bool Idle(int timeoutMs = 200)
         {
             try
             {
-                _phone.WaitIdle(200);
+                _phone.WaitIdle(timeoutMs);
                 return true;
             }
             catch (Exception)
