@@ -416,14 +416,14 @@ namespace Evteria
 			public const int help = 2130903047;
 			public const int info = 2130903048;
 			public const int Login = 2130903049;
-			public const int PlcInfoLayout = 2130903050;
-			public const int PlcInfoCommunitionPage = 2130903051;
-			public const int PlcInfoLocationPage = 2130903052;
-			public const int PlcInfoSystemPage = 2130903053;
-			public const int listview_item_plc = 2130903054;
+			public const int PlcInfo = 2130903050;
+			public const int PlcInfoComm = 2130903051;
+			public const int PlcInfoLoc = 2130903052;
+			public const int PlcInfoSys = 2130903053;
+			public const int PlcListItem = 2130903054;
 			public const int Register = 2130903055;
 			public const int securityQuestion = 2130903056;
-			public const int startupSettings = 2130903057;
+			public const int SelectStartup = 2130903057;
 			public const int settings = 2130903058;
 			public const int spinner_view = 2130903059;
 			public const int Splash = 2130903060;
@@ -436,6 +436,12 @@ namespace Evteria
 			public const int languageSpinner = 2130903067;
 			public const int listitem = 2130903068;
 			public const int Refresh = 2130903069;
+			public const int PlcInfoLayout = 2130903070;
+			public const int PlcInfoCommunitionPage = 2130903071;
+			public const int PlcInfoLocationPage = 2130903072;
+			public const int PlcInfoSystemPage = 2130903073;
+			public const int listview_item_plc = 2130903074;
+			public const int startupSettings = 2130903075;
 
 			static Layout()
 			{
@@ -449,9 +455,10 @@ namespace Evteria
 
 		public partial class Raw
 		{
-			public const int Button = 2131034112;
+			public const int Click = 2131034112;
 			public const int Indication = 2131034113;
 			public const int TodoSQLite = 2131034114;
+			public const int Button = 2131034115;
 
 			static Raw()
 			{
