@@ -17,19 +17,22 @@ namespace Communication.Share
         { }
 
 
+        /// <summary>
+        /// Start empty: protobuf writes nothing for an empty list, so a package without groups or
+        /// controllers reads back as these empty lists.
+        /// </summary>
         [ProtoMember(1)]
-        public List<GroupModel> GroupModels { get; set; }
+        public List<GroupModel> GroupModels { get; set; } = new List<GroupModel>();
 
         [ProtoMember(2)]
-        public List<PlcModel> PlcModels { get; set; }
+        public List<PlcModel> PlcModels { get; set; } = new List<PlcModel>();
 
 
         /// <summary>
         /// Replaces the local database with this package. Fonts and images are wiped too, and the
         /// CRCs are reset to 0 so they are fetched again. Each group gets a new ID on save, and
         /// only controllers whose GroupID matched the old group ID are carried over. Controllers
-        /// pointing at a missing group are dropped. A null list throws after the tables have
-        /// already been deleted.
+        /// pointing at a missing group are dropped.
         /// </summary>
         public void SetCurrentShareToDB()
         {
@@ -38,6 +41,9 @@ namespace Communication.Share
             Connection.DeleteAll<FontItem>();
             Connection.DeleteAll<ImageItem>();
             Connection.SetSystemDataIfNotExist();
+            // Grouped by the old IDs first, so a controller already moved to a new group ID is not
+            // taken again by a later group whose old ID equals that new ID.
+            var plcsByOldGroup = PlcModels.ToLookup(plc => plc.GroupID);
             foreach (var group in GroupModels)
             {
                 int oldId = group.ID;
@@ -46,7 +52,7 @@ namespace Communication.Share
                 group.ID = 0;
                 Connection.SaveGroupModel(group);
                 int newId = group.ID;
-                foreach (var plc in PlcModels.Where(plc => plc.GroupID == oldId))
+                foreach (var plc in plcsByOldGroup[oldId])
                 {
                     plc.GroupID = newId;
                     plc.ID = 0;
