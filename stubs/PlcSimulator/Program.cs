@@ -16,7 +16,8 @@
 //                                      ADDRESS on; more block lines for the same CMD SUB continue it at
 //                                      consecutive addresses. A command whose reply does not depend on
 //                                      the address keeps its bytes at address 0 (e.g. "block 0x15 0 0
-//                                      00 06 01 00": screen status 6 on page 1).
+//                                      00 06 01 00": screen status 6 on page 1). A byte written BB*N
+//                                      stands for N bytes BB (e.g. 00*16 for sixteen zeros).
 //   operand TYPE ADDRESS VALUES...     operand values of TYPE (MI, ML, MB, ...) from ADDRESS on
 // A read of COUNT bytes at ADDRESS is answered from one block holding [ADDRESS, ADDRESS+COUNT); with
 // COUNT 0, from ADDRESS to the block's end. A read the image has no data for gets an error reply.

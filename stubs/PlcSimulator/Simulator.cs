@@ -189,7 +189,9 @@ namespace PlcSimulator
                     {
                         if (key == "block")
                         {
-                            image.Add(Number(words[1]), Number(words[2]), Number(words[3]), words.Skip(4).Select(w => Convert.ToByte(w, 16)));
+                            image.Add(Number(words[1]), Number(words[2]), Number(words[3]), words.Skip(4).SelectMany(w => w.Contains('*')
+                                ? Enumerable.Repeat(Convert.ToByte(w.Split('*')[0], 16), Number(w.Split('*')[1]))
+                                : new[] { Convert.ToByte(w, 16) }));
                         }
                         else if (key == "operand")
                         {

@@ -143,9 +143,9 @@ namespace Evteria.RemoteOperator.Fonts
             Color backColor = DrawingUtils.GetRgbFromColorTable(backColorIndex);
             Color textColor = DrawingUtils.GetRgbFromColorTable(textColorIndex);
 
-            // Device fonts are used only for indexes beyond the bitmap font list, and 255 always
-            // keeps the bitmap path.
-            if (UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255))
+            // Device fonts are used only for indexes beyond the bitmap font list; 255 keeps the
+            // bitmap path unless there are no bitmap fonts (no cache).
+            if (UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255 || m_FontsList.Count == 0))
             {
                 drawTextUsingMachineFonts(left, top, text, fontIndex, textColorIndex, backColorIndex, keypadCursorIndex, isTransparent);
                 return;
