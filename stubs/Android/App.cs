@@ -194,10 +194,15 @@ namespace Android.App
         }
 
         /// <summary>
-        /// Runs at once when called on the UI thread, otherwise it is queued there.
+        /// Runs at once when called on the UI thread, otherwise it is queued there. A null action
+        /// does nothing, as the runnable the phone makes for it does.
         /// </summary>
         public void RunOnUiThread(Action action)
         {
+            if (action == null)
+            {
+                return;
+            }
             if (_phone.IsUiThread)
             {
                 action();

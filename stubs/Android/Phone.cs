@@ -160,7 +160,28 @@ namespace Android
             Invoke(() =>
             {
                 CheckReachable(view);
-                ((EditText)view).Text = text;
+                if (view is NumberPicker picker)
+                {
+                    picker.Value = int.Parse(text);
+                }
+                else
+                {
+                    ((EditText)view).Text = text;
+                }
+            });
+        }
+
+        /// <summary>
+        /// A finger put down on a view at (x, y), in the view's pixels, and lifted there: the
+        /// view's OnTouchEvent gets Down, then Up, on the UI thread.
+        /// </summary>
+        public void Touch(View view, float x, float y)
+        {
+            Invoke(() =>
+            {
+                CheckReachable(view);
+                view.OnTouchEvent(new MotionEvent(MotionEventActions.Down, x, y));
+                view.OnTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
             });
         }
 

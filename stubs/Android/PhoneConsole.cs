@@ -1,6 +1,7 @@
 // Stand-in for the phone's screen and touch: a console that prints the front screen after each
 // change and reads taps and typing as short commands.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -23,10 +24,11 @@ namespace Android
         public const string Help =
             "Commands (V is a view's number or id name, N an item number from 0):\n" +
             "  click V           tap a view (a check box toggles)\n" +
-            "  type V TEXT       put TEXT into a text field\n" +
+            "  type V TEXT       put TEXT into a text field (or a number into a number picker)\n" +
             "  check V on|off    set a check box\n" +
             "  choose V N        choose item N of a spinner, or tap row N of a list\n" +
             "  hold V N          long-press row N of a list (opens its context menu)\n" +
+            "  touch V X Y       tap a view at X, Y in its pixels (e.g. the live screen)\n" +
             "  pick TITLE        pick an item of the open context menu\n" +
             "  press TEXT        press a button of the open dialog\n" +
             "  back              the back key\n" +
@@ -132,6 +134,9 @@ namespace Android
                     break;
                 case "hold":
                     _phone.LongPress((AdapterView)View(words[1]), int.Parse(words[2]));
+                    break;
+                case "touch":
+                    _phone.Touch(View(words[1]), float.Parse(words[2]), float.Parse(words[3]));
                     break;
                 case "pick":
                     _phone.PickMenuItem(Rest(1));
@@ -311,6 +316,9 @@ namespace Android
                 case NumberPicker picker:
                     parts.Add("= " + picker.Value);
                     break;
+                case View gl when Frame(gl) is string frame:
+                    parts.Add(frame);
+                    break;
                 case WebView web:
                     var page = web.Text;
                     parts.Add(web.Url + (page.Length > 0 ? "\n      | " + string.Join("\n      | ", page.Split('\n').Take(6)) : ""));
@@ -323,6 +331,38 @@ namespace Android
                     break;
             }
             return string.Join(" ", parts);
+        }
+
+        /// <summary>
+        /// For a GL view (one with a Delegator), its size and what its last frame drew: the texts
+        /// in order, and how many shapes and pictures; null for any other view.
+        /// </summary>
+        private static string Frame(View view)
+        {
+            var delegator = view.GetType().GetField("Delegator")?.GetValue(view);
+            if (!(delegator?.GetType().GetProperty("DrawList")?.GetValue(delegator) is IEnumerable items))
+            {
+                return null;
+            }
+            var texts = new StringBuilder();
+            int shapes = 0, pictures = 0;
+            foreach (var item in items)
+            {
+                var type = item.GetType();
+                if (type.Name == "DrawTextItem")
+                {
+                    texts.Append(type.GetProperty("Text").GetValue(item));
+                }
+                else if (type.Name.Contains("GLMatrix"))
+                {
+                    shapes++;
+                }
+                else
+                {
+                    pictures++;
+                }
+            }
+            return view.Width + "x" + view.Height + " px; frame: \"" + texts + "\", " + shapes + " shapes, " + pictures + " pictures";
         }
     }
 }

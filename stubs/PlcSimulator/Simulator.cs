@@ -23,7 +23,7 @@ namespace PlcSimulator
         private readonly List<TcpClient> _clients = new List<TcpClient>();
         private readonly object _imageLock = new object();
         private Image _image;
-        private DateTime _imageTime;
+        private (DateTime, long) _imageTime;
 
         /// <summary>
         /// Loads the image and starts listening; port 0 picks a free port.
@@ -31,7 +31,7 @@ namespace PlcSimulator
         public Simulator(string imagePath, int port)
         {
             _imagePath = imagePath;
-            _imageTime = File.GetLastWriteTimeUtc(imagePath);
+            _imageTime = Stamp(imagePath);
             _image = Image.Parse(imagePath);
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
@@ -139,13 +139,14 @@ namespace PlcSimulator
 
         /// <summary>
         /// The image, read again when the file has changed; a file that does not parse (e.g. half
-        /// written) keeps the last good image.
+        /// written) keeps the last good image. A change is a new write time or a new length, since
+        /// a file read while being written may still show the write time it ends with.
         /// </summary>
         private Image CurrentImage()
         {
             lock (_imageLock)
             {
-                DateTime time = File.GetLastWriteTimeUtc(_imagePath);
+                var time = Stamp(_imagePath);
                 if (time != _imageTime)
                 {
                     try
@@ -161,6 +162,13 @@ namespace PlcSimulator
                 }
                 return _image;
             }
+        }
+
+        /// <summary>The file's write time and length.</summary>
+        private static (DateTime, long) Stamp(string path)
+        {
+            var file = new FileInfo(path);
+            return (file.LastWriteTimeUtc, file.Length);
         }
 
         /// <summary>

@@ -441,7 +441,7 @@ namespace Evteria.Views
         /// <param name="e">E.</param>
         private bool HandleTap(MotionEvent e)
         {
-            SetTouchEvent(e.GetX(), e.GetY(), RemoteOperator.Utils.en_MouseEvent.MouseDown);
+            SetTouchEvent(e.GetX(), e.GetY(), RemoteOperator.Utils.en_MouseEvent.MouseUp);
 
             return true;
         }
@@ -483,11 +483,12 @@ namespace Evteria.Views
                     this.touchMode = TouchMode.Zoom;
                     break;
                 case MotionEventActions.Up:
-                    // A long press only sends MouseMove. The matching MouseDown is sent here, once
-                    // the finger lifts, at the position where the long press was detected.
+                    // A long press only sets MouseMove, which sends nothing. The touch and its
+                    // release (MouseUp) are sent here, once the finger lifts, at the position where
+                    // the long press was detected.
                     if (longPress != null)
                     {
-                        SetTouchEvent(longPress.X, longPress.Y, RemoteOperator.Utils.en_MouseEvent.MouseDown);
+                        SetTouchEvent(longPress.X, longPress.Y, RemoteOperator.Utils.en_MouseEvent.MouseUp);
                         longPress = null;
                     }
 

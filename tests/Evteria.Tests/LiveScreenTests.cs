@@ -1,0 +1,303 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Android;
+using Android.Views;
+using Android.Widget;
+using Communication.Data;
+using Communication.DrawItemModels;
+using Communication.Models;
+using Communication.Textures;
+using Evteria.Models;
+using Evteria.RemoteOperator;
+using OpenTK.Platform.Android;
+using PlcSimulator;
+using Xunit;
+using Op = Evteria.RemoteOperator.Utils.en_OperandTypes;
+using T = Evteria.RemoteOperator.Utils.en_ObjectsType;
+
+namespace Evteria.Tests
+{
+    /// <summary>
+    /// Remote operation on the phone: connecting to a controller stand-in, the cache, the live
+    /// screen GLActivity shows (read from the draw list GLView renders) and the touches and keys
+    /// the controller gets.
+    /// </summary>
+    [Collection("Phone")]
+    public class LiveScreenTests : IDisposable
+    {
+        /// <summary>A family with keys: F1..F21 are key ids 41..61 (0x29..0x3D), ESC 40.</summary>
+        private const string Model = "V560-56-T25B";
+
+        private readonly PhoneHome _home;
+        private readonly string _image = Path.GetTempFileName();
+
+        public LiveScreenTests(PhoneHome home)
+        {
+            _home = home;
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_image);
+        }
+
+        private static List<DrawItemBase> Frame => Drawer.Delegator.DrawList;
+
+        private static string Texts(List<DrawItemBase> frame) => string.Concat(frame.OfType<DrawTextItem>().Select(t => t.Text));
+
+        private static bool Shows(List<DrawItemBase> frame, Textures picture) => frame.OfType<DrawStaticTextureItem>().Any(s => s.Textures == picture);
+
+        /// <summary>The shown views under a view, depth first.</summary>
+        private static IEnumerable<View> Shown(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+                return Enumerable.Empty<View>();
+            var children = view is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => Shown(g.GetChildAt(i))) : Enumerable.Empty<View>();
+            return new[] { view }.Concat(children);
+        }
+
+        /// <summary>The first shown view of the screen in front of this type (that matches), or null.</summary>
+        private static TView OnScreen<TView>(Phone phone, Func<TView, bool> which = null) where TView : View =>
+            phone.Invoke(() => Shown(phone.TopActivity.ContentView).OfType<TView>().FirstOrDefault(v => which == null || which(v)));
+
+        private static Button Drawn(Phone phone, int drawable) => OnScreen<Button>(phone, b => b.Background?.ResourceId == drawable);
+
+        /// <summary>The button of a key (F1.., ESC) in the key bar.</summary>
+        private static View Key(Phone phone, string title) => OnScreen<TextView>(phone, t => t.Text == title).Parent.GetChildAt(0);
+
+        /// <summary>Waits for a frame that passes the check; on a timeout says which and what was drawn.</summary>
+        private static void WaitForFrame(Phone phone, string what, Func<List<DrawItemBase>, bool> check)
+        {
+            try
+            {
+                phone.WaitUntil(() => phone.TopActivity is GLActivity && check(Frame));
+            }
+            catch (TimeoutException)
+            {
+                Assert.Fail(what + ": the frame shows \"" + Texts(Frame) + "\" and " + string.Join(", ", Frame.Select(i => i is DrawStaticTextureItem s ? s.Textures.ToString() : i.GetType().Name))
+                    + "; status " + ConnectData.ConnectionStatus);
+            }
+        }
+
+        private static PlcModel NewPlc(int port, int groupId = 0)
+        {
+            var plc = new PlcModel { NickName = "Tank " + Guid.NewGuid().ToString("N").Substring(0, 6), Name = "P", Ip = "127.0.0.1", Port = port, GroupID = groupId, IsInFavorites = groupId == 0 };
+            Database.Connection.AddPlcModel(plc);
+            return plc;
+        }
+
+        /// <summary>A phone on Favorites, which lists a new favourite controller at this port.</summary>
+        private Phone Favourites(int port, out PlcModel plc)
+        {
+            var phone = _home.Registered();
+            plc = NewPlc(port);
+            phone.Click("groupsButton");
+            phone.Back();
+            phone.WaitIdle();
+            return phone;
+        }
+
+        /// <summary>Taps the controller in Favorites and answers the cache dialog.</summary>
+        private static void Connect(Phone phone, PlcModel plc, string cache)
+        {
+            phone.Choose("plcListView", phone.Row("plcListView", plc.NickName));
+            phone.WaitUntil(() => phone.DialogText()?.StartsWith("Cache:") == true);
+            phone.PressDialogButton(cache);
+        }
+
+        [Fact]
+        public void AFavouriteShowsItsControllersScreenLiveAndTakesTapsAndKeys()
+        {
+            var level = Element.Numeric(20, 50, Op.MemoryInt, 1234);
+            var image = new ControllerImage(Model).Page(1, Element.Text(20, 20, "LEVEL"), level, Element.Rectangle(10, 10, 140, 70)).Save(_image);
+            using (var controller = new Simulator(_image, 0))
+            using (var phone = Favourites(controller.Port, out var plc))
+            {
+                Connect(phone, plc, "No");
+                WaitForFrame(phone, "the page", f => Texts(f).Contains("LEVEL") && Texts(f).Contains(" 1234"));
+                // The rectangle's four sides, each a quad on its edge.
+                var sides = Frame.OfType<DrawGLMatrixCurrentColorItem>().Select(q => (X: q.Points.Where((p, i) => i % 2 == 0).ToList(), Y: q.Points.Where((p, i) => i % 2 == 1).ToList()))
+                    .Where(q => q.X.Min() >= 10 && q.X.Max() <= 151 && q.Y.Min() >= 10 && q.Y.Max() <= 81 && (q.X.Max() - q.X.Min() <= 1 || q.Y.Max() - q.Y.Min() <= 1)).ToList();
+                Assert.Equal(4, sides.Count);
+                phone.WaitUntil(() => OnScreen<TextView>(phone, t => t.Text == "Connected") != null && OnScreen<TextView>(phone, t => t.Text == plc.NickName) != null
+                                      && OnScreen<TextView>(phone, t => Regex.IsMatch(t.Text, @"^00:00:\d\d$")) != null);
+
+                level.Value = 4321;
+                image.Save(_image);
+                WaitForFrame(phone, "the new value", f => Texts(f).Contains(" 4321"));
+                image.Page(2, Element.Text(20, 20, "FLOW")).Screen(ScreenStatus.HMIDisplay, 2).Save(_image);
+                WaitForFrame(phone, "page 2", f => Texts(f) == "FLOW");
+
+                // The controller's 320x240 fills the 720 pixels' width (2.25 a unit), centred in the 1280 of height.
+                var view = OnScreen<AndroidGameView>(phone);
+                phone.Touch(view, 100 * 2.25f, 50 * 2.25f + (1280 - 240 * 2.25f) / 2 + 1);
+                phone.Click(Key(phone, "F1"));
+                phone.WaitUntil(() => controller.Received.Contains("KB29"));
+
+                var viewOnly = OnScreen<ToggleButton>(phone);
+                var play = OnScreen<ToggleButton>(phone, b => b != viewOnly);
+                foreach (var stop in new[] { viewOnly, play })
+                {
+                    phone.Click(stop);
+                    phone.Touch(view, 300, 600);
+                    phone.Click(Key(phone, "F2"));
+                    phone.Click(stop);
+                }
+                phone.Click(Key(phone, "ESC"));
+                phone.WaitUntil(() => controller.Received.Contains("KB28"));
+                Assert.Equal(new[] { "TP00640032", "TPFFFFFFFF", "KB29", "KB28" }, controller.Received);
+
+                phone.Click(Drawn(phone, Resource.Drawable.refresh));
+                phone.Type("selHour", "5");
+                phone.Click("rbOk");
+                Assert.Equal(5, ConnectData.RefreshTime);
+
+                phone.Back();
+                phone.WaitIdle();
+                Assert.IsType<FavoritesActivity>(phone.TopActivity);
+                Assert.Null(ConnectData.Plc);
+            }
+        }
+
+        [Fact]
+        public void TheCacheIsFetchedOnYesAndMatchedOnTheNextConnect()
+        {
+            var image = new ControllerImage(Model).Page(1, Element.Text(20, 20, "LEVEL"), Element.Of(T.Image, 100, 100)).Save(_image);
+            using (var controller = new Simulator(_image, 0))
+            using (var phone = _home.Registered())
+            {
+                var group = new GroupModel { Name = "Cache " + Guid.NewGuid().ToString("N").Substring(0, 6) };
+                Database.Connection.SaveGroupModel(group);
+                var plc = NewPlc(controller.Port, group.ID);
+                phone.Click("groupsButton");
+                phone.Choose("groups_list_view", phone.Row("groups_list_view", group.Name));
+                phone.WaitIdle();
+
+                // Cancelling the question leaves the group screen as it was.
+                phone.Choose("devicelist", 0);
+                phone.WaitUntil(() => phone.DialogText()?.StartsWith("Cache:") == true);
+                phone.Back();
+                phone.WaitIdle();
+                Assert.IsType<GroupActivity>(phone.TopActivity);
+
+                phone.Choose("devicelist", 0);
+                phone.WaitUntil(() => phone.DialogText()?.StartsWith("Cache:") == true);
+                phone.PressDialogButton("Yes");
+                // Texts are drawn from the cached glyphs, the image from the cached image.
+                WaitForFrame(phone, "the cached page", f => f.OfType<DrawCrcTextureItem>().Count() >= 5 && !f.OfType<DrawTextItem>().Any()
+                                                            && f.OfType<DrawCrcTextureItem>().Any(i => i.CrcId == ControllerImage.ImageCrc));
+                var saved = Database.Connection.GetPlcModel("ID", plc.ID.ToString());
+                Assert.Equal((image.FontsCrc, image.ImagesCrc), (saved.FontsCRC, saved.ImagesCRC));
+                Assert.NotEmpty(Database.Connection.GetFontItemsByDeviceID(plc.ID));
+                Assert.NotEmpty(Database.Connection.GetImageItemsByDeviceID(plc.ID));
+
+                phone.Back();
+                phone.WaitIdle();
+                phone.Choose("devicelist", 0);
+                phone.WaitUntil(() => phone.TopActivity is GLActivity || phone.DialogText()?.StartsWith("Cache:") == true);
+                Assert.IsType<GLActivity>(phone.TopActivity);
+                WaitForFrame(phone, "the page from the cache", f => f.OfType<DrawCrcTextureItem>().Any(i => i.CrcId == ControllerImage.ImageCrc));
+            }
+        }
+
+        [Fact]
+        public void AStartupControllerThatDoesNotAnswerGivesTheErrorAndFavorites()
+        {
+            PlcModel plc;
+            using (_home.Registered())
+            {
+                plc = NewPlc(Screens.FreePort());
+                UserPreferences.StartupPage = "Plc";
+                UserPreferences.StartupPageId = plc.ID;
+            }
+
+            using (var phone = _home.Boot())
+            {
+                PhoneHome.LogIn(phone);
+                phone.WaitUntil(() => phone.DialogText() == "Connection Error: Connection to PLC failed.");
+                Assert.IsType<FavoritesActivity>(Assert.Single(phone.Activities));
+                // The list is filled once the connection has failed.
+                phone.PressDialogButton("Ok");
+                phone.Row("plcListView", plc.NickName);
+                UserPreferences.StartupPage = "Favorites";
+            }
+        }
+
+        [Fact]
+        public void EachScreenTheControllerReportsIsDrawn()
+        {
+            var image = new ControllerImage(Model).Page(1, Element.Text(20, 20, "LEVEL")).Keypad("SPEED", "12").AlphanumericKeypad("NAME", "AB").Alarms()
+                .TextScreen("BOOT OS", "READY").Save(_image);
+            var screens = new (ScreenStatus Status, string[] Texts, Textures? Picture)[]
+            {
+                (ScreenStatus.Info, new string[0], Textures.InfoScreen),
+                (ScreenStatus.VirtualKeypad, new[] { "SPEED", "12" }, Textures.ComplexNumeric),
+                (ScreenStatus.AccessToFlash, new string[0], Textures.IgicConfigure),
+                (ScreenStatus.Calibration, new string[0], Textures.CalibrationScreen),
+                (ScreenStatus.HMIDisplay, new[] { "LEVEL" }, null),
+                (ScreenStatus.DayOfWeek, new string[0], Textures.TAG_ChooseDayOfWeek),
+                (ScreenStatus.DayOfMonth, new string[0], Textures.TAG_ChooseDate),
+                (ScreenStatus.Month, new string[0], Textures.TAG_ChooseDayOfMonth),
+                (ScreenStatus.VirtualAlphanumericKeypad, new[] { "NAME", "AB" }, null),
+                (ScreenStatus.AlarmGroupList, new[] { "ALARM GROUPS", "PUMPS" }, null),
+                (ScreenStatus.AlarmsList, new[] { "ACTIVE ALARMS", "HIGH LEVEL" }, null),
+                (ScreenStatus.AlarmDetails, new[] { "HIGH LEVEL", "CHECK THE PUMP" }, null),
+                (ScreenStatus.AlarmsHistory, new[] { "ALARM HISTORY", "HIGH LEVEL" }, null),
+                (ScreenStatus.SdBrowserMain, new string[0], Textures.TAG_FileBrowser)
+            };
+            using (var controller = new Simulator(_image, 0))
+            using (var phone = Favourites(controller.Port, out var plc))
+            {
+                Connect(phone, plc, "No");
+                foreach (var screen in screens)
+                {
+                    image.Screen(screen.Status).Save(_image);
+                    WaitForFrame(phone, screen.Status.ToString(), f => screen.Texts.All(Texts(f).Contains) && (screen.Picture == null || Shows(f, screen.Picture.Value)));
+                }
+
+                // A controller in its boot OS shows its text screen.
+                phone.Back();
+                new ControllerImage("CLR BOOT").TextScreen("BOOT OS", "READY").Save(_image);
+                Connect(phone, plc, "No");
+                WaitForFrame(phone, "the boot text screen", f => Texts(f).Contains("BOOT OS") && Texts(f).Contains("READY"));
+            }
+        }
+
+        [Fact]
+        public void EachElementTypeIsDrawnOnAPage()
+        {
+            // What each type shows of its value; the others draw shapes or pictures (without the
+            // cache a picture is the missing-image mark).
+            var texts = new Dictionary<T, string>
+            {
+                { T.Text, "TEXT" }, { T.NoAction_Text, "TEXT" }, { T.Numeric, " 1234" }, { T.NoAction_Numeric, " 1234" }, { T.NumericRange, " 1234" },
+                { T.NoAction_NumRange, " 1234" }, { T.Ascii, "PUMP" }, { T.NoAction_Ascii, "PUMP" }, { T.BinaryText, "ON" }, { T.ListOfText, "RUN" },
+                { T.RangeOfText, "NORMAL" }, { T.Button, "START" }, { T.Timer, "15:30" }, { T.NoAction_Timer, "15:30" }, { T.RTClock, "15:30:12" },
+                { T.NoAction_RTC, "15:30:12" }, { T.UTCTime, "01/01/26 00:00:00" }, { T.NoAction_UTC, "01/01/26 00:00:00" }, { T.TaskCounter, "1234" },
+                { T.NoAction_Counter, "1234" }, { T.Stopwatch, "00.20.34" }, { T.NoAction_StopW, "00.20.34" }, { T.PasswordString, "****" },
+                { T.SDMemoryBrowser, "SD" }, { T.Trend, "FLOW" }, { T.ThermometerGraph, "+100" }
+            };
+            var image = new ControllerImage(Model).Page(2, Element.Text(200, 200, "ZZ")).Screen(ScreenStatus.HMIDisplay, 2).Save(_image);
+            using (var controller = new Simulator(_image, 0))
+            using (var phone = Favourites(controller.Port, out var plc))
+            {
+                Connect(phone, plc, "No");
+                WaitForFrame(phone, "the marker alone", f => Texts(f) == "ZZ");
+                int marker = Frame.Count(i => !(i is DrawTextItem));
+
+                int n = 0;
+                foreach (T type in Enum.GetValues(typeof(T)))
+                {
+                    // Each type on a page of its own, after a marker that tells the frames apart.
+                    string mark = "ZZ" + ++n;
+                    image.Page(2 - n % 2, Element.Text(200, 200, mark), Element.Of(type)).Screen(ScreenStatus.HMIDisplay, 2 - n % 2).Save(_image);
+                    WaitForFrame(phone, type.ToString(), f => Texts(f).StartsWith(mark)
+                        && (texts.TryGetValue(type, out var text) ? Texts(f).Substring(mark.Length).Contains(text) : f.Count(i => !(i is DrawTextItem)) > marker));
+                }
+            }
+        }
+    }
+}
