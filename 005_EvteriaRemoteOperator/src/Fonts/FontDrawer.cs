@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using Portable.Text;
 using Evteria.RemoteOperator.Fonts;
+using OpenTK.Graphics.OpenGL;
 using Xamarin.Forms;
 
 #endregion
