@@ -15,6 +15,10 @@ using PlcSimulator;
 using SQLite;
 using Xunit;
 
+// A port where nothing listens (Screens.FreePort) stays free only while no other test starts a
+// controller stand-in, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Evteria.Tests
 {
     /// <summary>
@@ -113,6 +117,14 @@ namespace Evteria.Tests
             File.WriteAllLines(image, new[] { "model V570-57-T40 / V290-19-T40", "hw A1", "os 3.12", "build 7", "boot 1.4", "binlib 2.1", "factoryboot 1.0", "buffer 1000" });
             return new Simulator(image, 0);
         }
+
+        private static int _networkId;
+
+        /// <summary>
+        /// A network ID no other controller of the run has, so a port the system hands out again
+        /// never makes a test's controller a duplicate of an earlier one.
+        /// </summary>
+        public static int NetworkId() => System.Threading.Interlocked.Increment(ref _networkId);
 
         /// <summary>
         /// A port on 127.0.0.1 where nothing listens.

@@ -32,7 +32,7 @@ namespace Evteria.Tests
 
         private static PlcModel NewPlc(GroupModel group, int port)
         {
-            var plc = new PlcModel { NickName = NewName("press"), Name = "P", Ip = "127.0.0.1", Port = port, GroupID = group.ID };
+            var plc = new PlcModel { NickName = NewName("press"), Name = "P", Ip = "127.0.0.1", Port = port, NetworkID = Screens.NetworkId(), GroupID = group.ID };
             Database.Connection.AddPlcModel(plc);
             return plc;
         }
@@ -104,6 +104,7 @@ namespace Evteria.Tests
                 phone.Type("plcNameText", "P1");
                 phone.Type("hostText", "127.0.0.1");
                 phone.Type("portText", controller.Port.ToString());
+                phone.Type("networkIDText", Screens.NetworkId().ToString());
                 phone.Check("favoritesCheckBox", true);
                 phone.Click("connectionTestButton");
                 phone.WaitUntil(() => phone.DialogText() == "Connection Success: Connection to PLC Successful.");
@@ -172,6 +173,7 @@ namespace Evteria.Tests
                 phone.Type("plcNameText", "P1");
                 phone.Type("hostText", "127.0.0.1");
                 phone.Type("portText", Screens.FreePort().ToString());
+                phone.Type("networkIDText", Screens.NetworkId().ToString());
                 phone.Click("connectionTestButton");
                 phone.WaitUntil(() => phone.DialogText() == "Connection Error: Connection to PLC Failed.");
                 phone.PressDialogButton("Ok");

@@ -84,7 +84,7 @@ namespace Evteria.Tests
 
         private static PlcModel NewPlc(int port, int groupId = 0)
         {
-            var plc = new PlcModel { NickName = "Tank " + Guid.NewGuid().ToString("N").Substring(0, 6), Name = "P", Ip = "127.0.0.1", Port = port, GroupID = groupId, IsInFavorites = groupId == 0 };
+            var plc = new PlcModel { NickName = "Tank " + Guid.NewGuid().ToString("N").Substring(0, 6), Name = "P", Ip = "127.0.0.1", Port = port, NetworkID = Screens.NetworkId(), GroupID = groupId, IsInFavorites = groupId == 0 };
             Database.Connection.AddPlcModel(plc);
             return plc;
         }

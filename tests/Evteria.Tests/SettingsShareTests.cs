@@ -79,7 +79,7 @@ namespace Evteria.Tests
             {
                 var group = new GroupModel { Name = name };
                 Database.Connection.SaveGroupModel(group);
-                Database.Connection.AddPlcModel(new PlcModel { NickName = name, Name = "P", Ip = "127.0.0.1", Port = Screens.FreePort(), GroupID = group.ID });
+                Database.Connection.AddPlcModel(new PlcModel { NickName = name, Name = "P", Ip = "127.0.0.1", Port = Screens.FreePort(), NetworkID = Screens.NetworkId(), GroupID = group.ID });
                 groups = Database.Connection.GetGroupModels().Select(g => g.Name).ToList();
                 phone.ShowFooter("footerButton");
                 phone.Click("settingsButton");
