@@ -221,10 +221,6 @@ namespace Evteria.ComDriver
     {
         private Ethernet m_Channel;
 
-        public PLC()
-        {
-        }
-
         internal PLC(Ethernet channel)
         {
             m_Channel = channel;
