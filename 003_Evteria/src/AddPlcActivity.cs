@@ -49,7 +49,7 @@ namespace Evteria
             nGroup.Adapter = adapter;
 
             // With no groups a PLC cannot be assigned, so the screen closes once the user
-            // confirms.
+            // confirms or cancels the dialog.
             if (groupList.Count == 0)
             {
                 new AlertDialog.Builder(this)
@@ -57,6 +57,7 @@ namespace Evteria
                     {
                         Finish();
                     })
+                    .SetOnCancelListener(new DialogCancel(this, this, Finish))
                     .SetMessage("Please create a group before adding a PLC.")
                     .SetTitle("Error").Show();
             }

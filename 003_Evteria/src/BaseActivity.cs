@@ -51,10 +51,7 @@ namespace Evteria
                 Finish();
             }
 
-            // The second call replaces the whole soft input mode, so only AdjustPan is left in
-            // effect after these two lines.
-            Window.SetSoftInputMode(SoftInput.StateHidden);
-            Window.SetSoftInputMode(SoftInput.AdjustPan);
+            Window.SetSoftInputMode(SoftInput.StateHidden | SoftInput.AdjustPan);
 
             base.OnResume();
         }
@@ -150,11 +147,11 @@ namespace Evteria
                     try
                     {
                         ConnectData.Plc.Disconnect();
-                        ConnectData.Plc = null;
                     }
                     catch (Exception)
                     {
                     }
+                    ConnectData.Plc = null;
                 }
                 if (ConnectData.Plc == null)
                 {

@@ -83,8 +83,9 @@ namespace Evteria
                 infoButton.Tag = position;
                 imView.SetImageResource(_items[position].ImageResource);
                 textView.Text = _items[position].Name;
-                // The handler is added on every GetView call, including for recycled views, so one
-                // view can hold it more than once.
+                // Recycled views already hold the handler, so it is removed before it is added
+                // and each button keeps exactly one.
+                infoButton.Click -= _infoClickEventHandler;
                 infoButton.Click += _infoClickEventHandler;
                 return view;
             }
@@ -367,8 +368,8 @@ namespace Evteria
                         .Select(pX => new PlcListViewItem(pX))
                         .ToList();
             var listView = FindViewById<ListView>(Resource.Id.plcListView);
-            // Each rebuild adds the click handler again to the same ListView, so handlers pile up
-            // across updates.
+            // Removed first so each rebuild leaves the ListView with exactly one click handler.
+            listView.ItemClick -= plcItem_Click;
             listView.ItemClick += plcItem_Click;
             _adapter = new PlcListAdapter(this, PlcList, plcItem_InfoClicked);
             listView.Adapter = _adapter;
@@ -453,21 +454,22 @@ namespace Evteria
                     {
                         foreach (PlcListViewItem plc in currentPLCs)
                         {
+                            // A probe that throws shows the controller as unreachable.
+                            bool isConnected = false;
                             try
                             {
-                                bool isConnected = Ethernet.CheckConnectionAndVersion(plc.PlcModel.Ip, plc.PlcModel.Port, plc.PlcModel.Name, plc.PlcModel.NetworkID) != null;
-                                // The item is found again by Id in PlcList. If the list was
-                                // rebuilt in the meantime, Find returns null and the catch below
-                                // swallows it.
-                                PlcList.Find(item => item.Id == plc.Id).ImageResource = (isConnected ? Resource.Drawable.GreenLogo : Resource.Drawable.RedLogo);
-                                RunOnUiThread(() =>
-                                {
-                                    _adapter.NotifyDataSetChanged();
-                                });
+                                isConnected = Ethernet.CheckConnectionAndVersion(plc.PlcModel.Ip, plc.PlcModel.Port, plc.PlcModel.Name, plc.PlcModel.NetworkID) != null;
                             }
                             catch (Exception)
                             {
                             }
+                            // The item is found again by Id in PlcList, so a list rebuilt in the
+                            // meantime gets the result; a controller no longer listed has no row.
+                            PlcList.Find(item => item.Id == plc.Id)?.ImageResource = (isConnected ? Resource.Drawable.GreenLogo : Resource.Drawable.RedLogo);
+                            RunOnUiThread(() =>
+                            {
+                                _adapter.NotifyDataSetChanged();
+                            });
                         }
                     }));
                 }

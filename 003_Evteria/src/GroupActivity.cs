@@ -69,7 +69,8 @@ namespace Evteria
             FindViewById<ImageView>(Resource.Id.add).Click += (d, e) =>
             {
                 var intent = new Intent(this, typeof(AddPlcActivity));
-                intent.PutExtra("group", Database.Connection.GetGroupModelById(groupId).Name);
+                // A startup group deleted since it was chosen has no name to preselect.
+                intent.PutExtra("group", Database.Connection.GetGroupModelById(groupId)?.Name);
                 StartActivityForResult(intent, 0);
             };
             
@@ -202,13 +203,14 @@ namespace Evteria
        
         /// <summary>
         /// Rebuilds the list newest first, highest ID at the top, then starts a reachability check.
-        /// Each call adds plcItem_Click to ItemClick again without removing the earlier handler.
+        /// plcItem_Click is removed before it is added, so the list keeps exactly one handler.
         /// </summary>
         private void UpdatePlcList()
         {
             PlcList = Database.Connection.GetPlcModelByGroupID(groupId).OrderByDescending(x => x.ID).Select(pX => new PlcListViewItem(pX)).ToList();
             
             var lv = FindViewById<ListView>(Resource.Id.devicelist);
+            lv.ItemClick -= plcItem_Click;
             lv.ItemClick += plcItem_Click;
             _adapter = new PlcListAdapter(this, PlcList, plcItem_InfoClicked);
             lv.Adapter = _adapter;
@@ -255,16 +257,16 @@ namespace Evteria
 
         /// <summary>
         /// Only one check runs at a time; calls made while one is running are ignored. The flag is
-        /// set inside the task, so two quick calls can both start.
+        /// set before the task starts, so two quick calls cannot both start.
         /// </summary>
         public void CheckConnected()
         {
             if (!_canCheckConnected)
                 return;
 
+            _canCheckConnected = false;
             Task.Run(() =>
             {
-                _canCheckConnected = false;
                 // All entries show the "connecting" icon first, then each one is updated as its
                 // probe finishes.
                 foreach (var plcListViewItem in PlcList)
@@ -278,19 +280,20 @@ namespace Evteria
 
                 foreach (var plcListViewItem in PlcList)
                 {
+                    var isConnected = false;
                     try
                     {
                         // The probe runs one controller at a time on this worker thread. A
-                        // throwing probe leaves that entry on the connecting icon.
-                        var isConnected = Ethernet.CheckConnectionAndVersion(plcListViewItem.PlcModel.Ip, plcListViewItem.PlcModel.Port, plcListViewItem.PlcModel.Name, plcListViewItem.PlcModel.NetworkID) != null;
-
-                        RunOnUiThread(() =>
-                        {
-                            plcListViewItem.ImageResource = isConnected ? Resource.Drawable.connectedtouchablesmall : Resource.Drawable.disconnectedtouchablesmall;
-                            _adapter.NotifyDataSetChanged();
-                        });
+                        // throwing probe shows that entry as disconnected.
+                        isConnected = Ethernet.CheckConnectionAndVersion(plcListViewItem.PlcModel.Ip, plcListViewItem.PlcModel.Port, plcListViewItem.PlcModel.Name, plcListViewItem.PlcModel.NetworkID) != null;
                     }
                     catch (Exception) { }
+
+                    RunOnUiThread(() =>
+                    {
+                        plcListViewItem.ImageResource = isConnected ? Resource.Drawable.connectedtouchablesmall : Resource.Drawable.disconnectedtouchablesmall;
+                        _adapter.NotifyDataSetChanged();
+                    });
                 }
 
                 _canCheckConnected = true;

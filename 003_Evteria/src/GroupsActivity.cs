@@ -199,6 +199,7 @@ namespace Evteria
 
             var system = FindViewById<ListView>(Resource.Id.groups_list_view);
 
+            system.ItemClick -= groupItem_click;
             system.ItemClick += groupItem_click;
             _adapter = new GroupListAdapter(this, GroupList);
             

@@ -95,10 +95,7 @@ namespace Evteria
                 content_loc.Visibility = ViewStates.Visible;
             };
 
-            // The second call replaces the first mode instead of adding to it, so only AdjustPan
-            // remains in effect.
-            Window.SetSoftInputMode(Android.Views.SoftInput.StateHidden);
-            Window.SetSoftInputMode(Android.Views.SoftInput.AdjustPan);
+            Window.SetSoftInputMode(Android.Views.SoftInput.StateHidden | Android.Views.SoftInput.AdjustPan);
 
             List<GroupModel> groupList = null;
             List<TimeZoneIndexItem> timeList = null;
@@ -253,13 +250,13 @@ namespace Evteria
                 plcModel.Ip = content_com.FindViewById<EditText>(Resource.Id.plcinfo_ip)?.Text;
                 plcModel.Name = content_com.FindViewById<EditText>(Resource.Id.plcinfo_name)?.Text;
                 plcModel.NickName = content_com.FindViewById<EditText>(Resource.Id.plcinfo_nickname)?.Text;
-                // An empty box is stored as 0, which matches OnCreate leaving the box blank when a
-                // value is 0, so an empty field survives a save and reload. Non-numeric text makes
-                // Int32.Parse throw.
-                plcModel.Port = !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port)?.Text) : 0;
-                plcModel.NetworkID = !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network)?.Text) : 0;
-                plcModel.Retries = !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_retries)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_retries)?.Text) : 0;
-                plcModel.TimeOut = !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_timeout)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_timeout)?.Text) : 0;
+                // An empty box, or text that is not a 32-bit number, is stored as 0 (as in
+                // AddPlcActivity), which matches OnCreate leaving the box blank when a value is 0,
+                // so an empty field survives a save and reload.
+                plcModel.Port = Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port)?.Text, out int port) ? port : 0;
+                plcModel.NetworkID = Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network)?.Text, out int network) ? network : 0;
+                plcModel.Retries = Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_retries)?.Text, out int retries) ? retries : 0;
+                plcModel.TimeOut = Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_timeout)?.Text, out int timeout) ? timeout : 0;
                 // Position 0 is "View Only", matching the order built in OnCreate.
                 plcModel.ViewOnly = FindViewById<Spinner>(Resource.Id.plcControl).SelectedItemPosition == 0;
 
@@ -329,12 +326,11 @@ namespace Evteria
                         {
                             ComDriveExceptions lastEx = null;
                             // The check counts as successful when it returns any version object;
-                            // lastEx is not inspected. Empty port or network boxes are passed as
-                            // 0, using the same rule as Save.
-                            isConnected = (Ethernet.CheckConnectionAndVersion(content_com.FindViewById<EditText>(Resource.Id.plcinfo_ip).Text, !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port).Text) : 0, content_com.FindViewById<EditText>(Resource.Id.plcinfo_name).Text, !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network).Text) : 0, out lastEx) != null);
+                            // lastEx is not inspected. Empty or non-numeric port or network boxes
+                            // are passed as 0, using the same rule as Save.
+                            isConnected = (Ethernet.CheckConnectionAndVersion(content_com.FindViewById<EditText>(Resource.Id.plcinfo_ip).Text, Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port)?.Text, out int port) ? port : 0, content_com.FindViewById<EditText>(Resource.Id.plcinfo_name).Text, Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network)?.Text, out int network) ? network : 0, out lastEx) != null);
                             // Runs on the worker thread before control returns, so the progress
-                            // dialog is gone before the result dialog is shown. If the call
-                            // throws, this line is skipped and the dialog stays up.
+                            // dialog is gone before the result dialog is shown.
                             DismissProgressDialog();
                         });
                 if (isConnected)
@@ -354,7 +350,7 @@ namespace Evteria
                 await Task.Run(() =>
                 {
                     ComDriveExceptions lastEx = null;
-                    info = Ethernet.CheckConnectionAndVersion(content_com.FindViewById<EditText>(Resource.Id.plcinfo_ip).Text, !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port).Text) : 0, content_com.FindViewById<EditText>(Resource.Id.plcinfo_name).Text, !String.IsNullOrEmpty(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network)?.Text) ? Int32.Parse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network).Text) : 0, out lastEx);
+                    info = Ethernet.CheckConnectionAndVersion(content_com.FindViewById<EditText>(Resource.Id.plcinfo_ip).Text, Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_port)?.Text, out int port) ? port : 0, content_com.FindViewById<EditText>(Resource.Id.plcinfo_name).Text, Int32.TryParse(content_com.FindViewById<EditText>(Resource.Id.plcinfo_network)?.Text, out int network) ? network : 0, out lastEx);
                     DismissProgressDialog();
                 });
                 // A null result is treated as a failure to reach the device, and the fields on

@@ -1,5 +1,10 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using Android.Views;
 using Android.Widget;
 using Communication.Data;
 using Communication.Models;
@@ -135,6 +140,10 @@ namespace Evteria.Tests
                 phone.PressDialogButton("Ok");
                 phone.WaitIdle();
                 Assert.IsType<FavoritesActivity>(phone.TopActivity);
+                phone.Click("addPlcButton");
+                phone.Back();
+                phone.WaitIdle();
+                Assert.IsType<FavoritesActivity>(phone.TopActivity);
 
                 phone.Click("groupsButton");
                 phone.Click("imageView1");
@@ -197,7 +206,16 @@ namespace Evteria.Tests
                 OpenGroup(phone, group.Name);
                 phone.Click(phone.InRow("devicelist", phone.Row("devicelist", plc.NickName), Resource.Id.info));
                 phone.WaitIdle();
+                Assert.Equal(SoftInput.StateHidden | SoftInput.AdjustPan, phone.TopActivity.Window.SoftInputMode);
 
+                phone.Type("plcinfo_port", "99999999999");
+                foreach (var button in new[] { "test_button", "refresh_button" })
+                {
+                    phone.Click(button);
+                    phone.WaitUntil(() => phone.DialogText() == "Connection Error: Connection to PLC Failed.");
+                    phone.PressDialogButton("Ok");
+                }
+                phone.Type("plcinfo_port", controller.Port.ToString());
                 phone.Click("title_sys");
                 phone.Click("refresh_button");
                 phone.WaitUntil(() => phone.OpenDialog == null);
@@ -210,11 +228,12 @@ namespace Evteria.Tests
                 Assert.Equal("PLC with the same Nickame or IP and Port and Network Id combination already exists", phone.LastToast);
                 var nickname = NewName("press");
                 phone.Type("plcinfo_nickname", nickname);
+                phone.Type("plcinfo_timeout", "99999999999");
                 phone.Click("save_button");
                 phone.WaitIdle();
 
                 var saved = Database.Connection.GetPlcModel("ID", plc.ID.ToString());
-                Assert.Equal((nickname, "A1"), (saved.NickName, saved.HWRevision));
+                Assert.Equal((nickname, "A1", 0), (saved.NickName, saved.HWRevision, saved.TimeOut));
                 phone.LongPress("devicelist", phone.Row("devicelist", nickname));
                 phone.PickMenuItem("Delete");
                 Assert.Equal("Delete: Are you sure you want to delete this PLC?", phone.DialogText());
@@ -222,6 +241,93 @@ namespace Evteria.Tests
                 phone.WaitUntil(() => ((GroupActivity)phone.TopActivity).PlcList.Count == 1);
                 Assert.Null(Database.Connection.GetPlcModel("ID", plc.ID.ToString()));
             }
+        }
+
+        /// <summary>
+        /// How many handlers a view's event holds (a list's ItemClick, a view's Click).
+        /// </summary>
+        private static int Handlers<T>(View view, string name) => ((Delegate)typeof(T).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).GetInvocationList().Length;
+
+        [Fact]
+        public void EveryListKeepsOneTapHandlerThroughItsRebuilds()
+        {
+            using (var phone = _home.Registered())
+            {
+                var group = NewGroup();
+                var plc = NewPlc(group, Screens.FreePort());
+                plc.IsInFavorites = true;
+                Database.Connection.SavePlcModel(plc);
+                phone.Click("groupsButton");
+                phone.Click("imageView1");
+                phone.Type("txtAddGroupName", NewName("Line"));
+                phone.Click("bottomButtonRight");
+                phone.WaitIdle();
+                Assert.Equal(1, Handlers<AdapterView>(phone.Find<ListView>("groups_list_view"), "ItemClick"));
+
+                phone.Choose("groups_list_view", phone.Row("groups_list_view", group.Name));
+                phone.WaitIdle();
+                phone.Click(phone.InRow("devicelist", 0, Resource.Id.info));
+                phone.Click("save_button");
+                phone.WaitIdle();
+                Assert.Equal(1, Handlers<AdapterView>(phone.Find<ListView>("devicelist"), "ItemClick"));
+
+                phone.Back();
+                phone.Back();
+                phone.WaitIdle();
+                var row = phone.Row("plcListView", plc.NickName);
+                phone.WaitUntil(() => ((ImageView)phone.InRow("plcListView", row, Resource.Id.imageView1)).ImageResource == Resource.Drawable.RedLogo);
+                Assert.Equal(1, Handlers<AdapterView>(phone.Find<ListView>("plcListView"), "ItemClick"));
+                Assert.Equal(1, Handlers<View>(phone.InRow("plcListView", row, Resource.Id.infoButton), "Click"));
+                phone.Click(phone.InRow("plcListView", row, Resource.Id.infoButton));
+                phone.WaitIdle();
+                Assert.IsType<PlcInfoActivity>(phone.TopActivity);
+            }
+        }
+
+        [Fact]
+        public void TheGroupScreenRunsOneReachabilityCheckAtATime()
+        {
+            // Stands for a controller that holds each probe open for a while, counting them.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int open = 0, most = 0, probes = 0;
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    var client = await listener.AcceptTcpClientAsync();
+                    lock (listener)
+                    {
+                        probes++;
+                        most = Math.Max(most, ++open);
+                    }
+                    _ = Task.Delay(300).ContinueWith(t =>
+                    {
+                        lock (listener)
+                        {
+                            open--;
+                        }
+                        client.Dispose();
+                    });
+                }
+            });
+            using (var phone = _home.Registered())
+            {
+                var group = NewGroup();
+                NewPlc(group, ((IPEndPoint)listener.LocalEndpoint).Port);
+                OpenGroup(phone, group.Name);
+                var screen = (GroupActivity)phone.TopActivity;
+                // Two quick refreshes in one turn of the UI thread, until a check starts.
+                phone.WaitUntil(() =>
+                {
+                    screen.CheckConnected();
+                    screen.CheckConnected();
+                    return probes > 1;
+                });
+                phone.WaitUntil(() => open == 0);
+                Assert.Equal(1, most);
+            }
+            listener.Stop();
         }
     }
 }

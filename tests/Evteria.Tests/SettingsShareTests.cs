@@ -67,6 +67,15 @@ namespace Evteria.Tests
                 phone.WaitIdle();
                 Assert.IsType<FavoritesActivity>(Assert.Single(phone.Activities));
             }
+
+            Database.Connection.DeleteGroupModelExtra(group.ID);
+            using (var phone = _home.Boot())
+            {
+                PhoneHome.LogIn(phone);
+                phone.Click("add");
+                phone.WaitIdle();
+                Assert.IsType<AddPlcActivity>(phone.TopActivity);
+            }
         }
 
         [Fact]
