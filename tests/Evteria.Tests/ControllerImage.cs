@@ -43,7 +43,7 @@ namespace Evteria.Tests
         };
 
         readonly string m_Model;
-        readonly int m_Width, m_Fonts;
+        readonly int m_Width, m_Fonts, m_MachineFont1;
         readonly SortedDictionary<int, Element[]> m_Pages = new SortedDictionary<int, Element[]>();
         readonly SortedDictionary<int, (string Text, int Font)> m_Strings = new SortedDictionary<int, (string, int)>();
         readonly List<string> m_Replies = new List<string>();
@@ -53,13 +53,15 @@ namespace Evteria.Tests
 
         /// <summary>
         /// A controller of this model (its display width must be the model's) with this many fonts
-        /// in flash (at least 2 where screens use font 1) and one 16x16 image.
+        /// in flash (at least 2 where screens use font 1) and one 16x16 image; its own font 1 is
+        /// machineFont1 high (font 0 is 12).
         /// </summary>
-        public ControllerImage(string model = "V570-57-T40 / V290-19-T40", int displayWidth = 320, int fonts = 2)
+        public ControllerImage(string model = "V570-57-T40 / V290-19-T40", int displayWidth = 320, int fonts = 2, int machineFont1 = 16)
         {
             m_Model = model;
             m_Width = displayWidth;
             m_Fonts = fonts;
+            m_MachineFont1 = machineFont1;
         }
 
         /// <summary>CRC of the image in flash, the reference image elements draw.</summary>
@@ -193,7 +195,7 @@ namespace Evteria.Tests
             var dlus = new List<(int Guid, string Comment, byte[] Bytes)>
             {
                 (FontsInfoDlu, "DLU 11, the controller's own fonts: 'F' 'I', [3] count, 60-byte LOGFONT records (height, ..., [23] charset, [28] face)",
-                    new Buf(124).Text(0, "FI").U8(3, 2).I32(4, -12).Text(32, "Arial").I32(64, -16).Text(92, "Arial").B),
+                    new Buf(124).Text(0, "FI").U8(3, 2).I32(4, -12).Text(32, "Arial").I32(64, -m_MachineFont1).Text(92, "Arial").B),
                 (IndexDlu, "DLU 13: [8] alarms DLU, [12] trends DLU, [16] keyboards DLU", new Buf(20).I32(8, AlarmsDlu, TrendsDlu, KeyboardsDlu).B),
                 (AlarmsDlu, "DLU 12, alarms: 38 int16 caption string IDs (-1: none), [76] date format 6 (DD/MM/YY)",
                     new Buf(77).U16(0, Enumerable.Range(0, 38).Select(i => m_Alarms ? 20 + i : 0xFFFF).ToArray()).U8(76, 6).B),

@@ -112,7 +112,8 @@ namespace Evteria.Tests
         public void AFavouriteShowsItsControllersScreenLiveAndTakesTapsAndKeys()
         {
             var level = Element.Numeric(20, 50, Op.MemoryInt, 1234);
-            var image = new ControllerImage(Model).Page(1, Element.Text(20, 20, "LEVEL"), level, Element.Rectangle(10, 10, 140, 70)).Save(_image);
+            var image = new ControllerImage(Model, machineFont1: 72).Page(1, Element.Text(20, 20, "LEVEL"), level, Element.Rectangle(10, 10, 140, 70), Element.Text(20, 100, "LEVEL", 1))
+                .Save(_image);
             using (var controller = new Simulator(_image, 0))
             using (var phone = Favourites(controller.Port, out var plc))
             {
@@ -128,6 +129,11 @@ namespace Evteria.Tests
                 level.Value = 4321;
                 image.Save(_image);
                 WaitForFrame(phone, "the new value", f => Texts(f).Contains(" 4321"));
+                // Once drawn, the letters in font 1 (72 high) still move on by their own width (0.6 of 72), not by the
+                // width of the same letters in font 0 (12 high).
+                var big = Frame.OfType<DrawTextItem>().Where(t => t.TextSize == 72).Select(t => t.TextLeft).ToList();
+                Assert.Equal(5, big.Count);
+                Assert.All(big.Skip(1).Zip(big, (next, left) => next - left), step => Assert.Equal(43.2, step, 3));
                 image.Page(2, Element.Text(20, 20, "FLOW")).Screen(ScreenStatus.HMIDisplay, 2).Save(_image);
                 WaitForFrame(phone, "page 2", f => Texts(f) == "FLOW");
 

@@ -11,6 +11,7 @@ using OpenTK.Graphics;
 using OpenTK.Graphics.ES11;
 using OpenTK.Platform.Android;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using Communication.Font;
 using Communication.Textures;
 using Xamarin.Forms;
@@ -310,9 +311,9 @@ namespace Evteria.Views
         // Binary Image Storage
 
         /// <summary>
-        /// The cach texture crc.
+        /// The cach texture crc. The render thread adds to it while the builder thread reads it.
         /// </summary>
-        private Dictionary<int, int> CachTextureCrc;
+        private ConcurrentDictionary<int, int> CachTextureCrc;
 
         /// <summary>
         /// The delegator class.
@@ -349,7 +350,7 @@ namespace Evteria.Views
             this.textureIds = new int[Enum.GetValues(typeof(Textures)).Length];
             this.ExtraTextureIds = new List<int>();
             this.DefaultFontCache = new DefaultFontCache();
-            this.CachTextureCrc = new Dictionary<int, int>();
+            this.CachTextureCrc = new ConcurrentDictionary<int, int>();
 
             #region copypaste methods of delegit in Communication 
 
@@ -648,12 +649,17 @@ namespace Evteria.Views
                             displayOnes = false;
                             try
                             {
-                                Delegator.BuildingList.Clear();
-                                if (_presenter != null)
+                                // OnUnload disposes the presenter under the same lock, so a pass
+                                // never redraws with a presenter that is or is being disposed.
+                                lock (Delegator)
                                 {
-                                    _presenter.Redraw();
+                                    Delegator.BuildingList.Clear();
+                                    if (_presenter != null && IsRunBuildingListThread)
+                                    {
+                                        _presenter.Redraw();
+                                    }
+                                    Delegator.SwitchLists();
                                 }
-                                Delegator.SwitchLists();
 
                                 ConnectData.ConnectionStatus = "Connected";
 
@@ -709,18 +715,24 @@ namespace Evteria.Views
 
             var allFont = DefaultFontCache.GetAllFontTextureId();
             GL.DeleteTextures(allFont.Count, allFont.Select(pX => pX.FontTextureId).ToArray());
-            DefaultFontCache.RemoveAllFontTextureId();
+            lock (DefaultFontCache)
+            {
+                DefaultFontCache.RemoveAllFontTextureId();
+            }
 
             GL.DeleteTextures(CachTextureCrc.Values.Count, CachTextureCrc.Values.ToArray());
             CachTextureCrc.Clear();
 
             // Clearing this flag ends the worker loop after its current pass, and its finally
-            // block then disconnects.
-            IsRunBuildingListThread = false;
-
-            if (_presenter != null)
+            // block then disconnects. The lock waits for a pass under way to end.
+            lock (Delegator)
             {
-                _presenter.Dispose();
+                IsRunBuildingListThread = false;
+
+                if (_presenter != null)
+                {
+                    _presenter.Dispose();
+                }
             }
 
         }
@@ -1273,7 +1285,10 @@ namespace Evteria.Views
                 // The cache is keyed by text, the already scaled size and the colour, so each
                 // distinct combination gets its own GL texture. These textures are deleted in
                 // OnUnload.
-                DefaultFontCache.SetFontTextureId(pText, pTextSize, pTextColor, font);
+                lock (DefaultFontCache)
+                {
+                    DefaultFontCache.SetFontTextureId(pText, pTextSize, pTextColor, font);
+                }
             }
 
             result = new Xamarin.Forms.Size(font.WidthL, font.HeightL);
@@ -1345,7 +1360,7 @@ namespace Evteria.Views
                 ExtraTextureIds.Add(pCrcTextureId[0]);
 
                 pTextureId = pCrcTextureId[0];
-                CachTextureCrc.Add(pCrcId, pTextureId);
+                CachTextureCrc.TryAdd(pCrcId, pTextureId);
 
                 GL.BindTexture(All.Texture2D, pTextureId);
                 GL.TexParameterx(All.Texture2D, All.TextureMagFilter, (int)All.Linear);
@@ -1659,9 +1674,14 @@ namespace Evteria.Views
         public Size BuildingText(string pText, float pTextLeft, float pTextTop, float pTextSize, Color pTextColor, Color pTextBackgroundColor)
         {
             // This runs on the builder thread, so it only measures the text and never creates a GL
-            // texture. The size it returns is in unscaled units, unlike the six-times scale used
-            // by DrawText.
-            var font = DefaultFontCache.GetFontTextureId(pText, pTextSize, pTextColor);
+            // texture. The size it returns is in unscaled units, while the cache is keyed by the
+            // six-times size DrawText draws at; DrawText adds to the cache on the render thread,
+            // so both take its lock.
+            DefaultFontCacheItem font;
+            lock (DefaultFontCache)
+            {
+                font = DefaultFontCache.GetFontTextureId(pText, pTextSize * 6, pTextColor);
+            }
 
             if (font == null)
             {
