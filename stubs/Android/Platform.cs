@@ -176,7 +176,17 @@ namespace Android.Media
             return Phone.Current.App.ResourceFile("Raw", "raw", resid) == null ? null : new MediaPlayer();
         }
 
+        /// <summary>
+        /// Raised when the sound has played to its end: here at once, as nothing plays.
+        /// </summary>
+        public event EventHandler Completion;
+
         public void Start()
+        {
+            Completion?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Release()
         {
         }
     }

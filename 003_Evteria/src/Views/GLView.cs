@@ -546,8 +546,9 @@ namespace Evteria.Views
             {
                 try
                 {
-                    // A new MediaPlayer is created for every click.
+                    // A new MediaPlayer is created for every click and released when its sound ends.
                     var mediaPlayer = MediaPlayer.Create(this.Context, Evteria.Resource.Raw.Button);
+                    mediaPlayer.Completion += (sender, args) => mediaPlayer.Release();
                     mediaPlayer.Start();
                 }
                 catch (Exception)
@@ -582,6 +583,7 @@ namespace Evteria.Views
                 try
                 {
                     var mediaPlayer = MediaPlayer.Create(this.Context, Evteria.Resource.Raw.Button);
+                    mediaPlayer.Completion += (sender, args) => mediaPlayer.Release();
                     mediaPlayer.Start();
                 }
                 catch (Exception)
@@ -1374,10 +1376,12 @@ namespace Evteria.Views
 
                 Android.Graphics.Bitmap pBitmap = BytesToBmp(pBytes, (int)pSize.Width, (int)pSize.Height);
 
-                // If either size is zero, the texture id stays cached but has no image data.
+                // If either size is zero, the texture id stays cached but has no image data. Once
+                // uploaded, the bitmap is not needed any more.
                 if (pBitmap != null)
                 {
                     GLUtils.TexImage2D((int)All.Texture2D, 0, pBitmap, 0);
+                    pBitmap.Recycle();
                 }
             }
 
@@ -1601,14 +1605,15 @@ namespace Evteria.Views
             short[] sourceData = new short[num * 4];
             ShortBuffer sb = ShortBuffer.Wrap(sourceData);
             bitmap.CopyPixelsToBuffer(sb);
-            // The loop walks sourceData, which holds num * 4 shorts, while an Argb8888 bitmap of
-            // Width x Height fills num * 2 of them, so the upper half of the array stays zero.
-            // Within each short, bits 0-4 and 11-15 trade places and bits 5-10 stay put. For
-            // example 0x001F becomes 0xF800.
-            for (int i = 0; i < num * 4; ++i)
+            // ReadPixels gave R, G, B, A bytes, which SetPixels took as ints in A, R, G, B order, so
+            // red and blue traded places. An Argb8888 bitmap of Width x Height fills num * 2 of the
+            // num * 4 shorts, two a pixel: R and G, then B and A, low byte first. The loop trades
+            // the low bytes of each pair back, so 0x2211, 0x4433 becomes 0x2233, 0x4411.
+            for (int i = 0; i < num * 2; i += 2)
             {
                 short color = sourceData[i];
-                sourceData[i] = (short)(((color & 0x1F) << 11) | ((color & 0x7E0) | ((color & 0xF800) >> 11)));
+                sourceData[i] = (short)((color & 0xFF00) | (sourceData[i + 1] & 0xFF));
+                sourceData[i + 1] = (short)((sourceData[i + 1] & 0xFF00) | (color & 0xFF));
             }
 
             sb.Rewind();
