@@ -70,9 +70,7 @@ namespace Evteria
 
             view = new GLView(this);
 
-            bool landscape = 
-                ((WindowManager.DefaultDisplay.Rotation == SurfaceOrientation.Rotation0) ||
-                (WindowManager.DefaultDisplay.Rotation == SurfaceOrientation.Rotation180));
+            bool landscape = Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape;
 
             var layout = new LinearLayout(this);
 
@@ -114,12 +112,12 @@ namespace Evteria
             _scHorizontalTopLayout = new HorizontalScrollView(this);
             _scHorizontalTopLayout.AddView(topViewLayout);
             _scHorizontalTopLayout.SetBackgroundColor(Color.Rgb(70, 70, 65));
-            _scHorizontalTopLayout.Visibility = (landscape) ? ViewStates.Visible : ViewStates.Gone;
+            _scHorizontalTopLayout.Visibility = (landscape) ? ViewStates.Gone : ViewStates.Visible;
             
             _scVerticalTopLayout = new ScrollView(this);
             _scVerticalTopLayout.AddView(verticalTopViewLayout);
             _scVerticalTopLayout.SetBackgroundColor(Color.Rgb(70, 70, 65));
-            _scVerticalTopLayout.Visibility = (landscape) ? ViewStates.Gone : ViewStates.Visible;
+            _scVerticalTopLayout.Visibility = (!landscape) ? ViewStates.Gone : ViewStates.Visible;
             
             topLayout.AddView(_scVerticalTopLayout);
             topLayout.AddView(view);
@@ -165,9 +163,9 @@ namespace Evteria
             if (buttons == 0)
             {
                 if (landscape)
-                    _scHorizontalTopLayout.Visibility = ViewStates.Gone;
-                else
                     _scVerticalTopLayout.Visibility = ViewStates.Gone;
+                else
+                    _scHorizontalTopLayout.Visibility = ViewStates.Gone;
             }
 
             ///////////////////////////////////////////////////////////

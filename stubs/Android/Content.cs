@@ -295,6 +295,11 @@ namespace Android.Content.Res
 
         public DisplayMetrics DisplayMetrics { get; }
 
+        /// <summary>
+        /// The screen's orientation, from its metrics.
+        /// </summary>
+        public Configuration Configuration => new Configuration { Orientation = DisplayMetrics.WidthPixels > DisplayMetrics.HeightPixels ? Orientation.Landscape : Orientation.Portrait };
+
         public Stream OpenRawResource(int id)
         {
             return File.OpenRead(Phone.Current.App.ResourceFile("Raw", "raw", id) ?? throw new NotFoundException(id));
