@@ -11,6 +11,7 @@ using OpenTK.Graphics;
 using OpenTK.Graphics.ES11;
 using OpenTK.Platform.Android;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using Communication.Font;
 using Communication.Textures;
 using Xamarin.Forms;
@@ -310,9 +311,9 @@ namespace Evteria.Views
         // Binary Image Storage
 
         /// <summary>
-        /// The cach texture crc.
+        /// The cach texture crc. The render thread adds to it while the builder thread reads it.
         /// </summary>
-        private Dictionary<int, int> CachTextureCrc;
+        private ConcurrentDictionary<int, int> CachTextureCrc;
 
         /// <summary>
         /// The delegator class.
@@ -349,7 +350,7 @@ namespace Evteria.Views
             this.textureIds = new int[Enum.GetValues(typeof(Textures)).Length];
             this.ExtraTextureIds = new List<int>();
             this.DefaultFontCache = new DefaultFontCache();
-            this.CachTextureCrc = new Dictionary<int, int>();
+            this.CachTextureCrc = new ConcurrentDictionary<int, int>();
 
             #region copypaste methods of delegit in Communication 
 
@@ -545,8 +546,9 @@ namespace Evteria.Views
             {
                 try
                 {
-                    // A new MediaPlayer is created for every click.
+                    // A new MediaPlayer is created for every click and released when its sound ends.
                     var mediaPlayer = MediaPlayer.Create(this.Context, Evteria.Resource.Raw.Button);
+                    mediaPlayer.Completion += (sender, args) => mediaPlayer.Release();
                     mediaPlayer.Start();
                 }
                 catch (Exception)
@@ -581,6 +583,7 @@ namespace Evteria.Views
                 try
                 {
                     var mediaPlayer = MediaPlayer.Create(this.Context, Evteria.Resource.Raw.Button);
+                    mediaPlayer.Completion += (sender, args) => mediaPlayer.Release();
                     mediaPlayer.Start();
                 }
                 catch (Exception)
@@ -648,12 +651,17 @@ namespace Evteria.Views
                             displayOnes = false;
                             try
                             {
-                                Delegator.BuildingList.Clear();
-                                if (_presenter != null)
+                                // OnUnload disposes the presenter under the same lock, so a pass
+                                // never redraws with a presenter that is or is being disposed.
+                                lock (Delegator)
                                 {
-                                    _presenter.Redraw();
+                                    Delegator.BuildingList.Clear();
+                                    if (_presenter != null && IsRunBuildingListThread)
+                                    {
+                                        _presenter.Redraw();
+                                    }
+                                    Delegator.SwitchLists();
                                 }
-                                Delegator.SwitchLists();
 
                                 ConnectData.ConnectionStatus = "Connected";
 
@@ -709,18 +717,24 @@ namespace Evteria.Views
 
             var allFont = DefaultFontCache.GetAllFontTextureId();
             GL.DeleteTextures(allFont.Count, allFont.Select(pX => pX.FontTextureId).ToArray());
-            DefaultFontCache.RemoveAllFontTextureId();
+            lock (DefaultFontCache)
+            {
+                DefaultFontCache.RemoveAllFontTextureId();
+            }
 
             GL.DeleteTextures(CachTextureCrc.Values.Count, CachTextureCrc.Values.ToArray());
             CachTextureCrc.Clear();
 
             // Clearing this flag ends the worker loop after its current pass, and its finally
-            // block then disconnects.
-            IsRunBuildingListThread = false;
-
-            if (_presenter != null)
+            // block then disconnects. The lock waits for a pass under way to end.
+            lock (Delegator)
             {
-                _presenter.Dispose();
+                IsRunBuildingListThread = false;
+
+                if (_presenter != null)
+                {
+                    _presenter.Dispose();
+                }
             }
 
         }
@@ -1273,7 +1287,10 @@ namespace Evteria.Views
                 // The cache is keyed by text, the already scaled size and the colour, so each
                 // distinct combination gets its own GL texture. These textures are deleted in
                 // OnUnload.
-                DefaultFontCache.SetFontTextureId(pText, pTextSize, pTextColor, font);
+                lock (DefaultFontCache)
+                {
+                    DefaultFontCache.SetFontTextureId(pText, pTextSize, pTextColor, font);
+                }
             }
 
             result = new Xamarin.Forms.Size(font.WidthL, font.HeightL);
@@ -1345,7 +1362,7 @@ namespace Evteria.Views
                 ExtraTextureIds.Add(pCrcTextureId[0]);
 
                 pTextureId = pCrcTextureId[0];
-                CachTextureCrc.Add(pCrcId, pTextureId);
+                CachTextureCrc.TryAdd(pCrcId, pTextureId);
 
                 GL.BindTexture(All.Texture2D, pTextureId);
                 GL.TexParameterx(All.Texture2D, All.TextureMagFilter, (int)All.Linear);
@@ -1359,10 +1376,12 @@ namespace Evteria.Views
 
                 Android.Graphics.Bitmap pBitmap = BytesToBmp(pBytes, (int)pSize.Width, (int)pSize.Height);
 
-                // If either size is zero, the texture id stays cached but has no image data.
+                // If either size is zero, the texture id stays cached but has no image data. Once
+                // uploaded, the bitmap is not needed any more.
                 if (pBitmap != null)
                 {
                     GLUtils.TexImage2D((int)All.Texture2D, 0, pBitmap, 0);
+                    pBitmap.Recycle();
                 }
             }
 
@@ -1586,14 +1605,15 @@ namespace Evteria.Views
             short[] sourceData = new short[num * 4];
             ShortBuffer sb = ShortBuffer.Wrap(sourceData);
             bitmap.CopyPixelsToBuffer(sb);
-            // The loop walks sourceData, which holds num * 4 shorts, while an Argb8888 bitmap of
-            // Width x Height fills num * 2 of them, so the upper half of the array stays zero.
-            // Within each short, bits 0-4 and 11-15 trade places and bits 5-10 stay put. For
-            // example 0x001F becomes 0xF800.
-            for (int i = 0; i < num * 4; ++i)
+            // ReadPixels gave R, G, B, A bytes, which SetPixels took as ints in A, R, G, B order, so
+            // red and blue traded places. An Argb8888 bitmap of Width x Height fills num * 2 of the
+            // num * 4 shorts, two a pixel: R and G, then B and A, low byte first. The loop trades
+            // the low bytes of each pair back, so 0x2211, 0x4433 becomes 0x2233, 0x4411.
+            for (int i = 0; i < num * 2; i += 2)
             {
                 short color = sourceData[i];
-                sourceData[i] = (short)(((color & 0x1F) << 11) | ((color & 0x7E0) | ((color & 0xF800) >> 11)));
+                sourceData[i] = (short)((color & 0xFF00) | (sourceData[i + 1] & 0xFF));
+                sourceData[i + 1] = (short)((sourceData[i + 1] & 0xFF00) | (color & 0xFF));
             }
 
             sb.Rewind();
@@ -1659,9 +1679,14 @@ namespace Evteria.Views
         public Size BuildingText(string pText, float pTextLeft, float pTextTop, float pTextSize, Color pTextColor, Color pTextBackgroundColor)
         {
             // This runs on the builder thread, so it only measures the text and never creates a GL
-            // texture. The size it returns is in unscaled units, unlike the six-times scale used
-            // by DrawText.
-            var font = DefaultFontCache.GetFontTextureId(pText, pTextSize, pTextColor);
+            // texture. The size it returns is in unscaled units, while the cache is keyed by the
+            // six-times size DrawText draws at; DrawText adds to the cache on the render thread,
+            // so both take its lock.
+            DefaultFontCacheItem font;
+            lock (DefaultFontCache)
+            {
+                font = DefaultFontCache.GetFontTextureId(pText, pTextSize * 6, pTextColor);
+            }
 
             if (font == null)
             {
