@@ -49,6 +49,7 @@ namespace Evteria.Tests
         readonly List<string> m_Replies = new List<string>();
         ScreenStatus m_Status = ScreenStatus.HMIDisplay;
         int m_Page = 1;
+        (int Samples, int FillIndex, int Minimum, int Maximum, bool StopRunOperand) m_Trend = (10, 10, 0, 100, false);
         bool m_Alarms;
 
         /// <summary>
@@ -74,6 +75,16 @@ namespace Evteria.Tests
         {
             m_Status = status;
             m_Page = page;
+            return this;
+        }
+
+        /// <summary>
+        /// The trend's state (command 29): samples in its buffer, the fill index, curve 1's limits
+        /// and whether it has a stop/run operand (its curves then come from the history).
+        /// </summary>
+        public ControllerImage TrendState(int samples, int fillIndex, int minimum = 0, int maximum = 100, bool stopRunOperand = false)
+        {
+            m_Trend = (samples, fillIndex, minimum, maximum, stopRunOperand);
             return this;
         }
 
@@ -172,7 +183,7 @@ namespace Evteria.Tests
             block(null, 0x13, 0, 0, new byte[1]);
             block("Trend buffers (0x1E): [2-5] buffer address, [6-9] history address.", 0x1E, 0, 0, new Buf(10).I32(2, Samples, Samples));
             block("A trend's state (29): [2] click, [3] stop operand, [4] run, [5] bits, [6-7] samples, [8-9] fill index, [10-13] time, [14+4c] curve min, max.", 29, 0, 0,
-                new Buf(18).U8(4, 1).U16(6, 10, 10).I32(10, unchecked((int)3976214400u)).U16(14, 0, 100));
+                new Buf(18).U8(3, m_Trend.StopRunOperand ? 1 : 0, 1).U16(6, m_Trend.Samples, m_Trend.FillIndex).I32(10, unchecked((int)3976214400u)).U16(14, m_Trend.Minimum, m_Trend.Maximum));
             block("The trend's samples (RAM).", 0x01, 0, Samples, new Buf(20).U16(0, 10, 30, 50, 40, 60, 80, 70, 90, 60, 50));
             writeRam(block);
             writeFlash(block);
@@ -500,7 +511,7 @@ namespace Evteria.Tests
                         .U8(220, 1).U8(222, 1).U8(232, Red).Text(256, "FLOW");
                     break;
                 case T.PasswordString:
-                    e.m_Data = w => Extended(new Buf(30).U8(10, 4).U8(15, 0, 0, Black).I32(19, at(w, 2, 2)).U8(25, 4).Text(26, "****"), "PIN", 4);
+                    e.m_Data = w => Extended(new Buf(33).U8(10, 4).U8(15, 0, 0, Black).I32(19, at(w, 2, 2)).U8(25, 4).U8(28, 1).Text(29, "****"), "PIN", 4);
                     break;
                 case T.Line:
                     e.m_Data = w => new Buf(12).U8(2, Black, 2).U16(4, 60, 10).I32(8, at(w, 0, 0));
@@ -535,6 +546,14 @@ namespace Evteria.Tests
                 e.m_Data = w => Extended(data(w), "SET", type == T.NoAction_Ascii ? 4 : 14);
             }
             return e;
+        }
+
+        /// <summary>This element with its data (after the table) changed from an offset on: a variant of its type.</summary>
+        public Element Set(int at, params int[] bytes)
+        {
+            Func<int, byte[]> data = m_Data;
+            m_Data = w => data(w).Select((b, i) => i >= at && i < at + bytes.Length ? (byte)bytes[i - at] : b).ToArray();
+            return this;
         }
 
         /// <summary>A fixed-text struct of one line: font, colour, 1 line, -, display address, length, text.</summary>

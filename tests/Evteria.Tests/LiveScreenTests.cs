@@ -12,6 +12,7 @@ using Communication.Models;
 using Communication.Textures;
 using Evteria.Models;
 using Evteria.RemoteOperator;
+using OpenTK.Graphics.ES11;
 using OpenTK.Platform.Android;
 using PlcSimulator;
 using Xunit;
@@ -297,6 +298,60 @@ namespace Evteria.Tests
                     WaitForFrame(phone, type.ToString(), f => Texts(f).StartsWith(mark)
                         && (texts.TryGetValue(type, out var text) ? Texts(f).Substring(mark.Length).Contains(text) : f.Count(i => !(i is DrawTextItem)) > marker));
                 }
+            }
+        }
+
+        [Fact]
+        public void ElementsDrawWhatTheirSettingsSay()
+        {
+            var image = new ControllerImage(Model).Page(2, Element.Text(200, 200, "ZZ")).Screen(ScreenStatus.HMIDisplay, 2).Save(_image);
+            using (var controller = new Simulator(_image, 0))
+            using (var phone = Favourites(controller.Port, out var plc))
+            {
+                Connect(phone, plc, "No");
+                WaitForFrame(phone, "the marker alone", f => Texts(f) == "ZZ");
+                int n = 0;
+                // Each case on a page of its own after a marker (a new page starts a trend's curve afresh).
+                void shows(string what, Func<List<DrawItemBase>, string, bool> check, params Element[] elements)
+                {
+                    string mark = "ZZ" + ++n;
+                    image.Page(2 - n % 2, new[] { Element.Text(200, 200, mark) }.Concat(elements).ToArray()).Screen(ScreenStatus.HMIDisplay, 2 - n % 2).Save(_image);
+                    WaitForFrame(phone, what, f => Texts(f).StartsWith(mark) && check(f, Texts(f).Substring(mark.Length)));
+                }
+                // A string of at most five characters in a long or double word operand holding "PUMPSXYZ".
+                Element ascii(Op type, string operand, int y)
+                {
+                    var e = Element.Of(T.Ascii, 10, y).Set(10, 5, 0, (int)type, 0, 0, 0, 80 + y);
+                    e.Operands.Add($"operand {operand} {80 + y} 0x504D5550 0x5A595853");
+                    return e;
+                }
+                var counter = Element.Of(T.TaskCounter);
+                counter.Value = 0x8000;
+                // A pointer (a line's quad) from the centre whose far end is above it.
+                bool pointsUp(List<DrawItemBase> f, int x, int y) => f.OfType<DrawGLMatrixCurrentColorItem>()
+                    .Any(q => q.DrawType == All.TriangleFan && Math.Abs(q.Points[0] - x) <= 2 && Math.Abs(q.Points[1] - y) <= 2 && q.Points[3] < y);
+                // The trend's red curve in its chart: lines, or points, in the order drawn.
+                List<float[]> curve(List<DrawItemBase> f, All type) => f.OfType<DrawGLMatrixCurrentColorItem>()
+                    .Where(q => q.DrawType == type && q.Points[0] >= 30 && q.Colors.Take(3).SequenceEqual(new byte[] { 255, 0, 0 })).Select(q => q.Points).ToList();
+
+                shows("five characters", (f, t) => t == "PUMPSPUMPS", ascii(Op.MemoryLong, "ML", 10), ascii(Op.DW, "DW", 40));
+                shows("the smallest int", (f, t) => t == "-32768", counter);
+                shows("counter-clockwise meters", (f, t) => pointsUp(f, 30, 30) && pointsUp(f, 120, 30),
+                    Element.Of(T.ListOfMeters).Set(31, 0).Set(38, 90, 0), Element.Of(T.Meter, 100, 10).Set(19, 0).Set(26, 90, 0));
+                shows("a one-letter unit", (f, t) => t == " 1234 V", Element.Of(T.NumericRange).Set(66, 1, 'V'));
+                shows("one scale label", (f, t) => t == "+100", Element.Of(T.ThermometerGraph).Set(48, 1));
+
+                // The trend's samples 10, 30, 50, 40, 60, 80, 70, 90, 60, 50 between its limits 0 and 100 (rising first).
+                shows("the curve", (f, t) => curve(f, All.TriangleFan) is var c && c.Count == 9 && c[0][1] > c[0][3], Element.Of(T.Trend));
+                image.TrendState(10, 4);
+                shows("a screen of samples after the buffer wrapped", (f, t) => curve(f, All.TriangleFan).Count == 9, Element.Of(T.Trend));
+                image.TrendState(10, 10, -5, -1);
+                shows("negative limits with a decimal", (f, t) => t.Contains("-0.5") && t.Contains("-0.1"), Element.Of(T.Trend).Set(223, 1));
+                image.TrendState(10, 10, 0, 90);
+                shows("each sample a point, the largest on the top row", (f, t) => curve(f, All.Points).Count == 10, Element.Of(T.Trend).Set(23, 0));
+                image.TrendState(10, 10, stopRunOperand: true);
+                shows("the >> button in its letter size", (f, t) => f.OfType<DrawTextItem>().Where(i => i.Text == ">").Select(i => i.TextSize).SequenceEqual(new[] { 16f, 16f }),
+                    Element.Of(T.Trend).Set(74, 1));
             }
         }
     }

@@ -184,7 +184,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToInt32(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 3; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter > mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
                                 {
                                     shouldBreak = true;//break from external loop as well
                                     break;
@@ -201,7 +201,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToUInt32(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 3; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter > mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
                                 {
                                     shouldBreak = true; //break from external loop as well
                                     break;

@@ -121,8 +121,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             printVal = operandVal.ToString();
 
             // A value wider than the configured digit count is shown as asterisks, with one extra
-            // for the minus sign. For example, 12345 with 4 digits shows as "****".
-            if (Math.Abs(operandVal).ToString().Length > digitsNum)
+            // for the minus sign. For example, 12345 with 4 digits shows as "****". The magnitude
+            // is taken as an int, since -32768 has none as a short.
+            if (Math.Abs((int)operandVal).ToString().Length > digitsNum)
             {
                 if (operandVal < 0)
                     printVal = new string('*', digitsNum + 1);

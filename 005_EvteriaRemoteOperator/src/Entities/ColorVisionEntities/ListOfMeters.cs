@@ -161,8 +161,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
 
             // The angles are adjusted so that interpolation runs in the configured direction. For
-            // example, counter-clockwise with start 0 and end 90 becomes an end of -270.
-            if (rotateClockwise == 0)
+            // example, clockwise with start 0 and end 90 becomes an end of -270.
+            if (rotateClockwise != 0)
             {
                 if (pEndAngle >= startAngle)
                     pEndAngle -= 360;

@@ -117,10 +117,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     break;
             }
 
-            // Counter-clockwise meters must end below the start angle and clockwise meters must
-            // start below the end angle, so 360 is subtracted when needed. For example, clockwise
-            // with start 300 and end 60 gives start -60, and a value at mid-range points at 0.
-            if (rotateClockwise == 0)
+            // Clockwise meters must end below the start angle and counter-clockwise meters must
+            // start below the end angle, so 360 is subtracted when needed. For example,
+            // counter-clockwise with start 300 and end 60 gives start -60, and a value at
+            // mid-range points at 0.
+            if (rotateClockwise != 0)
             {
                 if (pEndAngle >= startAngle)
                     pEndAngle -= 360;

@@ -207,9 +207,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
 
             bool isStorageText = false;
-            // Here any unit text length of 1 or less counts as no text, unlike the numeric
-            // element, which needs a length above 0.
-            if (unitTextLength > 1)
+            // As in the numeric element, any unit text length above 0 is shown.
+            if (unitTextLength > 0)
 			{
                 int sizeOf = unitTextLength;
                 var txtType = DrawingUtils.en_TextType.FixedText;

@@ -9,7 +9,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 	{
 		/// <summary>
 		/// This record always has the extended header: a title of objData[3] bytes plus 2 more are
-		/// dropped, keeping the first two bytes.
+		/// dropped, and the first two bytes, which redraw never reads, are left zero.
 		/// </summary>
 		public override void Draw()
 		{
@@ -192,8 +192,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     {
                         int statementLength = objectData[dataOffset + 10];
 		                var statementData = new byte[statementLength];
-			            // Fixed text starts one byte after the length byte, at dataOffset + 11.
-			            Array.Copy(objectData, dataOffset + 11, statementData, 0, statementLength);
+			            // Fixed text starts after the text type byte, at dataOffset + 14, as stored text does.
+			            Array.Copy(objectData, dataOffset + 14, statementData, 0, statementLength);
 
 		                string[] statedText = new string[1];
                         statedText[0] = Utils.GetTextFromByteArray(statementData);

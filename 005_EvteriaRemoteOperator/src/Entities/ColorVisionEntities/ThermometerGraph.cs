@@ -147,8 +147,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 				// 50.
 				DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 50 + 4 * i), out left, out top, this.ParentPageEntity.Width);
 				// Label i is interpolated from max (i = 0) to min (last); e.g. max 100, min 0, 5
-				// labels give 100, 75, 50, 25, 0. A single label divides by zero.
-				decimal intToPrint = (decimal)maxValue + (decimal)(minValue - maxValue) * i / (pointerCount - 1);
+				// labels give 100, 75, 50, 25, 0. A single label shows the max.
+				decimal intToPrint = (decimal)maxValue + (decimal)(minValue - maxValue) * i / Math.Max(pointerCount - 1, 1);
 				string strOut = Convert.ToDecimal(Math.Abs(intToPrint)).ToString("0");
 				
 				// Pads so a decimal point can always be inserted; e.g. value 5 with 2 decimals

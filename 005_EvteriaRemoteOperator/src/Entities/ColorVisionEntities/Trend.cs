@@ -294,7 +294,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 80), out Left, out Top, ParentPageEntity.Width);
 
-                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", 0, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
 
                 // Draw Max Button
                 Width = System.BitConverter.ToUInt16(TempDataTrend, 90);
@@ -539,11 +539,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 tempValue = curveMin[gridColorInList];
             }
 
-            fontString = tempValue.ToString();
-            // The value is padded with zeros to at least the number of decimals, and the decimal
-            // point is placed before the last numberOfDecimalDigits characters. Example: 5 with 2
-            // decimals becomes "0.05". For a negative value, the '-' from ToString stays in the
-            // digit text.
+            fontString = Math.Abs((int)tempValue).ToString();
+            // The magnitude is padded with zeros to at least the number of decimals, and the
+            // decimal point is placed before the last numberOfDecimalDigits characters. Example: 5
+            // with 2 decimals becomes "0.05". The sign is put in front afterwards.
             fontString = fontString.PadLeft(numberOfDecimalDigits, '0');
             var tempFontString =
                 fontString.Substring(0, fontString.Length - numberOfDecimalDigits);
@@ -582,7 +581,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 tempValue = curveMax[gridColorInList];
             }
 
-            fontString = tempValue.ToString();
+            fontString = Math.Abs((int)tempValue).ToString();
             fontString = fontString.PadLeft(numberOfDecimalDigits, '0');
             tempFontString =
                 fontString.Substring(0, fontString.Length - numberOfDecimalDigits);
@@ -595,10 +594,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 numberOfDecimalDigits);
             fontString = tempFontString;
 
-            // Unlike the lower limit, the upper limit gets no '-' prefix for negative values; only
-            // '+' is added when the value is zero or positive.
+            // As for the lower limit, the sign is put in front of the magnitude.
             if (tempValue >= 0)
                 fontString = ("+" + fontString);
+            else
+                fontString = ("-" + fontString);
 
             fontString = fontString.PadLeft(5, (char)1); // Padding is needed only in systems with digits up to 4
 
@@ -687,7 +687,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             TrendHmiData trendHmiData = ParentPageEntity.TrendsData[trendIndexInList].TrendHmiDataList[HmiElementGuid];
 
-            // SetMinimum receives the upper-limit operand or curveMax, and SetMaximum receives the
+            // SetMaximum receives the upper-limit operand or curveMax, and SetMinimum receives the
             // lower one or curveMin. drawCurves scales using these stored values as given. In the
             // non-37 branch, the operand is still read but its result is not used.
             for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
@@ -704,7 +704,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
                     tempValue = curveMax[colorCounter];
                 }
-                trendHmiData.SetMinimum(colorCounter, tempValue);
+                trendHmiData.SetMaximum(colorCounter, tempValue);
 
                 Array.Copy(objectData, 234 + colorCounter * 54, TempCommandData, 0, TempCommandData.Length);
                 if (TempCommandData[0] == 37)
@@ -716,7 +716,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
                     tempValue = curveMin[colorCounter];
                 }
-                trendHmiData.SetMaximum(colorCounter, tempValue);
+                trendHmiData.SetMinimum(colorCounter, tempValue);
             }
             for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
             {
@@ -775,7 +775,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         }
                         if (trendHmiData.FifoOutIndex == -1)
                         {
-                            gridExponent = epochRestartInterval;
+                            inputOperand = epochRestartInterval;
                         }
 
                         // draw curves +
@@ -1178,10 +1178,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                                 continue;
                             Xamarin.Forms.Point point = new Xamarin.Forms.Point();
                             point.X = distanceBetweenPoints * pointIndex;
-                            // Example: with height 100, min 0, max 200 and value 50, Y = 100 -
-                            // (100 * 50) / 200 - 1 = 74. The minimum maps to row 99 and the
-                            // maximum to row -1, which the bound check below leaves undrawn.
-                            point.Y = height - (height * (value - min)) / (max - min) - 1;
+                            // Example: with height 100, min 0, max 200 and value 50, Y = 99 -
+                            // (99 * 50) / 200 = 75. The minimum maps to row 99 and the maximum
+                            // to row 0.
+                            point.Y = height - 1 - ((height - 1) * (value - min)) / (max - min);
                             // Column zero is nudged to one, so the first sample is drawn one pixel
                             // right of the left edge.
                             if (point.X == 0)
