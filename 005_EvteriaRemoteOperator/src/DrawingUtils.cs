@@ -307,7 +307,7 @@ namespace Evteria.RemoteOperator
         {
             byte[] argbColor = new byte[3], argbGradientPivot = new byte[3];
             int i;
-            double distance;
+            double distance, minDistance = 9.9e10;
 
             int closestGradIndex = 0;
             argbColor = BitConverter.GetBytes(m_ColorTable[flatColorIndex]);
@@ -316,11 +316,15 @@ namespace Evteria.RemoteOperator
 
             for (i = (int)en_GradientPivotColors.Red; i <= (int)en_GradientPivotColors.SkinButton; i++)
             {
+                argbGradientPivot = BitConverter.GetBytes(m_ColorTable[i]);
                 distance = 0.30 * Math.Pow((argbColor[0] - argbGradientPivot[0]), 2) +
                            0.59 * Math.Pow((argbColor[1] - argbGradientPivot[1]), 2) +
                            0.11 * Math.Pow((argbColor[2] - argbGradientPivot[2]), 2);
-                if (distance <= 9.9e10)
+                if (distance < minDistance)
+                {
+                    minDistance = distance;
                     closestGradIndex = i;
+                }
             }
 
             return closestGradIndex;
@@ -629,18 +633,18 @@ namespace Evteria.RemoteOperator
 
         internal static void DrawSolidCircle(float x, float y, float diameter, int ballColor)
         {
-            // Draws only the outline at pen width 1. The position and diameter are truncated to
-            // integers.
-            DrawEllipse((int)x, (int)y, (int)diameter, (int)diameter, GetRgbFromColorTable(ballColor), 1);
+            // Draws the circle filled. The position and diameter are truncated to integers.
+            DrawEllipse((int)x, (int)y, (int)diameter, (int)diameter, GetRgbFromColorTable(ballColor), 1, All.TriangleFan);
         }
 
 
-        internal static void DrawEllipse(int left, int top, int width, int height, Color color, float penWidth = 1)
+        internal static void DrawEllipse(int left, int top, int width, int height, Color color, float penWidth = 1, All drawType = All.LineLoop)
         {
             // Integer halving drops odd pixels: width 5 gives a radius of 2.
             int halfWidth = width / 2;
             int halfHeight = height / 2;
-            // One vertex per degree, 360 vertices of x and y pairs, drawn as a closed line loop.
+            // One vertex per degree, 360 vertices of x and y pairs, drawn as a closed line loop
+            // (or, for a solid circle, as a filled fan).
             float[] mat = new float[720];
             for (int i = 0; i < 360; i++)
             {
@@ -650,7 +654,7 @@ namespace Evteria.RemoteOperator
                 mat[i * 2 + 1] = (float)(System.Math.Sin(x) * halfHeight + top + halfHeight);
             }
 
-            DrawGLMatrix(mat, color, All.LineLoop, 1);
+            DrawGLMatrix(mat, color, drawType, penWidth);
         }
 
         internal static void DrawRoundRectandle(int left, int top, int width, int height, Color color, float penWidth)

@@ -5,7 +5,10 @@ using System.Linq;
 using System.Text;
 using Evteria.ComDriver;
 using PlcSimulator;
+using Communication;
 using Evteria.RemoteOperator;
+using Evteria.RemoteOperator.DT;
+using OpenTK.Graphics.ES11;
 using Xunit;
 
 namespace Evteria.Tests
@@ -111,6 +114,46 @@ namespace Evteria.Tests
 
             Assert.Equal(100, read.OperandAddress);
             Assert.Equal(new[] { int.MaxValue, int.MinValue }, read.Values.Select(Convert.ToInt32));
+        }
+
+        [Fact]
+        public void FlatColoursFindTheirClosestPivotAndEllipsesKeepTheirPenAndFill()
+        {
+            DrawingUtils.CreateColorTable();
+            Assert.Equal(new[] { 0x60, 0x61, 0x62 }, new[] { 0, 1, 2 }.Select(DrawingUtils.ConvertFlatColorToClosestGradientColor));
+
+            var drawn = new List<(All, float)>();
+            var before = Drawer.Delegator;
+            Drawer.Delegator = new Delegator { DrawGLMatrixDel = (points, color, type, pen) => drawn.Add((type, pen)) };
+            try
+            {
+                DrawingUtils.DrawEllipse(0, 0, 20, 10, Xamarin.Forms.Color.Red, 3);
+                DrawingUtils.DrawSolidCircle(0, 0, 10, 0);
+            }
+            finally
+            {
+                Drawer.Delegator = before;
+            }
+            Assert.Equal(new[] { (All.LineLoop, 3f), (All.TriangleFan, 1f) }, drawn);
+        }
+
+        [Fact]
+        public void TheDrawingLoopRunsAgainAfterAStop()
+        {
+            ConnectData.Plc = connect("V1040");
+            ConnectData.ConnectionStatus = null;
+            PLCDrawer.Instance.Stop();
+            PLCDrawer.Instance.Run();
+            try
+            {
+                // Each pass sets the status, "Connected" or what went wrong.
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => ConnectData.ConnectionStatus != null, 20000));
+            }
+            finally
+            {
+                PLCDrawer.Instance.Stop();
+                ConnectData.Plc = null;
+            }
         }
 
         [Fact]

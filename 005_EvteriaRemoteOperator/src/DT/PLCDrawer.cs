@@ -99,6 +99,11 @@ namespace Evteria.RemoteOperator.DT {
         /// </summary>
         public void Run()
         {
+            // After a Stop the stopped loop ends its pass first; the new loop runs until the next
+            // Stop.
+            if (!isRunBuildingListThread && BuildingListThread != null)
+                BuildingListThread.Wait();
+            isRunBuildingListThread = true;
             InitializePresenter();
             m_Presenter.Drawer = new Drawer(m_Presenter.RemotePLC, new Size(400, 400), en_ViewMode.DisplayOnly);
             BuildingListThread = new Task(() =>
