@@ -91,11 +91,11 @@ namespace Evteria.Tests
             return this;
         }
 
-        /// <summary>The numeric keypad (command 0x17) for the variable name, with the input so far.</summary>
-        public ControllerImage Keypad(string name, string input)
+        /// <summary>The numeric keypad (command 0x17) for the variable name in this font, with the input so far.</summary>
+        public ControllerImage Keypad(string name, string input, int font = 0)
         {
             return Reply("Numeric keypad (0x17): [0] 0x64, [1] format, [2] font, [3] name length, name, [+1] cursor, input length, input", 0x17, 0,
-                new Buf(8 + name.Length + input.Length).U8(0, 0x64, 0, 0, name.Length).Text(4, name).U8(5 + name.Length, input.Length, input.Length).Text(7 + name.Length, input));
+                new Buf(8 + name.Length + input.Length).U8(0, 0x64, 0, font, name.Length).Text(4, name).U8(5 + name.Length, input.Length, input.Length).Text(7 + name.Length, input));
         }
 
         /// <summary>The alphanumeric keypad (command 0x1F) for the variable name, with the input so far.</summary>

@@ -12,6 +12,7 @@ using Communication.Models;
 using Communication.Textures;
 using Evteria.Models;
 using Evteria.RemoteOperator;
+using Evteria.RemoteOperator.Fonts;
 using OpenTK.Platform.Android;
 using PlcSimulator;
 using Xunit;
@@ -165,7 +166,7 @@ namespace Evteria.Tests
         [Fact]
         public void TheCacheIsFetchedOnYesAndMatchedOnTheNextConnect()
         {
-            var image = new ControllerImage(Model).Page(1, Element.Text(20, 20, "LEVEL"), Element.Of(T.Image, 100, 100)).Save(_image);
+            var image = new ControllerImage(Model).Page(1, Element.Text(20, 20, "LEVEL"), Element.Of(T.Image, 100, 100)).Keypad("SPEED", "1 2", 5).Save(_image);
             using (var controller = new Simulator(_image, 0))
             using (var phone = _home.Registered())
             {
@@ -200,6 +201,29 @@ namespace Evteria.Tests
                 phone.WaitUntil(() => phone.TopActivity is GLActivity || phone.DialogText()?.StartsWith("Cache:") == true);
                 Assert.IsType<GLActivity>(phone.TopActivity);
                 WaitForFrame(phone, "the page from the cache", f => f.OfType<DrawCrcTextureItem>().Any(i => i.CrcId == ControllerImage.ImageCrc));
+
+                // The name's font 5, which the cache lacks, is measured as drawn, in font 0; the
+                // blinking cursor after the input is a glyph of its own, not the input's space.
+                image.Screen(ScreenStatus.VirtualKeypad).Save(_image);
+                WaitForFrame(phone, "the keypad with its cursor", f => f.OfType<DrawCrcTextureItem>().Where(i => i.Pointer[7] == 50).Select(i => i.CrcId).Distinct().Count() == 4);
+                phone.Back();
+
+                // With the controller's own fonts on as well, a cached font is measured and spaced
+                // as it is drawn (font 0: 4 pixels a glyph, lines of 6). Only this thread's glyphs
+                // count: the view's worker may still end its pass.
+                var tops = new List<float>();
+                int me = Environment.CurrentManagedThreadId;
+                var before = Drawer.Delegator;
+                Drawer.Delegator = new Communication.Delegator
+                {
+                    GetTextSizeDelItem = (text, height) => new Xamarin.Forms.Size(100, height),
+                    DrawCrcTextureDel = (crc, p) => { if (Environment.CurrentManagedThreadId == me) tops.Add(p[7]); return true; }
+                };
+                var fonts = new FontDrawer(new DAL(), plc.ID) { FontsInfoDlu = new Buf(64).Text(0, "FI").U8(3, 1).I32(4, -12), UseMachineFonts = true };
+                Assert.Equal(8, fonts.CalculateLineLength("AB", 0));
+                fonts.DrawText(0, 0, "A\r\nB", 0, ControllerImage.Black, ControllerImage.White, FontDrawer.en_TextAlignment.LeftUp, -1, false);
+                Drawer.Delegator = before;
+                Assert.Equal(new float[] { 0, 6 }, tops);
             }
         }
 

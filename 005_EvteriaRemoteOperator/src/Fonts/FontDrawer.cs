@@ -195,7 +195,7 @@ namespace Evteria.RemoteOperator.Fonts
                     // and the trailing cursor cell.
                     if (backColor == textColor)
                     {
-                        backColor = Color.FromRgb(255 - textColor.R, 255 - textColor.G, 255 - textColor.B);
+                        backColor = Color.FromRgb(1 - textColor.R, 1 - textColor.G, 1 - textColor.B);
                     }
 
                     // Cached glyph images are keyed by font, character, size and both colours, so
@@ -242,9 +242,8 @@ namespace Evteria.RemoteOperator.Fonts
             if ((keypadCursorIndex > -1) && !isTransparent && !isTransparentDrawn)
             {
                 var charProperties = font.GetCharProperties((char)1);
-                // The cache key uses ' ' while the image comes from char 1. Its colours are given
-                // in the opposite order to how they appear in the key.
-                int charCrc = getFontCharCrc(font.CRC, (byte)' ', font.FontHeight, charProperties.CharWidth, backColor, textColor);
+                // The image is char 1 with back and text colours swapped, and so is its cache key.
+                int charCrc = getFontCharCrc(font.CRC, 1, font.FontHeight, charProperties.CharWidth, textColor, backColor);
 
                 if (!Drawer.DrawImage(col, row, charProperties.CharWidth, font.FontHeight, charCrc))
                 {
@@ -293,7 +292,9 @@ namespace Evteria.RemoteOperator.Fonts
 
             string[] strLines = text.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 
-            if (UseMachineFonts && fontIndex != 255)
+            // The same test as DrawText, so the line height is that of the font the lines are
+            // drawn with.
+            if (UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255 || m_FontsList.Count == 0))
             {
                 LogFont font;
                 try
@@ -530,16 +531,15 @@ namespace Evteria.RemoteOperator.Fonts
         #region Internal Methods
 
         /// <summary>
-        /// Width in pixels of the text with '\r' and '\n' left out. The bitmap path has no
-        /// fallback, so an unknown index throws here.
+        /// Width in pixels of the text with '\r' and '\n' left out. Like DrawText, an unknown
+        /// bitmap font index falls back to font "0".
         /// </summary>
         internal int CalculateLineLength(string text, int fontIndex)
         {
             int lineWidth = 0;
 
-            // This check leaves out the font-list count test used by DrawText and
-            // CalculateTextPosition.
-            if (UseMachineFonts && fontIndex != 255)
+            // The same test as DrawText, so the width is that of the font the text is drawn with.
+            if (UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255 || m_FontsList.Count == 0))
             {
                 LogFont font;
                 try
@@ -554,7 +554,9 @@ namespace Evteria.RemoteOperator.Fonts
                 return (int)getStringSize(text, font).Width;
             }
 
-            Font fnt = m_FontsList[fontIndex.ToString()];
+            Font fnt;
+            if (!m_FontsList.TryGetValue(fontIndex.ToString(), out fnt))
+                fnt = m_FontsList["0"];
 
             for (int iTextIndex = 0; iTextIndex < text.Length; iTextIndex++)
             {
