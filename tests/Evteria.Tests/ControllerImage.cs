@@ -108,7 +108,8 @@ namespace Evteria.Tests
 
         /// <summary>
         /// The data of the four alarm screens (commands 0x19-0x1C, each a 4-byte header and its
-        /// records): group PUMPS with alarm HIGH LEVEL, its details and one history entry; the
+        /// records): group PUMPS with alarm HIGH LEVEL, its details and one history entry (on at
+        /// 14:30:15, off at 15:00:10, acknowledged and reset at 00:00:10 the next day); the
         /// screens' captions in the alarms DLU.
         /// </summary>
         public ControllerImage Alarms()
@@ -117,7 +118,8 @@ namespace Evteria.Tests
             for (int i = 0; i < s_Captions.Length; i++)
                 StoredText(20 + i, s_Captions[i], 1);
             StoredText(60, "PUMPS").StoredText(61, "HIGH LEVEL").StoredText(62, "CHECK THE PUMP");
-            byte[] time = { 0x15, 0x30, 0x14, 0x03, 0x13, 0x12, 0x26, 0 }, later = { 0x45, 0x31, 0x14, 0x03, 0x13, 0x12, 0x26, 0 };
+            byte[] time = { 0x15, 0x30, 0x14, 0x03, 0x13, 0x12, 0x26, 0 }, off = { 0x10, 0x00, 0x15, 0x03, 0x13, 0x12, 0x26, 0 },
+                nextDay = { 0x10, 0x00, 0x00, 0x04, 0x14, 0x12, 0x26, 0 };
             Reply("Alarm group list (0x19): header [11, items, buttons], then id, critical, reset, -, count, name string", 0x19, 0,
                 new Buf(12).U8(0, 11, 1, 0x3F).U8(4, 1, 1, 1).U16(8, 1, 60));
             Reply("Alarm list (0x1A): header [12, items, buttons], then id, name string, group, priority, ack, colours, active, time on (BCD s m h dow D M Y)", 0x1A, 0,
@@ -125,7 +127,7 @@ namespace Evteria.Tests
             Reply("Alarm details (0x1B): header [13, 1, buttons], then id, name, group name, info, count, group, priority, active, bitmap, time", 0x1B, 0,
                 new Buf(26).U8(0, 13, 1, 0x3F).U16(4, 1, 61, 60, 62, 1).U8(14, 1, 2, 1, 0).Raw(18, time));
             return Reply("Alarm history (0x1C): header [14, items, buttons], then id, name, group name, group, priority, times on, off, ack, reset", 0x1C, 0,
-                new Buf(44).U8(0, 14, 1, 0x3F).U16(4, 1, 61, 60).U8(10, 1, 2).Raw(12, time).Raw(20, later).Raw(28, later).Raw(36, later));
+                new Buf(44).U8(0, 14, 1, 0x3F).U16(4, 1, 61, 60).U8(10, 1, 2).Raw(12, time).Raw(20, off).Raw(28, nextDay).Raw(36, nextDay));
         }
 
         /// <summary>The text screen of a BOOT model (command 0x01 sub 4 at 0: 8 lines of 40 characters).</summary>

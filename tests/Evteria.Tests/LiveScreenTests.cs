@@ -269,7 +269,7 @@ namespace Evteria.Tests
                 (ScreenStatus.AlarmGroupList, new[] { "ALARM GROUPS", "PUMPS" }, null),
                 (ScreenStatus.AlarmsList, new[] { "ACTIVE ALARMS", "HIGH LEVEL" }, null),
                 (ScreenStatus.AlarmDetails, new[] { "HIGH LEVEL", "CHECK THE PUMP" }, null),
-                (ScreenStatus.AlarmsHistory, new[] { "ALARM HISTORY", "HIGH LEVEL" }, null),
+                (ScreenStatus.AlarmsHistory, new[] { "ALARM HISTORY", "HIGH LEVEL", "00:29:55", "09:29:55" }, null),
                 (ScreenStatus.SdBrowserMain, new string[0], Textures.TAG_FileBrowser)
             };
             using (var controller = new Simulator(_image, 0))
@@ -282,11 +282,24 @@ namespace Evteria.Tests
                     WaitForFrame(phone, screen.Status.ToString(), f => screen.Texts.All(Texts(f).Contains) && (screen.Picture == null || Shows(f, screen.Picture.Value)));
                 }
 
+                // With the arrow bit set, reset (right) shows pressed as acknowledge (left) does:
+                // the same colours on the bottom edge of each.
+                image.Screen(ScreenStatus.AlarmDetails).Save(_image);
+                Func<List<DrawItemBase>, int, byte[]> bottomEdge = (f, left) => f.OfType<DrawGLMatrixCurrentColorItem>()
+                    .FirstOrDefault(q => q.Points[0] == left && q.Points[1] == 240 && q.Points[2] == left + 76 && q.Points[3] == 240)?.Colors;
+                WaitForFrame(phone, "the details' buttons", f => bottomEdge(f, 0) is byte[] ack && bottomEdge(f, 244) is byte[] reset && ack.SequenceEqual(reset));
+
                 // A controller in its boot OS shows its text screen.
                 phone.Back();
                 new ControllerImage("CLR BOOT").TextScreen("BOOT OS", "READY").Save(_image);
                 Connect(phone, plc, "No");
                 WaitForFrame(phone, "the boot text screen", f => Texts(f).Contains("BOOT OS") && Texts(f).Contains("READY"));
+
+                // A controller with the wide alarm screens that sends no alarm details.
+                phone.Back();
+                new ControllerImage("V1040", 800).Screen(ScreenStatus.AlarmDetails).Save(_image);
+                Connect(phone, plc, "No");
+                WaitForFrame(phone, "no alarm details", f => ConnectData.ConnectionStatus == "Connected");
             }
         }
 

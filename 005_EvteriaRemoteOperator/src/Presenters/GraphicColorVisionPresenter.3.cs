@@ -401,7 +401,7 @@ namespace Evteria.RemoteOperator.Presenters
                     };
                     if (bArrow)
                     {
-                        newGradientRectangleEntity.ButtonState = DrawingUtils.en_ButtonState.Unpressed;
+                        newGradientRectangleEntity.ButtonState = DrawingUtils.en_ButtonState.Pressed;
                     }
                     Drawer.Draw(newGradientRectangleEntity);
 

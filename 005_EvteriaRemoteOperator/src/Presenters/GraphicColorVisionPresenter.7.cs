@@ -420,14 +420,17 @@ namespace Evteria.RemoteOperator.Presenters
             // with no days.
             retTimeDiff[0] = (Byte)( endTime[0] - startTime[0] );
 
-            if( startTime[1] > endTime[1] )//borrow from hrs
+            // A borrow takes a zero minute or hour to 255, so those two are compared as signed
+            // (-1) and the next borrow brings them back into range: 10:00:15 less 09:05:30 gives
+            // 00:54:45.
+            if( startTime[1] > (sbyte)endTime[1] )//borrow from hrs
             {
                 endTime[1] += 60;
                 endTime[2]--;
             }
             retTimeDiff[1] = (Byte)( endTime[1] - startTime[1] );
 
-            if( startTime[2] > endTime[2] )//borrow from days
+            if( startTime[2] > (sbyte)endTime[2] )//borrow from days
             {
                 endTime[2] += 24;
                 endTime[4]--;

@@ -15,12 +15,16 @@ namespace Evteria.RemoteOperator.Presenters {
 		internal static object zipFileExtractLock = new object();
 
 		/// <summary>
-		/// Reads the alarm details screen and draws it. Unlike the history handlers there is no
-		/// empty-data check, so an empty reply makes the first Array.Copy throw.
+		/// Reads the alarm details screen and draws it. As in the history handlers, an empty reply
+		/// draws nothing.
 		/// </summary>
 		private void handleAlarmDetailsDisplayV2() {
 			byte[] data = new byte[0];
 			readAlarmsDisplayData(en_ScreenStatus.AlarmDetails, ref data);
+			if (data.Length == 0) {
+				return;
+			}
+
 			int dataOffset = 0;
 
 			// The reply starts with a fixed-size header; every later record is read at the running
