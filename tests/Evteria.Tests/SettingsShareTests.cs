@@ -75,6 +75,7 @@ namespace Evteria.Tests
                 phone.Click("add");
                 phone.WaitIdle();
                 Assert.IsType<AddPlcActivity>(phone.TopActivity);
+                UserPreferences.StartupPage = "Favorites";
             }
         }
 
@@ -95,6 +96,7 @@ namespace Evteria.Tests
                 phone.Click("ShareSettings");
 
                 file = Path.Combine(phone.ExternalStorage, "Share.Evteria");
+                phone.WaitUntil(() => phone.LastSentIntent != null);
                 var send = (Intent)phone.LastSentIntent.Extras[Intent.ExtraIntent];
                 Assert.Equal((Intent.ActionSend, "file://" + file), (send.Action, send.Extras[Intent.ExtraStream].ToString()));
                 Database.Connection.SaveGroupModel(new GroupModel { Name = "Stray" });
