@@ -144,9 +144,7 @@ namespace Evteria.RemoteOperator.Fonts
             Color backColor = DrawingUtils.GetRgbFromColorTable(backColorIndex);
             Color textColor = DrawingUtils.GetRgbFromColorTable(textColorIndex);
 
-            // Device fonts are used only for indexes beyond the bitmap font list; 255 keeps the
-            // bitmap path unless there are no bitmap fonts (no cache).
-            if (UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255 || m_FontsList.Count == 0))
+            if (usesMachineFont(fontIndex))
             {
                 drawTextUsingMachineFonts(left, top, text, fontIndex, textColorIndex, backColorIndex, keypadCursorIndex, isTransparent);
                 return;
@@ -255,6 +253,16 @@ namespace Evteria.RemoteOperator.Fonts
 
         #region Private Methods
 
+        /// <summary>
+        /// Device fonts are used only for indexes beyond the bitmap font list; 255 keeps the
+        /// bitmap path unless there are no bitmap fonts (no cache). Drawing and measuring share
+        /// this test, so text is measured in the font it is drawn with.
+        /// </summary>
+        private bool usesMachineFont(int fontIndex)
+        {
+            return UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255 || m_FontsList.Count == 0);
+        }
+
         private int getFontCharCrc(int fontCrc, byte charVal, int heigth, int width, Color backColor, Color foreColor)
         {
             // Twelve bytes are hashed: four for the font CRC, then char, height, width and RGBA of
@@ -292,9 +300,7 @@ namespace Evteria.RemoteOperator.Fonts
 
             string[] strLines = text.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 
-            // The same test as DrawText, so the line height is that of the font the lines are
-            // drawn with.
-            if (UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255 || m_FontsList.Count == 0))
+            if (usesMachineFont(fontIndex))
             {
                 LogFont font;
                 try
@@ -538,8 +544,7 @@ namespace Evteria.RemoteOperator.Fonts
         {
             int lineWidth = 0;
 
-            // The same test as DrawText, so the width is that of the font the text is drawn with.
-            if (UseMachineFonts && (m_FontsList.Count <= fontIndex) && (fontIndex != 255 || m_FontsList.Count == 0))
+            if (usesMachineFont(fontIndex))
             {
                 LogFont font;
                 try
