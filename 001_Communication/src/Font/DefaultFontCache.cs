@@ -26,21 +26,21 @@ namespace Communication.Font
         /// </summary>
         public DefaultFontCacheItem GetFontTextureId(string pText, float pTextSize, Color pTextColor)
         {
-            DefaultFontCacheItem i = null;
+            DefaultFontCacheItem item = null;
             if (this.TextureCache.ContainsKey(pText))
             {
-                Dictionary<float, Dictionary<Color, DefaultFontCacheItem>> s = this.TextureCache[pText];
-                if (s.ContainsKey(pTextSize))
+                Dictionary<float, Dictionary<Color, DefaultFontCacheItem>> sizes = this.TextureCache[pText];
+                if (sizes.ContainsKey(pTextSize))
                 {
-                    Dictionary<Color, DefaultFontCacheItem> x = s[pTextSize];
-                    if (x.ContainsKey(pTextColor))
+                    Dictionary<Color, DefaultFontCacheItem> colors = sizes[pTextSize];
+                    if (colors.ContainsKey(pTextColor))
                     {
-                        i = x[pTextColor];
+                        item = colors[pTextColor];
                     }
                 }
             }
 
-            return i;
+            return item;
         }
 
         /// <summary>
@@ -60,35 +60,35 @@ namespace Communication.Font
         /// </summary>
         public void SetFontTextureId(string pText, float pTextSize, Color pTextColor, DefaultFontCacheItem pDefaultFontCacheItem)
         {
-            Dictionary<float, Dictionary<Color, DefaultFontCacheItem>> i;
+            Dictionary<float, Dictionary<Color, DefaultFontCacheItem>> sizes;
             if (TextureCache.ContainsKey(pText))
             {
-                i = TextureCache[pText];
+                sizes = TextureCache[pText];
             }
             else
             {
-                i = new Dictionary<float, Dictionary<Color, DefaultFontCacheItem>>();
-                TextureCache.Add(pText, i);
+                sizes = new Dictionary<float, Dictionary<Color, DefaultFontCacheItem>>();
+                TextureCache.Add(pText, sizes);
             }
 
-            Dictionary<Color, DefaultFontCacheItem> s;
-            if (i.ContainsKey(pTextSize))
+            Dictionary<Color, DefaultFontCacheItem> colors;
+            if (sizes.ContainsKey(pTextSize))
             {
-                s = i[pTextSize];
+                colors = sizes[pTextSize];
             }
             else
             {
-                s = new Dictionary<Color, DefaultFontCacheItem>();
-                i.Add(pTextSize, s);
+                colors = new Dictionary<Color, DefaultFontCacheItem>();
+                sizes.Add(pTextSize, colors);
             }
 
-            if (s.ContainsKey(pTextColor))
+            if (colors.ContainsKey(pTextColor))
             {
-                s[pTextColor] = pDefaultFontCacheItem;
+                colors[pTextColor] = pDefaultFontCacheItem;
             }
             else
             {
-                s.Add(pTextColor, pDefaultFontCacheItem);
+                colors.Add(pTextColor, pDefaultFontCacheItem);
             }
         }
 
@@ -100,24 +100,24 @@ namespace Communication.Font
         {
             if (TextureCache.ContainsKey(pText))
             {
-                Dictionary<float, Dictionary<Color, DefaultFontCacheItem>> i = TextureCache[pText];
-                if (i.ContainsKey(pTextSize))
+                Dictionary<float, Dictionary<Color, DefaultFontCacheItem>> sizes = TextureCache[pText];
+                if (sizes.ContainsKey(pTextSize))
                 {
-                    Dictionary<Color, DefaultFontCacheItem> s = i[pTextSize];
-                    if (s.ContainsKey(pTextColor))
+                    Dictionary<Color, DefaultFontCacheItem> colors = sizes[pTextSize];
+                    if (colors.ContainsKey(pTextColor))
                     {
-                        s.Remove(pTextColor);
+                        colors.Remove(pTextColor);
                     }
 
-                    if (s.Keys.Count == 0)
+                    if (colors.Keys.Count == 0)
                     {
-                        i.Remove(pTextSize);
+                        sizes.Remove(pTextSize);
                     }
                 }
 
                 // Runs even when the size was not found, so a text entry left empty is still
                 // removed.
-                if (i.Keys.Count == 0)
+                if (sizes.Keys.Count == 0)
                 {
                     TextureCache.Remove(pText);
                 }
@@ -129,14 +129,14 @@ namespace Communication.Font
         /// </summary>
         public void RemoveAllFontTextureId()
         {
-            foreach (var x in TextureCache.Values)
+            foreach (var sizes in TextureCache.Values)
             {
-                foreach (var xx in x.Values)
+                foreach (var colors in sizes.Values)
                 {
-                    xx.Clear();
+                    colors.Clear();
                 }
 
-                x.Clear();
+                sizes.Clear();
             }
 
             TextureCache.Clear();
