@@ -79,12 +79,10 @@ namespace Communication.Tools
 
 		/// <summary>
 		/// Returns the first family in list order whose pattern matches, or null if none matches.
-		/// The SelectMany wraps each entry in a one-element array, so it does not change the order
-		/// or the items.
 		/// </summary>
 		public PlcModelType GetPlcModelType(string Model)
 		{
-			return PlcModelTypes.SelectMany(model => new PlcModelType[] { model }).FirstOrDefault(s => s.IsItPlcModelType(Model));
+			return PlcModelTypes.FirstOrDefault(s => s.IsItPlcModelType(Model));
 		}
 	}
 }
