@@ -415,7 +415,7 @@ namespace Evteria
 
                 try
                 {
-                    var shareRoot = CommunicationUtils.Decompress<Communication.Share.ShareToSerialize>(File.ReadAllBytes(UserPreferences.SharePath));
+                    var shareRoot = CommunicationUtils.Deserialize<Communication.Share.ShareToSerialize>(File.ReadAllBytes(UserPreferences.SharePath));
                     shareRoot.SetCurrentShareToDB();
                 }
                 catch (Exception e)

@@ -93,7 +93,7 @@ namespace Evteria
             var shareButton = FindViewById<Button>(Resource.Id.ShareSettings);
             shareButton.Click += delegate
             {
-                var bLocalSettings = CommunicationUtils.Compress(ShareToSerialize.GetCurrentShareToSerialize());
+                var bLocalSettings = CommunicationUtils.Serialize(ShareToSerialize.GetCurrentShareToSerialize());
                 var sPathName = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "Share.Evteria");
                 System.IO.File.WriteAllBytes(sPathName, bLocalSettings);
 

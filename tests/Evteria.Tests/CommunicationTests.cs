@@ -27,7 +27,7 @@ namespace Evteria.Tests
                 }
             };
 
-            var back = CommunicationUtils.Decompress<ShareToSerialize>(CommunicationUtils.Compress(share));
+            var back = CommunicationUtils.Deserialize<ShareToSerialize>(CommunicationUtils.Serialize(share));
 
             Assert.Equal(new[] { "Line 1", "Line 2" }, back.GroupModels.Select(g => g.Name));
             Assert.Equal("north", back.GroupModels[0].Comment);

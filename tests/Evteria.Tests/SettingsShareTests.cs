@@ -130,7 +130,7 @@ namespace Evteria.Tests
         {
             _home.Registered().Dispose();
             var file = Path.Combine(_home.Folder, "groups.Evteria");
-            File.WriteAllBytes(file, CommunicationUtils.Compress(new ShareToSerialize { GroupModels = new List<GroupModel> { new GroupModel { ID = 7, Name = "Only" } }, PlcModels = new List<PlcModel>() }));
+            File.WriteAllBytes(file, CommunicationUtils.Serialize(new ShareToSerialize { GroupModels = new List<GroupModel> { new GroupModel { ID = 7, Name = "Only" } }, PlcModels = new List<PlcModel>() }));
             using (var phone = Import(file))
             {
                 Assert.Null(phone.DialogText());
@@ -145,7 +145,7 @@ namespace Evteria.Tests
                 GroupModels = new List<GroupModel> { new GroupModel { ID = next + 100, Name = "A" }, new GroupModel { ID = next, Name = "B" } },
                 PlcModels = new List<PlcModel> { new PlcModel { NickName = "a", GroupID = next + 100 }, new PlcModel { NickName = "b", GroupID = next } }
             };
-            File.WriteAllBytes(file, CommunicationUtils.Compress(share));
+            File.WriteAllBytes(file, CommunicationUtils.Serialize(share));
             using (Import(file))
             {
                 Assert.Equal(new[] { "a", "b" }, Database.Connection.GetPlcModels().Select(p => p.NickName).OrderBy(n => n));

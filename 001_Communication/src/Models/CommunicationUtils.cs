@@ -20,14 +20,13 @@ namespace Communication.Models
         }
 
         /// <summary>
-        /// Despite its name this only serializes with protobuf and does not compress. Decompress is
-        /// its inverse.
+        /// Serializes with protobuf; Deserialize is its inverse.
         /// </summary>
-        public static byte[] Compress<T>(T obj)
+        public static byte[] Serialize<T>(T obj)
         {
             using (var ms = new MemoryStream()) { Serializer.Serialize(ms, obj); return ms.ToArray(); }
         }
-        public static T Decompress<T>(byte[] data)
+        public static T Deserialize<T>(byte[] data)
         {
             using (var ms = new MemoryStream(data)) { return Serializer.Deserialize<T>(ms); }
         }
