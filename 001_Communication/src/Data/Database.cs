@@ -6,7 +6,7 @@ namespace Communication.Data
     {
         static CommunicationDatabase m_connection;
 
-        public static CommunicationDatabase Connection // The database connection en
+        public static CommunicationDatabase Connection // The database connection
         {
             get
             {
@@ -14,7 +14,7 @@ namespace Communication.Data
                 // build a separate connection.
                 if (m_connection == null)
                 {
-                    m_connection = new CommunicationDatabase(); // if the connectio is null, createit
+                    m_connection = new CommunicationDatabase(); // if the connection is null, create it
                 }
                 return m_connection;
             }
