@@ -63,8 +63,7 @@ namespace Evteria.LanguageManager
                 ChangeLanguage("English");
 
             // Returns null when the key has no entry.
-            var result = resourceManager.GetString(key);
-            return result;
+            return resourceManager.GetString(key);
         }
     }
 }
