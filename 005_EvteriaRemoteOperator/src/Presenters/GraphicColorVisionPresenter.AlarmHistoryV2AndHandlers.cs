@@ -28,10 +28,10 @@ namespace Evteria.RemoteOperator.Presenters
             Byte[] byTimeDiff = new Byte[8];
 
             // Draw Background Images
-            m_ImageDrawer.DrawImageByIndex( 32, 0, 0, this.RemotePLC.DisplayWidth, this.RemotePLC.DisplayHeight );
-            m_ImageDrawer.DrawImageByIndex( 47, 230, 0, 0, 0 );
+            m_ImageDrawer.DrawImageByIndex( (int)SystemImages.AlarmHistoryBackground, 0, 0, this.RemotePLC.DisplayWidth, this.RemotePLC.DisplayHeight );
+            m_ImageDrawer.DrawImageByIndex( (int)SystemImages.AlarmYellowBar, 230, 0, 0, 0 );
             m_ImageDrawer.DrawSystemImage( 682644458, 230, 0 );
-            m_ImageDrawer.DrawImageByIndex( 35, 680, 5, 0, 0 );
+            m_ImageDrawer.DrawImageByIndex( (int)SystemImages.AlarmEscButton, 680, 5, 0, 0 );
 
             // Display priority
             switch( (en_Priority)dataToDisplay.byPriority )
@@ -667,7 +667,7 @@ namespace Evteria.RemoteOperator.Presenters
 
             // The header type must match the screen asked for. A reply for another screen is
             // ignored after the static elements are drawn.
-            if( alarmListHeader.byType != 11 ) //AlarmGroupList = 11 as per specs
+            if( alarmListHeader.byType != (int)en_ScreenStatus.AlarmGroupList )
             {
                 return;
             }
@@ -727,7 +727,7 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy( arrAlarmsData, iWorkingOffset, byInputBuffer, 0, byInputBuffer.Length );
             Utils.AlarmDataHeader alarmListHeader = new Utils.AlarmDataHeader( byInputBuffer );
             iWorkingOffset += byInputBuffer.Length;
-            if( alarmListHeader.byType != 11 ) //AlarmGroupList = 11 as per specs
+            if( alarmListHeader.byType != (int)en_ScreenStatus.AlarmGroupList )
             {
                 return;
             }
@@ -784,7 +784,7 @@ namespace Evteria.RemoteOperator.Presenters
             Utils.AlarmDataHeader alarmListHeader = new Utils.AlarmDataHeader( byInputBuffer );
             iWorkingOffset += byInputBuffer.Length;
 
-            if( alarmListHeader.byType != 12 ) // AlarmsList = 12 as per specs
+            if( alarmListHeader.byType != (int)en_ScreenStatus.AlarmsList )
             {
                 return;
             }
@@ -848,7 +848,7 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy( arrDataToSend, iWorkingOffset, byInputBuffer, 0, byInputBuffer.Length );
             Utils.AlarmDataHeader alarmListHeader = new Utils.AlarmDataHeader( byInputBuffer );
             iWorkingOffset += byInputBuffer.Length;
-            if( alarmListHeader.byType != 12 ) // AlarmsList = 12 as per specs
+            if( alarmListHeader.byType != (int)en_ScreenStatus.AlarmsList )
             {
                 return;
             }
@@ -914,7 +914,7 @@ namespace Evteria.RemoteOperator.Presenters
             iWorkingOffset += byInputBuffer.Length;
             // Only a header of type 13 is followed by a details record. Any other type leaves just
             // the background panel.
-            if( alarmListHeader.byType != 13 ) // AlarmDetails = 13 as per specs
+            if( alarmListHeader.byType != (int)en_ScreenStatus.AlarmDetails )
             {
                 return;
             }

@@ -23,11 +23,11 @@ namespace Evteria.RemoteOperator.Presenters
             string sStr = "";
 
             // clear background
-            m_ImageDrawer.DrawImageByIndex(33, 0, 0, RemotePLC.DisplayWidth, RemotePLC.DisplayHeight);
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmInGroupBackground, 0, 0, RemotePLC.DisplayWidth, RemotePLC.DisplayHeight);
             //draw back arrow
-            m_ImageDrawer.DrawImageByIndex(35, 680, 5, 0, 0);
-            //draw UP & DOWN arrows
-            m_ImageDrawer.DrawImageByIndex(36, 680, RemotePLC.DisplayHeight - 40, 0, 0);
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmEscButton, 680, 5, 0, 0);
+            //draw the button under the SortBy label
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmEmptyButton, 680, RemotePLC.DisplayHeight - 40, 0, 0);
 
             // Print SortBy
             short tmp = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
@@ -129,7 +129,7 @@ namespace Evteria.RemoteOperator.Presenters
             string sStr;
             SimpleTextEntity textEntity;
             byte[] TimeByte = new byte[4];
-            int priorityImage = 1517961004; // low
+            int priorityImage = DrawingUtils.en_SystemIcons.NonCriticalAlarm; // low
             // main rectangle
             var rect = new GradientRectangleEntity { Left = (RemotePLC.DisplayWidth - 320) / 2, Top = recordStart, Width = 320, Height = iRecordHight + 1, ButtonState = DrawingUtils.en_ButtonState.Unpressed, GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame };
             Drawer.Draw(rect);
@@ -199,7 +199,7 @@ namespace Evteria.RemoteOperator.Presenters
             ByteBits priority = new ByteBits(groupRecord.byPriority);
             if (priority[0] != 0)
             {
-                priorityImage = -314660852; // high
+                priorityImage = DrawingUtils.en_SystemIcons.CriticalAlarm; // high
             } // else leave low priority
             m_ImageDrawer.DrawSystemImage(priorityImage, ((RemotePLC.DisplayWidth - 320) / 2) + 282, recordStart + 5);
 
@@ -245,7 +245,7 @@ namespace Evteria.RemoteOperator.Presenters
             {
                 // Only status 1 draws the ack image. Status 2 and all other values draw nothing in
                 // this column.
-                m_ImageDrawer.DrawImageByIndex(30, 715, recordStart-7, 0, 0);
+                m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmAckButtonSmallWithV, 715, recordStart-7, 0, 0);
             }
             
             // description
@@ -291,8 +291,8 @@ namespace Evteria.RemoteOperator.Presenters
             }
             m_ImageDrawer.DrawImageByIndex((int)imageInactive, (470), recordStart - 7, 0, 0);
                         
-            // separator
-            m_ImageDrawer.DrawImageByIndex(46, (630), recordStart-5, 0, 0);
+            // details button
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmDetailsButton, (630), recordStart-5, 0, 0);
                         
             recordStart += iRecordHight;
         }

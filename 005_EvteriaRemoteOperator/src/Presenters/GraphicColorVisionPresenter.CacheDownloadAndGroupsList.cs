@@ -693,7 +693,7 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(TextEnt);
 
             //Draw the refresh system icon on top of the refresh button.
-            m_ImageDrawer.DrawSystemImage(1141083806,
+            m_ImageDrawer.DrawSystemImage(DrawingUtils.en_SystemIcons.Refresh,
                                           (this.RemotePLC.DisplayWidth - 320) / 2 + 3, 
                                           (this.RemotePLC.DisplayHeight - 240) / 2 + 214);
         }
@@ -708,9 +708,9 @@ namespace Evteria.RemoteOperator.Presenters
         {
             // The background image is stretched to the whole display. The zero sizes in the next
             // two calls leave those images at their stored size.
-            m_ImageDrawer.DrawImageByIndex(33, 0, 0, this.RemotePLC.DisplayWidth, this.RemotePLC.DisplayHeight);
-            m_ImageDrawer.DrawImageByIndex(35, 680, 5, 0, 0);
-            m_ImageDrawer.DrawImageByIndex(47, 230, 0, 0, 0);
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmInGroupBackground, 0, 0, this.RemotePLC.DisplayWidth, this.RemotePLC.DisplayHeight);
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmEscButton, 680, 5, 0, 0);
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmYellowBar, 230, 0, 0, 0);
 
             Int16 iTextAddressRef = this.m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayTitle;
             string sText = "";

@@ -182,7 +182,7 @@ namespace Evteria.RemoteOperator.Presenters
             SimpleTextEntity newTextEntity = new SimpleTextEntity(60, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
             // Images are drawn 5 pixels above the text baseline so they line up with the text row.
-            m_ImageDrawer.DrawImageByIndex(45, 680, recordStart-5, 0, 0);
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmResetButton, 680, recordStart-5, 0, 0);
 
             short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
             text = "";
@@ -208,7 +208,7 @@ namespace Evteria.RemoteOperator.Presenters
             newTextEntity = new SimpleTextEntity(150, recordStart, text, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
 
-            m_ImageDrawer.DrawImageByIndex(46, 580, recordStart-5, 0, 0);
+            m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmDetailsButton, 580, recordStart-5, 0, 0);
 
             recordStart += _ROW_HEIGHT;
         }
@@ -431,12 +431,12 @@ namespace Evteria.RemoteOperator.Presenters
 
             if (bits[1] != 0)
             {
-                m_ImageDrawer.DrawImageByIndex(39, 350, RemotePLC.DisplayHeight - 40, 0, 0);
+                m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmUpButton, 350, RemotePLC.DisplayHeight - 40, 0, 0);
             }
 
             if (bits[2] != 0)
             {
-                m_ImageDrawer.DrawImageByIndex(34, 400, RemotePLC.DisplayHeight - 40, 0, 0);
+                m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmDownButton, 400, RemotePLC.DisplayHeight - 40, 0, 0);
             }
 
             // Refresh also appears on the history screen here. Acknowledge is checked next, and
@@ -451,7 +451,7 @@ namespace Evteria.RemoteOperator.Presenters
                 // The value returned from storage is replaced with the size-36 code, so every
                 // label in this bar is drawn at one size whatever storage returns.
                 iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
-                m_ImageDrawer.DrawImageByIndex(37, 10, RemotePLC.DisplayHeight - 40, 0, 0);
+                m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmRefreshButtonNew, 10, RemotePLC.DisplayHeight - 40, 0, 0);
                 newTextEntity = new SimpleTextEntity(50, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
 
@@ -465,7 +465,7 @@ namespace Evteria.RemoteOperator.Presenters
                 iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
                 // Acknowledge is drawn mid-screen on the right, at image Y DisplayHeight / 2 + 15
                 // and text Y + 110. For example, a 480-pixel-high display gives 255 and 350.
-                m_ImageDrawer.DrawImageByIndex(27, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
+                m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmAckButtonBigNoV, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
                 newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
             }
@@ -476,7 +476,7 @@ namespace Evteria.RemoteOperator.Presenters
                 Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
 
                 iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
-                m_ImageDrawer.DrawImageByIndex(28, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
+                m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmAckButtonBigWithV, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
                 newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
             }
@@ -492,7 +492,7 @@ namespace Evteria.RemoteOperator.Presenters
                     Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
 
                     iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
-                    m_ImageDrawer.DrawImageByIndex(36, 680, RemotePLC.DisplayHeight - 40, 0, 0);
+                    m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmEmptyButton, 680, RemotePLC.DisplayHeight - 40, 0, 0);
                     newTextEntity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                     Drawer.Draw(newTextEntity);
                 }
