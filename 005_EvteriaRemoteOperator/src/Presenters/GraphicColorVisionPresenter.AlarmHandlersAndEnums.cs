@@ -58,8 +58,8 @@ namespace Evteria.RemoteOperator.Presenters {
 		/// </summary>
 		private void handleAlarmsHistoryDisplay() {
 			FlatRectangleEntity flatRectangle = new FlatRectangleEntity {
-				Left = (int)(RemotePLC.DisplayWidth - 320) / 2, 
-				Top = (int)(RemotePLC.DisplayHeight - 240) / 2 + 4, 
+				Left = (RemotePLC.DisplayWidth - 320) / 2, 
+				Top = (RemotePLC.DisplayHeight - 240) / 2 + 4, 
 				Width = 320, 
 				Height = 240, 
 				FlatColorIndex = 104

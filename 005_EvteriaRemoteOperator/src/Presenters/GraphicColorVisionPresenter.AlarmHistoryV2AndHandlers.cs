@@ -439,7 +439,7 @@ namespace Evteria.RemoteOperator.Presenters
 
             if( startTime[4] > endTime[4] ) //borrow from mnths
             {
-                endTime[4] += (Byte)daysInMonth;
+                endTime[4] += daysInMonth;
                 endTime[5]--;
             }
             retTimeDiff[4] = (Byte)( endTime[4] - startTime[4] );

@@ -98,8 +98,8 @@ namespace Evteria.RemoteOperator.Presenters
             // one read is needed per row.
             Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, (int)iStrTextColor);
-            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iStrTextColor);
+            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
             Drawer.Draw(newTextEntity);
             
 
@@ -121,8 +121,8 @@ namespace Evteria.RemoteOperator.Presenters
 
             // Reuses the color and size code returned for the reset label just above, so this read
             // must stay before the count is drawn.
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, (int)iStrTextColor);
-            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iStrTextColor);
+            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
             
 
@@ -146,11 +146,11 @@ namespace Evteria.RemoteOperator.Presenters
             // size code used for this cell.
             Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, (int)iStrTextColor);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iStrTextColor);
             // Overrides the centered X so the name is left-aligned 6 pixels inside its 159-pixel
             // cell; only the vertical centering from CalculateTextPosition is kept.
             textPos.X = ((RemotePLC.DisplayWidth - 320) / 2) + 126;
-            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
 
 
@@ -190,14 +190,14 @@ namespace Evteria.RemoteOperator.Presenters
             iStrTextColor = 0;
             Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
 
-            newTextEntity = new SimpleTextEntity(710, recordStart, text, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
+            newTextEntity = new SimpleTextEntity(710, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
 
 
             text = groupRecord.iCount.ToString();
 
             // Drawn with the color and size code left over from the reset label read.
-            newTextEntity = new SimpleTextEntity(520, recordStart, text, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
+            newTextEntity = new SimpleTextEntity(520, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
 
 
@@ -205,7 +205,7 @@ namespace Evteria.RemoteOperator.Presenters
             text = "";
             Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
 
-            newTextEntity = new SimpleTextEntity(150, recordStart, text, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
+            newTextEntity = new SimpleTextEntity(150, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
 
             m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmDetailsButton, 580, recordStart-5, 0, 0);
@@ -286,7 +286,7 @@ namespace Evteria.RemoteOperator.Presenters
                 iStrTextColor = 0;
                 Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
 
-                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, (int)iStrTextColor);
+                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
                 newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.White, (int)DrawingUtils.en_ColorIndex.Grey1, -1, false);
                 Drawer.Draw(newTextEntity);
             }
@@ -316,7 +316,7 @@ namespace Evteria.RemoteOperator.Presenters
                 iStrTextColor = 0;
                 Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
 
-                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, (int)iStrTextColor);
+                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
                 newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.White, (int)DrawingUtils.en_ColorIndex.Grey1, -1, false);
                 Drawer.Draw(newTextEntity);
             }
@@ -348,10 +348,10 @@ namespace Evteria.RemoteOperator.Presenters
                 sText = "";
                 Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
 
-                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, (int)iStrTextColor);
+                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
                 // Shifts the label 15 pixels right so it clears the refresh icon drawn at +3.
                 newPrintRect.X += 15;
-                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
                 Drawer.Draw(newTextEntity);
                 m_ImageDrawer.DrawSystemImage(DrawingUtils.en_SystemIcons.Refresh, ((RemotePLC.DisplayWidth - 320) / 2) + 3, ((RemotePLC.DisplayHeight - 240) / 2) + 214);
             }
@@ -373,8 +373,8 @@ namespace Evteria.RemoteOperator.Presenters
                 sText = "";
                 Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
 
-                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, (int)iStrTextColor);
-                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
                 Drawer.Draw(newTextEntity);
             }
 
@@ -409,8 +409,8 @@ namespace Evteria.RemoteOperator.Presenters
                     sText = "";
                     Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
 
-                    Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, (int)iStrTextColor);
-                    newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+                    Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+                    newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
                     Drawer.Draw(newTextEntity);
                 }
             }
@@ -452,7 +452,7 @@ namespace Evteria.RemoteOperator.Presenters
                 // label in this bar is drawn at one size whatever storage returns.
                 iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
                 m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmRefreshButtonNew, 10, RemotePLC.DisplayHeight - 40, 0, 0);
-                newTextEntity = new SimpleTextEntity(50, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                newTextEntity = new SimpleTextEntity(50, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
 
             }
@@ -466,7 +466,7 @@ namespace Evteria.RemoteOperator.Presenters
                 // Acknowledge is drawn mid-screen on the right, at image Y DisplayHeight / 2 + 15
                 // and text Y + 110. For example, a 480-pixel-high display gives 255 and 350.
                 m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmAckButtonBigNoV, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
-                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
             }
             else if (screenStatus == en_ScreenStatus.AlarmDetails)
@@ -477,7 +477,7 @@ namespace Evteria.RemoteOperator.Presenters
 
                 iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
                 m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmAckButtonBigWithV, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
-                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
             }
 
@@ -493,7 +493,7 @@ namespace Evteria.RemoteOperator.Presenters
 
                     iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
                     m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmEmptyButton, 680, RemotePLC.DisplayHeight - 40, 0, 0);
-                    newTextEntity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, (int)iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                    newTextEntity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                     Drawer.Draw(newTextEntity);
                 }
             }

@@ -85,8 +85,8 @@ namespace Evteria.RemoteOperator.Presenters
                     m_PageNumOnLastCycle = -1;
                     break;
                 case en_ScreenStatus.HMIDisplay:
-                    handleHmiDisplay((int)DisplayGuid);
-                    m_PageNumOnLastCycle = (int)DisplayGuid;
+                    handleHmiDisplay(DisplayGuid);
+                    m_PageNumOnLastCycle = DisplayGuid;
                     break;
                 case en_ScreenStatus.DayOfWeek:
                     handleDayOfWeek();
