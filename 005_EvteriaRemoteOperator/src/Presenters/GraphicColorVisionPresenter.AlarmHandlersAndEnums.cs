@@ -45,8 +45,7 @@ namespace Evteria.RemoteOperator.Presenters {
 			Utils.AlarmDetails alarmDetails = new Utils.AlarmDetails(dataBytes);
 			// The record's time bytes arrive in hex form and are converted to decimal before
 			// drawing, so the drawer sees only converted values.
-			dataBytes = convertHexTimeBytesToDec(alarmDetails.byDateTime);
-			alarmDetails.byDateTime = dataBytes;
+			alarmDetails.byDateTime = convertHexTimeBytesToDec(alarmDetails.byDateTime);
 
 			drawAlarmDetailsDisplayElementV2(alarmDetails);
 			drawConditionalAlarmScreenElementsV2(header.byScreenData, en_ScreenStatus.AlarmDetails);
@@ -94,14 +93,10 @@ namespace Evteria.RemoteOperator.Presenters {
 
 			// All four timestamps (ACK, OFF, ON, RST) are converted the same way before the record
 			// is drawn.
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeACK);
-			alarmHistory.byDateTimeACK = dataBytes;
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeOFF);
-			alarmHistory.byDateTimeOFF = dataBytes;
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeON);
-			alarmHistory.byDateTimeON = dataBytes;
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeRST);
-			alarmHistory.byDateTimeRST = dataBytes;
+			alarmHistory.byDateTimeACK = convertHexTimeBytesToDec(alarmHistory.byDateTimeACK);
+			alarmHistory.byDateTimeOFF = convertHexTimeBytesToDec(alarmHistory.byDateTimeOFF);
+			alarmHistory.byDateTimeON = convertHexTimeBytesToDec(alarmHistory.byDateTimeON);
+			alarmHistory.byDateTimeRST = convertHexTimeBytesToDec(alarmHistory.byDateTimeRST);
 
 			drawAlarmHistoryDisplay(alarmHistory);
 			drawConditionalAlarmScreenElements(header.byScreenData, en_ScreenStatus.AlarmsHistory);
@@ -134,14 +129,10 @@ namespace Evteria.RemoteOperator.Presenters {
 			Utils.AlarmHistoryRecord alarmHistory = new Utils.AlarmHistoryRecord(dataBytes);
 			dataOffset += dataBytes.Length;
 
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeACK);
-			alarmHistory.byDateTimeACK = dataBytes;
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeOFF);
-			alarmHistory.byDateTimeOFF = dataBytes;
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeON);
-			alarmHistory.byDateTimeON = dataBytes;
-			dataBytes = convertHexTimeBytesToDec(alarmHistory.byDateTimeRST);
-			alarmHistory.byDateTimeRST = dataBytes;
+			alarmHistory.byDateTimeACK = convertHexTimeBytesToDec(alarmHistory.byDateTimeACK);
+			alarmHistory.byDateTimeOFF = convertHexTimeBytesToDec(alarmHistory.byDateTimeOFF);
+			alarmHistory.byDateTimeON = convertHexTimeBytesToDec(alarmHistory.byDateTimeON);
+			alarmHistory.byDateTimeRST = convertHexTimeBytesToDec(alarmHistory.byDateTimeRST);
 
 			drawAlarmHistoryDisplayV2(alarmHistory);
 			drawConditionalAlarmScreenElementsV2(header.byScreenData, en_ScreenStatus.AlarmsHistory);

@@ -816,8 +816,7 @@ namespace Evteria.RemoteOperator.Presenters
 
                 // List times arrive with two decimal digits per byte and are converted before
                 // drawing. The history record times above are used as they arrive.
-                Byte[] byAlarmOnTimeDec = convertHexTimeBytesToDec( alarmRecord.byTimeOn );
-                alarmRecord.byTimeOn = byAlarmOnTimeDec;
+                alarmRecord.byTimeOn = convertHexTimeBytesToDec( alarmRecord.byTimeOn );
 
                 drawSingleAlarmRecord( ref iLineCoordY, alarmRecord );
             }
@@ -868,8 +867,7 @@ namespace Evteria.RemoteOperator.Presenters
                     this.Drawer.Draw( txtGrpID );
                 }
 
-                Byte[] byAlarmOnTimeDec = convertHexTimeBytesToDec( alarmRecord.byTimeOn );
-                alarmRecord.byTimeOn = byAlarmOnTimeDec;
+                alarmRecord.byTimeOn = convertHexTimeBytesToDec( alarmRecord.byTimeOn );
 
                 drawSingleAlarmRecordV2( ref lineCoordY, alarmRecord );
             }
@@ -925,8 +923,7 @@ namespace Evteria.RemoteOperator.Presenters
             Utils.AlarmDetails alarmRecord = new Utils.AlarmDetails( byInputBuffer );
 
             // Convert Time Bytes from Hex to decimal
-            Byte[] byAlarmOnTimeDec = convertHexTimeBytesToDec( alarmRecord.byDateTime );
-            alarmRecord.byDateTime = byAlarmOnTimeDec;
+            alarmRecord.byDateTime = convertHexTimeBytesToDec( alarmRecord.byDateTime );
 
             drawAlarmDetailsDisplayElement( alarmRecord );
 

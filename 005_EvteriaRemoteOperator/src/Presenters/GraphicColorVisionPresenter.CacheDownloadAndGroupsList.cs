@@ -456,8 +456,7 @@ namespace Evteria.RemoteOperator.Presenters
             {
                 Checksum += (BitConverter.ToInt16(binData, Index));
             }
-            Checksum = Checksum & 0xFFFFFF;
-            return Checksum;
+            return Checksum & 0xFFFFFF;
         }
 
         /// <summary>

@@ -309,8 +309,7 @@ namespace Evteria.RemoteOperator.Presenters
             };
             requests = new ReadWriteRequest[] { PointersTableRequest };
             Plc.ReadWrite(ref requests);
-            int m_PointersTableVersion = PointersTableRequest.IncomingBuffer[2];
-            return m_PointersTableVersion;
+            return PointersTableRequest.IncomingBuffer[2];
         }
         #endregion
 
@@ -483,8 +482,7 @@ namespace Evteria.RemoteOperator.Presenters
                         {
                             // Point descriptors are 14 bytes apart, starting 18 bytes into the
                             // trend record, and each begins with its 32-bit buffer address.
-                            int bufferAddr = BitConverter.ToInt32(m_TrendsDlu, trendDluPtr + 18 + (14 * j));
-                            m_TrendsData[counter].BufferAddresses[j] = bufferAddr;
+                            m_TrendsData[counter].BufferAddresses[j] = BitConverter.ToInt32(m_TrendsDlu, trendDluPtr + 18 + (14 * j));
                         }
                         counter++;
                     }
