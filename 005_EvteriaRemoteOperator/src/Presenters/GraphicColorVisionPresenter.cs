@@ -458,10 +458,10 @@ namespace Evteria.RemoteOperator.Presenters
             // Byte 3 gives how many trends are defined. Pointers to them come from 8 two-byte
             // slots starting at offset 4, and a zero pointer marks an empty slot. Each trend
             // number is its slot position plus one, not its position in the array.
-            int c = m_TrendsDlu[3];
-            if (c > 0)
+            int trendsCount = m_TrendsDlu[3];
+            if (trendsCount > 0)
             {
-                m_TrendsData = new TrendData[c];
+                m_TrendsData = new TrendData[trendsCount];
                 int counter = 0;
                 for (int i = 0; i < 8; i++)
                 {
@@ -545,7 +545,7 @@ namespace Evteria.RemoteOperator.Presenters
 
         private void handleVirtualKeypad()
         {
-            const int m_MaxSmallSizeVarNameStringLength = 12;
+            const int maxSmallSizeInputLength = 12;
             const int varNameBackColorIndex = 59;
 
             en_VirtualKeypadFormat keypadType;
@@ -578,7 +578,7 @@ namespace Evteria.RemoteOperator.Presenters
             // numeric keypad, and bit 0x100 picks the variant with the Back key.
             ushort usConfirmByOsEvents = Convert.ToUInt16(operandsReadRequest.ResponseValues[0]);
 
-            int m_RemoteKeyPad_Index = 3;
+            int keypadFontIndex = 3;
             keypadType = (en_VirtualKeypadFormat)res[1];
             int firstRow = (int)res[2];
             int varNameStringlen = (int)res[3];
@@ -603,11 +603,11 @@ namespace Evteria.RemoteOperator.Presenters
             }
 
             // try to fit the string in small rectangle
-            if (tempInputstrlen > m_MaxSmallSizeVarNameStringLength)
+            if (tempInputstrlen > maxSmallSizeInputLength)
             {
                 // Inputs longer than 12 characters switch to font index 4, which is meant to fit
                 // the longer text in the input box.
-                m_RemoteKeyPad_Index = 4;
+                keypadFontIndex = 4;
             }
 
             // Fill background
@@ -722,12 +722,12 @@ namespace Evteria.RemoteOperator.Presenters
             if (DateTime.Now.Millisecond >= 500)
             {
                 tempText = new SimpleTextEntity((RemotePLC.DisplayWidth - Width) / 2 + 10 + myInputLeft, (RemotePLC.DisplayHeight - Height) / 2 + 50 + myInputTop, tempInput,
-                        m_FontDrawer, m_RemoteKeyPad_Index, (int)ColorIndexes.White, (int)ColorIndexes.Black, -1, false);
+                        m_FontDrawer, keypadFontIndex, (int)ColorIndexes.White, (int)ColorIndexes.Black, -1, false);
             }
             else
             {
                 tempText = new SimpleTextEntity((RemotePLC.DisplayWidth - Width) / 2 + 10 + myInputLeft, (RemotePLC.DisplayHeight - Height) / 2 + 50 + myInputTop, tempInput,
-                        m_FontDrawer, m_RemoteKeyPad_Index, (int)ColorIndexes.White, (int)ColorIndexes.Black, you_are_here, false);
+                        m_FontDrawer, keypadFontIndex, (int)ColorIndexes.White, (int)ColorIndexes.Black, you_are_here, false);
             }
             Drawer.Draw(tempText);
           
@@ -772,7 +772,7 @@ namespace Evteria.RemoteOperator.Presenters
             // that is missing, leaves nothing to draw beyond the background.
             if (m_KeyboardsDlu == null || m_KeyboardsDlu.Length <= 8)
                 return;
-            int m_AlphanumericKeyboardFontIndex = m_KeyboardsDlu[8];
+            int alphanumericKeyboardFontIndex = m_KeyboardsDlu[8];
             #endregion
             #region AlphaNumeric values assign value
             int AlphanumericKeyboardIndex = AlhakeyboardRes[1];
@@ -792,27 +792,27 @@ namespace Evteria.RemoteOperator.Presenters
             // byte 4, then the cursor position, then the format, then the variable-name row and
             // the name's length and text. This index walks that layout. For example, a 5-character
             // input puts the cursor at byte 9 and the format at byte 10.
-            int AlhakeypadVarNameStrIsLen = 4 + AlhaInputstrlen;
-            AlhaInputYouAreHere = (int)AlhakeyboardRes[AlhakeypadVarNameStrIsLen];
-            AlhakeypadVarNameStrIsLen++;
-            AlhakeypadFormat = (int)AlhakeyboardRes[AlhakeypadVarNameStrIsLen];
-            AlhakeypadVarNameStrIsLen++;
+            int responseIndex = 4 + AlhaInputstrlen;
+            AlhaInputYouAreHere = (int)AlhakeyboardRes[responseIndex];
+            responseIndex++;
+            AlhakeypadFormat = (int)AlhakeyboardRes[responseIndex];
+            responseIndex++;
 
             #region Drawing AlphaNumeric from DLU 13
             // Makes sure the DLU holds the 4-byte pointer for this keyboard index before reading
             // it, so an index past the table returns without drawing the keyboard image or text.
             if (m_KeyboardsDlu.Length < 4 + 4 * AlphanumericKeyboardIndex + 8)
                 return;
-            int m_AlphaNumericKeyboardAdd = BitConverter.ToInt32(m_KeyboardsDlu, 4 + 4 * AlphanumericKeyboardIndex);
-            int elementsCount = m_KeyboardsDlu[m_AlphaNumericKeyboardAdd + 2];
+            int alphanumericKeyboardAddress = BitConverter.ToInt32(m_KeyboardsDlu, 4 + 4 * AlphanumericKeyboardIndex);
+            int elementsCount = m_KeyboardsDlu[alphanumericKeyboardAddress + 2];
             // Skips over earlier keyboard-type blocks: each block is 8 bytes of header plus 10
             // bytes per element. For example, with elementsCount 3 and type 2, the address moves
             // forward by 2 + (8 + 30) * 2 = 78 bytes.
-            m_AlphaNumericKeyboardAdd += 2 + (8 + elementsCount * 10) * AlphanumericKeyboardType;
+            alphanumericKeyboardAddress += 2 + (8 + elementsCount * 10) * AlphanumericKeyboardType;
             byte[] imageInfo = new byte[14];
             // Only bytes 10..13 of imageInfo are filled, with the image reference taken 4 bytes
             // into the selected block. The other ten bytes stay zero for DrawImage.
-            Array.Copy(m_KeyboardsDlu, m_AlphaNumericKeyboardAdd + 4, imageInfo, 10, 4);
+            Array.Copy(m_KeyboardsDlu, alphanumericKeyboardAddress + 4, imageInfo, 10, 4);
 
             // get image from cache
             if (_isCacheFileMatched)
@@ -842,31 +842,31 @@ namespace Evteria.RemoteOperator.Presenters
                 if (DateTime.Now.Millisecond >= 500)
                 {
                     tempText = new SimpleTextEntity(RemotePLC.KeyboardTexboxLeft, RemotePLC.KeyboardTexboxTop, AlhakeypadInputStr,
-                        m_FontDrawer, m_AlphanumericKeyboardFontIndex, (int)ColorIndexes.White, (int)ColorIndexes.Black, -1, false);
+                        m_FontDrawer, alphanumericKeyboardFontIndex, (int)ColorIndexes.White, (int)ColorIndexes.Black, -1, false);
                 }
                 else
                 {
                     tempText = new SimpleTextEntity(RemotePLC.KeyboardTexboxLeft, RemotePLC.KeyboardTexboxTop, AlhakeypadInputStr,
-                        m_FontDrawer, m_AlphanumericKeyboardFontIndex, (int)ColorIndexes.White, (int)ColorIndexes.Black, AlhaInputYouAreHere, false);
+                        m_FontDrawer, alphanumericKeyboardFontIndex, (int)ColorIndexes.White, (int)ColorIndexes.Black, AlhaInputYouAreHere, false);
                 }
             }
             else
             {
                 tempText = new SimpleTextEntity(RemotePLC.KeyboardTexboxLeft, RemotePLC.KeyboardTexboxTop, AlhakeypadInputStr,
-                m_FontDrawer, m_AlphanumericKeyboardFontIndex, (int)ColorIndexes.Black, (int)ColorIndexes.White, AlhaInputYouAreHere, false);
+                m_FontDrawer, alphanumericKeyboardFontIndex, (int)ColorIndexes.Black, (int)ColorIndexes.White, AlhaInputYouAreHere, false);
             }
             Drawer.Draw(tempText);
             #endregion
 
             #region ShowVarableNameString
-            int AlhakeypadFirstRow = (int)AlhakeyboardRes[AlhakeypadVarNameStrIsLen];
-            AlhakeypadVarNameStrIsLen++;
+            int AlhakeypadFirstRow = (int)AlhakeyboardRes[responseIndex];
+            responseIndex++;
 
-            int stringLen = (int)AlhakeyboardRes[AlhakeypadVarNameStrIsLen];
+            int stringLen = (int)AlhakeyboardRes[responseIndex];
             if (stringLen > 0)
             {
                 StringBytes = new byte[stringLen];
-                Array.Copy(AlhakeyboardRes, AlhakeypadVarNameStrIsLen + 1, StringBytes, 0, stringLen);
+                Array.Copy(AlhakeyboardRes, responseIndex + 1, StringBytes, 0, stringLen);
                 VariableNameisTextDisplay = FontDrawer.GetStringFromBytes(StringBytes);
             }
 
