@@ -107,17 +107,17 @@ namespace Evteria.RemoteOperator
             // The stored header is 8 bytes longer than the received one. The first 4 bytes stay in
             // place, bytes 8 to 11 stay zero, and the remaining 2044 bytes move up to offset 12.
             // The header must hold at least 2048 bytes.
-            byte[] oytHeader = new byte[2056];
+            byte[] storedHeader = new byte[2056];
 
 
-            Array.Copy(header, 0, oytHeader, 0, 4);
-            Array.Copy(header, 4, oytHeader, 12, 2044);
+            Array.Copy(header, 0, storedHeader, 0, 4);
+            Array.Copy(header, 4, storedHeader, 12, 2044);
 
             FontItem newFontItemToDB = new FontItem();
             newFontItemToDB.DeviceID = deviceID;
             newFontItemToDB.FontIndex = index;
             newFontItemToDB.FontCRC = expectedCrc;
-            newFontItemToDB.FontHeader = oytHeader;
+            newFontItemToDB.FontHeader = storedHeader;
             newFontItemToDB.FontBitmaps = bitmaps;
 
             //insert into DB and wait for result
@@ -126,13 +126,13 @@ namespace Evteria.RemoteOperator
 
 
         internal void insertRestoredImageIntoDB(
-            int index, byte[] ZippedImageBytes, Utils.ImageHeader imageHeader, int deviceID)
+            int index, byte[] imageBytes, Utils.ImageHeader imageHeader, int deviceID)
         {
             ImageItem newImageItemToDB = new ImageItem();
 
             newImageItemToDB.DeviceID = deviceID;
             newImageItemToDB.Index = index; //set system image index
-            newImageItemToDB.Data8bpp = ZippedImageBytes;
+            newImageItemToDB.Data8bpp = imageBytes;
             newImageItemToDB.Crc = imageHeader.Crc;
             newImageItemToDB.Dx = (int)imageHeader.Dx;
             newImageItemToDB.Dy = (int)imageHeader.Dy;
