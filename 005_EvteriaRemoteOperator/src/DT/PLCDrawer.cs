@@ -83,12 +83,12 @@ namespace Evteria.RemoteOperator.DT {
             set;
         }
 
-        bool _displayOnes;
+        bool _displayOnce;
 
         private PLCDrawer() {
             // Forces exactly one redraw even when RunPlayer is false, so a still frame appears at
             // start.
-            _displayOnes = true;
+            _displayOnce = true;
 
             DrawingUtils.CreateColorTable();
         }
@@ -113,10 +113,10 @@ namespace Evteria.RemoteOperator.DT {
 				while (isRunBuildingListThread){
                     // When RunPlayer is false after the first frame, this loop spins without
                     // waiting.
-                    if (ConnectData.RunPlayer || _displayOnes)
+                    if (ConnectData.RunPlayer || _displayOnce)
                     {
                         var timeStart = DateTime.Now.Ticks;
-                        _displayOnes = false;
+                        _displayOnce = false;
                         try
                         {
                             // Builds into the back list and then swaps, so the renderer never sees
