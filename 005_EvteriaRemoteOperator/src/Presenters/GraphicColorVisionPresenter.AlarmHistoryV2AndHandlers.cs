@@ -484,50 +484,49 @@ namespace Evteria.RemoteOperator.Presenters
         /// </summary>
         private string convertDateByteArrayToString( Byte[] binTime, en_DateFormat dateFormat )
         {
-            string strHH, strMM, strYY;
+            string strDD, strMM, strYY;
             string strDTConverted = "";
 
-            strHH = binTime[0].ToString().PadLeft( 2, '0' );
+            strDD = binTime[0].ToString().PadLeft( 2, '0' );
             strMM = binTime[1].ToString().PadLeft( 2, '0' );
             strYY = binTime[2].ToString().PadLeft( 2, '0' );
 
             switch( dateFormat )
             {
                 case en_DateFormat.DD_MM:
-                    strDTConverted = strHH + "/" + strMM;
+                    strDTConverted = strDD + "/" + strMM;
                     break;
                 case en_DateFormat.MM_DD:
-                    strDTConverted = strMM + "/" + strHH;
+                    strDTConverted = strMM + "/" + strDD;
                     break;
                 case en_DateFormat.DD_MM_YY:
-                    strDTConverted = strHH + "/" + strMM + "/" + strYY;
+                    strDTConverted = strDD + "/" + strMM + "/" + strYY;
                     break;
                 case en_DateFormat.MM_DD_YY:
-                    strDTConverted = strMM + "/" + strHH + "/" + strYY;
+                    strDTConverted = strMM + "/" + strDD + "/" + strYY;
                     break;
             }
             return strDTConverted;
         }
 
         /// <summary>
-        /// Byte 0 is seconds, byte 1 minutes, byte 2 hours, so strSS holds the hour text and strHH
-        /// the seconds text. HH_MM_SS therefore prints bytes 2:1:0.
+        /// Byte 0 is seconds, byte 1 minutes, byte 2 hours, so HH_MM_SS prints bytes 2:1:0.
         /// </summary>
         private string convertTimeByteArrayToString( Byte[] binTime, en_TimeFormat timeFormat )
         {
             string strHH, strMM, strSS, strAmPm = "";
             string strTMConverted = "";
 
-            strHH = binTime[0].ToString().PadLeft( 2, '0' );
+            strSS = binTime[0].ToString().PadLeft( 2, '0' );
             strMM = binTime[1].ToString().PadLeft( 2, '0' );
-            strSS = binTime[2].ToString().PadLeft( 2, '0' );
+            strHH = binTime[2].ToString().PadLeft( 2, '0' );
             switch( timeFormat )
             {
                 case en_TimeFormat.HH_MM:
-                    strTMConverted = strSS + ":" + strMM;
+                    strTMConverted = strHH + ":" + strMM;
                     break;
                 case en_TimeFormat.HH_MM_SS:
-                    strTMConverted = strSS + ":" + strMM + ":" + strHH;
+                    strTMConverted = strHH + ":" + strMM + ":" + strSS;
                     break;
                 case en_TimeFormat.DDD:
                     // Weekday comes from byte 3 as 1 = Sunday through 7 = Saturday. Any other
@@ -592,7 +591,7 @@ namespace Evteria.RemoteOperator.Presenters
                     {
                         if( binTime[2] > 12 )
                         {
-                            strSS = ( binTime[2] - 12 ).ToString().PadLeft( 2, '0' );
+                            strHH = ( binTime[2] - 12 ).ToString().PadLeft( 2, '0' );
                         }
                         strAmPm = "PM";
                     }
@@ -600,10 +599,10 @@ namespace Evteria.RemoteOperator.Presenters
                     {
                         strAmPm = "AM";
                     }
-                    strTMConverted = strSS + ":" + strMM + " " + strAmPm;
+                    strTMConverted = strHH + ":" + strMM + " " + strAmPm;
                     if( timeFormat == en_TimeFormat.HH_MM_SS_AM_PM )
                     {
-                        strTMConverted = strSS + ":" + strMM + ":" + strHH + " " + strAmPm;
+                        strTMConverted = strHH + ":" + strMM + ":" + strSS + " " + strAmPm;
                     }
                     break;
             }
