@@ -83,20 +83,20 @@ namespace Evteria.RemoteOperator.Presenters
                 // centred slightly left of the frame's middle.
                 TestFrameRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 55, (RemotePLC.DisplayHeight - 240) / 2 + 4, 41, 30);
                 strString = "";
-                int iAlignment;
-                Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment, Plc);
-                Rectangle tempR = m_FontDrawer.CalculateTextPosition(TestFrameRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment);
-                devSimpleText = new SimpleTextEntity(tempR.Left, tempR.Top, strString, m_FontDrawer, iAlignment, 6, 103, -1, false);
+                int iFontIndex;
+                Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex, Plc);
+                Rectangle tempR = m_FontDrawer.CalculateTextPosition(TestFrameRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex);
+                devSimpleText = new SimpleTextEntity(tempR.Left, tempR.Top, strString, m_FontDrawer, iFontIndex, 6, 103, -1, false);
                 Drawer.Draw(devSimpleText);
             }
 
             iStrID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayPriority;
             strString = "";
-            int iAlignment1;
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment1, Plc);
+            int iFontIndex1;
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex1, Plc);
             tempRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 5, (RemotePLC.DisplayHeight - 240) / 2, 51, 38);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(tempRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment1);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment1, 6, 103, -1, false);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(tempRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex1);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex1, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 105, (RemotePLC.DisplayHeight - 240) / 2 + 4, 145, iHalfOfHeight * 2 - 10);
@@ -112,12 +112,12 @@ namespace Evteria.RemoteOperator.Presenters
 
             iStrID = m_AlarmsDluStruct.tADS.iHistDispTitleStrID;
             strString = "";
-            int iAlignment2;
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment2, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment2);
+            int iFontIndex2;
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex2, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex2);
             // The title text uses colour 0 on the flat colour-0 strip, while the other texts use
             // 103. Changing either value alone can make the title invisible.
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment2, 6, 0, -1, false);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex2, 6, 0, -1, false);
             Drawer.Draw(devSimpleText);
 
             // The yellow button at the right end of the title bar carries the escape text.
@@ -131,10 +131,10 @@ namespace Evteria.RemoteOperator.Presenters
 
             iStrID = m_AlarmsDluStruct.tADS.iSSEsc;
             strString = "";
-            int iAlignment3;
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment3, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment3);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment3, 0, 99, -1, false);
+            int iFontIndex3;
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex3, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex3);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex3, 0, 99, -1, false);
             Drawer.Draw(devSimpleText);
 
             // Row height used by every label and value box below. Each box is iStringsHeight + 1 =
@@ -157,10 +157,10 @@ namespace Evteria.RemoteOperator.Presenters
             destRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 2, iStartY + 4, 47, iStringsHeight + 1);
             iStrID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayGroup;
             strString = "";
-            int iAlignment4;
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            int iFontIndex4;
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             Rectangle destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 50, destRectangle.Top, 33, destRectangle.Height);
@@ -174,11 +174,11 @@ namespace Evteria.RemoteOperator.Presenters
             // The group number is padded to at least 2 digits, so 5 becomes "05". Values of three
             // digits or more are shown unpadded.
             strString = dataToDisplay.byGroupID.ToString().PadLeft(2, '0');
-            // This number is not a controller string, so there is no stored alignment. A fixed
+            // This number is not a controller string, so there is no stored font index. A fixed
             // value of 1 is used.
-            iAlignment4 = 1;
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            iFontIndex4 = 1;
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 88, destRectangle2.Top, 227, destRectangle2.Height);
@@ -189,9 +189,9 @@ namespace Evteria.RemoteOperator.Presenters
             };
             Drawer.Draw(gradientRectangle);
 
-            Utils.ReadStorageStringParamsFromPlc(dataToDisplay.iGrpNameStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            Utils.ReadStorageStringParamsFromPlc(dataToDisplay.iGrpNameStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             // The value box spans from iStartY + 4 to iStartY + 28. Adding 5 starts the alarm band
@@ -211,12 +211,12 @@ namespace Evteria.RemoteOperator.Presenters
             destRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 2, iStartY + 4, 47, iStringsHeight + 1);
             iStrID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayID;
             strString = "";
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             // Only the vertical centring is kept. The label is pinned 5 pixels from the left edge
             // instead of centred in its 47-pixel box.
             tempRectangle.X = (RemotePLC.DisplayWidth - 320) / 2 + 5;
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 50, destRectangle.Top, 33, destRectangle.Height);
@@ -229,9 +229,9 @@ namespace Evteria.RemoteOperator.Presenters
 
             // The alarm number is padded to at least 3 digits, so 7 becomes "007".
             strString = dataToDisplay.iAlarmID.ToString().PadLeft(3, '0');
-            iAlignment4 = 1;
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            iFontIndex4 = 1;
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 88, destRectangle2.Top, 227, destRectangle2.Height);
@@ -242,9 +242,9 @@ namespace Evteria.RemoteOperator.Presenters
             };
             Drawer.Draw(gradientRectangle);
 
-            Utils.ReadStorageStringParamsFromPlc(dataToDisplay.iAlarmNameStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            Utils.ReadStorageStringParamsFromPlc(dataToDisplay.iAlarmNameStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             // The times band starts 3 pixels below the alarm band and reaches down to +208
@@ -265,12 +265,12 @@ namespace Evteria.RemoteOperator.Presenters
             destRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2, iStartY + 4, 85, iStringsHeight + 1);
             iStrID = m_AlarmsDluStruct.tADS.iHistDispTrgRiseStrID;
             strString = "";
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             // Labels are pinned 4 pixels from the band's left edge and are centred only vertically
             // in their 85-pixel box.
             tempRectangle.X = (RemotePLC.DisplayWidth - 320) / 2 + 4;
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 88, destRectangle.Y, 119, destRectangle.Height);
@@ -290,16 +290,16 @@ namespace Evteria.RemoteOperator.Presenters
             // 119-pixel-wide box.
             strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
                                     + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             // On the raise row this column shows only the duration heading. The duration boxes
             // start on the fall row.
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 208, destRectangle2.Y, 107, destRectangle2.Height);
-            Utils.ReadStorageStringParamsFromPlc(m_AlarmsDluStruct.tADS.iHistDispDurationStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            Utils.ReadStorageStringParamsFromPlc(m_AlarmsDluStruct.tADS.iHistDispDurationStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             // The raise row sits at iStartY + 4. Stepping by 26 and adding 2 places the fall row
@@ -309,10 +309,10 @@ namespace Evteria.RemoteOperator.Presenters
             destRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2, iStartY + 2, 85, iStringsHeight + 1);
             iStrID = m_AlarmsDluStruct.tADS.iHistDispTrgFallStrID;
             strString = "";
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             tempRectangle.X = (RemotePLC.DisplayWidth - 320) / 2 + 4;
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 88, destRectangle.Y, 119, destRectangle.Height);
@@ -329,8 +329,8 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy(dataToDisplay.byDateTimeOFF, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
             strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
                                     + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 208, destRectangle2.Y, 107, destRectangle2.Height);
@@ -362,8 +362,8 @@ namespace Evteria.RemoteOperator.Presenters
                 {
                     Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
                     strString = convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM_SS);
-                    tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-                    devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+                    tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+                    devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
                     Drawer.Draw(devSimpleText);
                 }
             }
@@ -375,10 +375,10 @@ namespace Evteria.RemoteOperator.Presenters
             destRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2, iStartY + 2, 85, iStringsHeight + 1);
             iStrID = m_AlarmsDluStruct.tADS.iHistDispAckTimeStrID;
             strString = "";
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             tempRectangle.X = (RemotePLC.DisplayWidth - 320) / 2 + 4;
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 88, destRectangle.Y, 119, destRectangle.Height);
@@ -393,8 +393,8 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy(dataToDisplay.byDateTimeACK, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
             strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
                                     + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 208, destRectangle2.Y, 107, destRectangle2.Height);
@@ -418,8 +418,8 @@ namespace Evteria.RemoteOperator.Presenters
                 {
                     Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
                     strString = convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM_SS);
-                    tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-                    devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+                    tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+                    devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
                     Drawer.Draw(devSimpleText);
                 }
             }
@@ -429,10 +429,10 @@ namespace Evteria.RemoteOperator.Presenters
             destRectangle = new Rectangle((RemotePLC.DisplayWidth - 320) / 2, iStartY + 2, 85, iStringsHeight + 1);
             iStrID = m_AlarmsDluStruct.tADS.iHistDispRstTimeStrID;
             strString = "";
-            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iAlignment4, Plc);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
+            Utils.ReadStorageStringParamsFromPlc(iStrID, out strString, out iFontIndex4, Plc);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             tempRectangle.X = (RemotePLC.DisplayWidth - 320) / 2 + 4;
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 88, destRectangle.Y, 119, destRectangle.Height);
@@ -447,8 +447,8 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy(dataToDisplay.byDateTimeRST, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
             strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
                                     + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
-            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+            tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+            devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
 
             destRectangle2 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 208, destRectangle2.Y, 107, destRectangle2.Height);
@@ -470,8 +470,8 @@ namespace Evteria.RemoteOperator.Presenters
                 {
                     Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
                     strString = convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM_SS);
-                    tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iAlignment4);
-                    devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iAlignment4, 6, 103, -1, false);
+                    tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
+                    devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
                     Drawer.Draw(devSimpleText);
                 }
             }

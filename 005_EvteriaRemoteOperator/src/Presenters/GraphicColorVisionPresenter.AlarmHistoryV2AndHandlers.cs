@@ -19,7 +19,7 @@ namespace Evteria.RemoteOperator.Presenters
 
         private void drawAlarmHistoryDisplayV2(Utils.AlarmHistoryRecord dataToDisplay)
         {
-            int nStringID;
+            int nFontIndex;
             string strDisplayString;
             Byte[] arrTempBytes = new Byte[ 4 ];
             Byte[] arrTempBytesDate = new Byte[ 4 ];
@@ -69,25 +69,25 @@ namespace Evteria.RemoteOperator.Presenters
             if( iPriorityStrID != -1 )
             {
                 strDisplayString = "";
-                nStringID = 0;
-                Utils.ReadStorageStringParamsFromPlc( iPriorityStrID, out strDisplayString, out nStringID, Plc );
-                renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 480, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+                nFontIndex = 0;
+                Utils.ReadStorageStringParamsFromPlc( iPriorityStrID, out strDisplayString, out nFontIndex, Plc );
+                renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 480, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
                 this.Drawer.Draw( renderingEntity );
             }
 
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( this.m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayPriority, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 410, dispY, strDisplayString, m_FontDrawer, nStringID, 7, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( this.m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayPriority, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 410, dispY, strDisplayString, m_FontDrawer, nFontIndex, 7, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispTitleStrID, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, 15, strDisplayString, m_FontDrawer, nStringID, 7, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispTitleStrID, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, 15, strDisplayString, m_FontDrawer, nFontIndex, 7, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = ""; 
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iSSEsc, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 720, 15, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iSSEsc, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 720, 15, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             // Display sub title entities (Alarm Group, Name, ID, Time Dates)
@@ -98,19 +98,19 @@ namespace Evteria.RemoteOperator.Presenters
             }
 
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( this.m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayGroup, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 260, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( this.m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayGroup, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 260, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             // Group number padded to two digits, e.g. 7 becomes "07".
             strDisplayString = dataToDisplay.byGroupID.ToString().PadLeft( 2, '0' );
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 340, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 340, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( dataToDisplay.iGrpNameStrID, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 380, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( dataToDisplay.iGrpNameStrID, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 380, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             dispY = 165;
@@ -120,14 +120,14 @@ namespace Evteria.RemoteOperator.Presenters
             }
 
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( this.m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayID, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 320, dispY, strDisplayString, m_FontDrawer, nStringID, 7, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( this.m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayID, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 320, dispY, strDisplayString, m_FontDrawer, nFontIndex, 7, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             // Alarm number padded to three digits, e.g. 42 becomes "042".
             strDisplayString = dataToDisplay.iAlarmID.ToString().PadLeft( 3, '0' );
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 365, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 365, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             dispY = 142;
@@ -136,8 +136,8 @@ namespace Evteria.RemoteOperator.Presenters
                 dispY = 82;
             }
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( dataToDisplay.iAlarmNameStrID, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 370, dispY, strDisplayString, m_FontDrawer, nStringID, 0, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( dataToDisplay.iAlarmNameStrID, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 370, dispY, strDisplayString, m_FontDrawer, nFontIndex, 0, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             dispY = 225;
@@ -146,19 +146,19 @@ namespace Evteria.RemoteOperator.Presenters
                 dispY = 165;
             }
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayDate, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayDate, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 150, dispY, "Event", m_FontDrawer, nStringID, 6, 0, -1, true );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 150, dispY, "Event", m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayTimeOn, out strDisplayString, out nStringID, Plc );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayTimeOn, out strDisplayString, out nFontIndex, Plc );
             // The stored label is shared with another screen and ends in " On". Removing it lets
             // the same text head this column.
             strDisplayString = strDisplayString.Replace( " On", "" );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             dispY = 270;
@@ -167,13 +167,13 @@ namespace Evteria.RemoteOperator.Presenters
                 dispY = 210;
             }
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispTrgRiseStrID, out strDisplayString, out nStringID, Plc );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispTrgRiseStrID, out strDisplayString, out nFontIndex, Plc );
             // Row labels reuse the stored "... Time" texts with the word removed, to fit the
             // narrow first column.
             strDisplayString = strDisplayString.Replace( " Time", "" );
 
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nStringID, 3, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nFontIndex, 3, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             // A record timestamp holds the time in bytes 0-3 and the date in bytes 4-6. The first
@@ -183,12 +183,12 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy( dataToDisplay.byDateTimeON, 4, arrTempBytesDate, 0, arrTempBytesDate.Length );
 
             strDisplayString = convertDateByteArrayToString( arrTempBytesDate, en_DateFormat.DD_MM_YY );
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             dispY = 225;
@@ -197,8 +197,8 @@ namespace Evteria.RemoteOperator.Presenters
                 dispY = 165;
             }
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispDurationStrID, out strDisplayString, out nStringID, Plc );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispDurationStrID, out strDisplayString, out nFontIndex, Plc );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             dispY = 325;
@@ -207,11 +207,11 @@ namespace Evteria.RemoteOperator.Presenters
                 dispY = 265;
             }
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispTrgFallStrID, out strDisplayString, out nStringID, Plc );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispTrgFallStrID, out strDisplayString, out nFontIndex, Plc );
             strDisplayString = strDisplayString.Replace( " Time", "" );
 
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nStringID, 3, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nFontIndex, 3, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             // The OFF date and time are drawn here, before calcTimeDiff writes its borrows into
@@ -220,13 +220,13 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy( dataToDisplay.byDateTimeOFF, 4, arrTempBytesDate, 0, arrTempBytesDate.Length );
 
             strDisplayString = convertDateByteArrayToString( arrTempBytesDate, en_DateFormat.DD_MM_YY );
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             // A timestamp counts as not yet happened when its first two bytes, seconds and
@@ -249,14 +249,14 @@ namespace Evteria.RemoteOperator.Presenters
                     Array.Copy( byTimeDiff, 0, arrTempBytes, 0, arrTempBytes.Length );
                     strDisplayString = convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
 
-                    renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+                    renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
                     this.Drawer.Draw( renderingEntity );
                 }
                 else
                 {
                     strDisplayString = convertDateByteArrayToString( arrTempBytesDate, en_DateFormat.DD_MM_YY ) + "  " + convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
-                    nStringID = 1;
-                    renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+                    nFontIndex = 1;
+                    renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
                     this.Drawer.Draw( renderingEntity );
                 }
             }
@@ -267,22 +267,22 @@ namespace Evteria.RemoteOperator.Presenters
                 dispY = 320;
             }
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispAckTimeStrID, out strDisplayString, out nStringID, Plc );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispAckTimeStrID, out strDisplayString, out nFontIndex, Plc );
             strDisplayString = strDisplayString.Replace( " Time", "" );
 
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nStringID, 3, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nFontIndex, 3, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             Array.Copy( dataToDisplay.byDateTimeACK, 0, arrTempBytes, 0, arrTempBytes.Length );
             Array.Copy( dataToDisplay.byDateTimeACK, 4, arrTempBytesDate, 0, arrTempBytesDate.Length );
 
             strDisplayString = convertDateByteArrayToString( arrTempBytesDate, en_DateFormat.DD_MM_YY );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             if( BitConverter.ToInt16( dataToDisplay.byDateTimeACK, 0 ) != 0 )
@@ -301,8 +301,8 @@ namespace Evteria.RemoteOperator.Presenters
                     Array.Copy( byTimeDiff, 0, arrTempBytes, 0, arrTempBytes.Length );
                     strDisplayString = convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
                 }
-                nStringID = 1;
-                renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+                nFontIndex = 1;
+                renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
                 this.Drawer.Draw( renderingEntity );
             }
 
@@ -312,11 +312,11 @@ namespace Evteria.RemoteOperator.Presenters
                 dispY = 375;
             }
             strDisplayString = "";
-            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispRstTimeStrID, out strDisplayString, out nStringID, Plc );
+            Utils.ReadStorageStringParamsFromPlc( m_AlarmsDluStruct.tADS.iHistDispRstTimeStrID, out strDisplayString, out nFontIndex, Plc );
             strDisplayString = strDisplayString.Replace( " Time", "" );
 
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nStringID, 3, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 130, dispY, strDisplayString, m_FontDrawer, nFontIndex, 3, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             //convert time bytes
@@ -324,12 +324,12 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy( dataToDisplay.byDateTimeRST, 4, arrTempBytesDate, 0, arrTempBytesDate.Length );
 
             strDisplayString = convertDateByteArrayToString( arrTempBytesDate, en_DateFormat.DD_MM_YY );
-            nStringID = 1;
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            nFontIndex = 1;
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 250, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             strDisplayString = convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
-            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+            renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 350, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
             this.Drawer.Draw( renderingEntity );
 
             if( BitConverter.ToInt16( dataToDisplay.byDateTimeRST, 0 ) != 0 )
@@ -348,7 +348,7 @@ namespace Evteria.RemoteOperator.Presenters
                     Array.Copy( byTimeDiff, 0, arrTempBytes, 0, arrTempBytes.Length );
                     strDisplayString = convertTimeByteArrayToString( arrTempBytes, en_TimeFormat.HH_MM_SS );
                 }
-                renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nStringID, 6, 0, -1, true );
+                renderingEntity = new Evteria.RemoteOperator.Entities.SimpleTextEntity( 600, dispY, strDisplayString, m_FontDrawer, nFontIndex, 6, 0, -1, true );
                 this.Drawer.Draw( renderingEntity );
             }
         }

@@ -19,7 +19,7 @@ namespace Evteria.RemoteOperator.Presenters
         /// </summary>
         private void drawAlarmsListDisplayStaticElementsV2()
         {
-            int iLen = 0;
+            int iFontIndex = 0;
             string sStr = "";
 
             // clear background
@@ -32,84 +32,84 @@ namespace Evteria.RemoteOperator.Presenters
             // Print SortBy
             short tmp = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            // The length returned by the read is replaced with 1 before this label is drawn.
-            iLen = 1;
-            SimpleTextEntity entity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            // The font index returned by the read is replaced with 1 before this label is drawn.
+            iFontIndex = 1;
+            SimpleTextEntity entity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Active Alarms
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecActiveAlarms;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(300, 15, sStr, m_FontDrawer, iLen, 0xFF, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(300, 15, sStr, m_FontDrawer, iFontIndex, 0xFF, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print ESC
             tmp = m_AlarmsDluStruct.tADS.iSSEsc;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(720, 15, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(720, 15, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // draw Header lines
             // Print Alarm ID
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayID;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(55, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(55, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Alarm Name
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAlarmName;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(180, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(180, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print time On
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayTimeOn;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
             // Only the exact, case-sensitive text " On" is removed, every time it occurs. A label
             // without it is drawn unchanged.
             sStr = sStr.Replace(" On", "");
-            entity = new SimpleTextEntity(330, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            entity = new SimpleTextEntity(330, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Date
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayDate;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(400, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(400, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print WAS ACTIVE
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayActive;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(470, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(470, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Priority
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayPriority;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(540, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(540, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Details
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayDetails;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(630, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(630, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print ACK
             tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAck;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iLen, Plc);
-            entity = new SimpleTextEntity(730, 60, sStr, m_FontDrawer, iLen, 6, 96, -1, true);
+            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            entity = new SimpleTextEntity(730, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
         }
 
@@ -124,7 +124,7 @@ namespace Evteria.RemoteOperator.Presenters
             iRecordHight = 35;
             iRecordWidth = 24;
             DrawingUtils.en_ButtonState state = DrawingUtils.en_ButtonState.Pressed;
-            int iColor = 0;
+            int iFontIndex = 0;
             int iStrID = 0;
             string sStr;
             SimpleTextEntity textEntity;
@@ -140,10 +140,10 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(rect);
             // id
             sStr = groupRecord.iID.ToString().PadLeft(3, '0');
-            // iColor is 0 at this point. Later it is overwritten by the third value each string
+            // iFontIndex is 0 at this point. Later it is overwritten by the font index each string
             // read returns, and that value is then used for positioning and drawing.
-            var coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            var coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // time background
@@ -153,8 +153,8 @@ namespace Evteria.RemoteOperator.Presenters
             // time in string
             Array.Copy(groupRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
             sStr = convertTimeByteArrayToString(TimeByte, en_TimeFormat.HH_MM_SS);
-            coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // ACK background
@@ -174,9 +174,9 @@ namespace Evteria.RemoteOperator.Presenters
             {
                 rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 106, 5 + recordStart, 22, iRecordWidth + 1);
                 sStr = "";
-                Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iColor, Plc);
-                coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
-                textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+                Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iFontIndex, Plc);
+                coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
+                textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
                 Drawer.Draw(textEntity);
             }
 
@@ -186,12 +186,12 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(rect);
             // Alarm Name
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iColor, Plc);
-            coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iColor);
+            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iFontIndex, Plc);
+            coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
             // The text stays vertically centred but is left-aligned, 5 pixels in from the cell
             // edge.
             coords.X = rect1.Left + 5;
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iColor, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // Only bit 0 of byPriority is checked. Any value with that bit set gets the high
@@ -215,7 +215,7 @@ namespace Evteria.RemoteOperator.Presenters
         {
             int iRecordHight;
             iRecordHight = 32;
-            int iColor = 0;
+            int iFontIndex = 0;
             int iStrID = 0;
             string sStr;
             SimpleTextEntity textEntity;
@@ -250,7 +250,7 @@ namespace Evteria.RemoteOperator.Presenters
             
             // description
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iFontIndex, Plc);
             // Descriptions are cut to at most 26 characters so they stay inside the column before
             // the next one. A string of exactly 26 characters is unchanged by the cut.
             if (sStr.Length >= 26)
@@ -271,10 +271,10 @@ namespace Evteria.RemoteOperator.Presenters
             }
             if (iStrID != -1)
             {
-                Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iColor, Plc);
-                // The colour read with the priority string is passed as the font parameter. The
+                Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iFontIndex, Plc);
+                // The font index read with the priority string is used here. The
                 // other columns in this row use a fixed 1.
-                textEntity = new SimpleTextEntity(550, recordStart, sStr, m_FontDrawer, iColor, 6, 0, -1,true);
+                textEntity = new SimpleTextEntity(550, recordStart, sStr, m_FontDrawer, iFontIndex, 6, 0, -1,true);
                 Drawer.Draw(textEntity);
             }
             

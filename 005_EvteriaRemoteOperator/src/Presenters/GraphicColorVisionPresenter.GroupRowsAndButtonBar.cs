@@ -60,11 +60,11 @@ namespace Evteria.RemoteOperator.Presenters
             // Pads the group ID to two digits, so 7 shows as "07". IDs of three or more digits are
             // drawn unpadded.
             var text = groupRecord.byID.ToString().PadLeft(2, '0');
-            // Zero is passed as the color and size code for the ID cell, because no label is read
+            // Font 0 is passed for the ID cell, because no label is read
             // from storage for it.
-            int iStrTextColor = 0;
-            var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iStrTextColor);
-            SimpleTextEntity newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            int iFontIndex = 0;
+            var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iFontIndex);
+            SimpleTextEntity newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
 
 
@@ -93,13 +93,13 @@ namespace Evteria.RemoteOperator.Presenters
             short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
             text = "";
 
-            iStrTextColor = 0;
-            // The reset label and its color and size code come from controller string storage, so
+            iFontIndex = 0;
+            // The reset label and its font index come from controller string storage, so
             // one read is needed per row.
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iStrTextColor);
-            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iFontIndex);
+            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
             Drawer.Draw(newTextEntity);
             
 
@@ -119,10 +119,10 @@ namespace Evteria.RemoteOperator.Presenters
 
             text = groupRecord.iCount.ToString();
 
-            // Reuses the color and size code returned for the reset label just above, so this read
+            // Reuses the font index returned for the reset label just above, so this read
             // must stay before the count is drawn.
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iStrTextColor);
-            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iFontIndex);
+            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
             
 
@@ -142,15 +142,15 @@ namespace Evteria.RemoteOperator.Presenters
 
             iTextID = groupRecord.iStrID;
             text = "";
-            // The group name's string ID comes from the record, and it overwrites the color and
-            // size code used for this cell.
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
+            // The group name's string ID comes from the record, and it overwrites the font index
+            // used for this cell.
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iStrTextColor);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, text, iFontIndex);
             // Overrides the centered X so the name is left-aligned 6 pixels inside its 159-pixel
             // cell; only the vertical centering from CalculateTextPosition is kept.
             textPos.X = ((RemotePLC.DisplayWidth - 320) / 2) + 126;
-            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            newTextEntity = new SimpleTextEntity(textPos.X, textPos.Y, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
 
 
@@ -178,8 +178,8 @@ namespace Evteria.RemoteOperator.Presenters
             int _ROW_HEIGHT = 32;
 
             var text = groupRecord.byID.ToString().PadLeft(2, '0');
-            int iStrTextColor = 0;
-            SimpleTextEntity newTextEntity = new SimpleTextEntity(60, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
+            int iFontIndex = 0;
+            SimpleTextEntity newTextEntity = new SimpleTextEntity(60, recordStart, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
             // Images are drawn 5 pixels above the text baseline so they line up with the text row.
             m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmResetButton, 680, recordStart-5, 0, 0);
@@ -187,25 +187,25 @@ namespace Evteria.RemoteOperator.Presenters
             short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
             text = "";
 
-            iStrTextColor = 0;
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
+            iFontIndex = 0;
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iFontIndex, Plc);
 
-            newTextEntity = new SimpleTextEntity(710, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
+            newTextEntity = new SimpleTextEntity(710, recordStart, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
 
 
             text = groupRecord.iCount.ToString();
 
-            // Drawn with the color and size code left over from the reset label read.
-            newTextEntity = new SimpleTextEntity(520, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
+            // Drawn with the font index left over from the reset label read.
+            newTextEntity = new SimpleTextEntity(520, recordStart, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
 
 
             iTextID = groupRecord.iStrID;
             text = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out text, out iFontIndex, Plc);
 
-            newTextEntity = new SimpleTextEntity(150, recordStart, text, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
+            newTextEntity = new SimpleTextEntity(150, recordStart, text, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Silver, -1, true);
             Drawer.Draw(newTextEntity);
 
             m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmDetailsButton, 580, recordStart-5, 0, 0);
@@ -222,7 +222,7 @@ namespace Evteria.RemoteOperator.Presenters
             ByteBits bits = new ByteBits(screenData);
             bool bArrow = false;
             string sText = "";
-            int iStrTextColor = 0;
+            int iFontIndex = 0;
 
             if (bits[0] != 0)
                 bArrow = true;
@@ -283,11 +283,11 @@ namespace Evteria.RemoteOperator.Presenters
                 short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayBackward;
                 sText = "";
 
-                iStrTextColor = 0;
-                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                iFontIndex = 0;
+                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
-                newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.White, (int)DrawingUtils.en_ColorIndex.Grey1, -1, false);
+                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
+                newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.White, (int)DrawingUtils.en_ColorIndex.Grey1, -1, false);
                 Drawer.Draw(newTextEntity);
             }
 
@@ -313,11 +313,11 @@ namespace Evteria.RemoteOperator.Presenters
                 short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayForeward;
                 sText = "";
 
-                iStrTextColor = 0;
-                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                iFontIndex = 0;
+                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
-                newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.White, (int)DrawingUtils.en_ColorIndex.Grey1, -1, false);
+                var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
+                newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.White, (int)DrawingUtils.en_ColorIndex.Grey1, -1, false);
                 Drawer.Draw(newTextEntity);
             }
 
@@ -346,12 +346,12 @@ namespace Evteria.RemoteOperator.Presenters
 
                 short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayRefresh;
                 sText = "";
-                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
                 // Shifts the label 15 pixels right so it clears the refresh icon drawn at +3.
                 newPrintRect.X += 15;
-                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
                 Drawer.Draw(newTextEntity);
                 m_ImageDrawer.DrawSystemImage(DrawingUtils.en_SystemIcons.Refresh, ((RemotePLC.DisplayWidth - 320) / 2) + 3, ((RemotePLC.DisplayHeight - 240) / 2) + 214);
             }
@@ -371,10 +371,10 @@ namespace Evteria.RemoteOperator.Presenters
 
                 short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayAck;
                 sText = "";
-                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
-                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+                Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
+                newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
                 Drawer.Draw(newTextEntity);
             }
 
@@ -407,10 +407,10 @@ namespace Evteria.RemoteOperator.Presenters
 
                     short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
                     sText = "";
-                    Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                    Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                    Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
-                    newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+                    Rectangle newPrintRect = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
+                    newTextEntity = new SimpleTextEntity(newPrintRect.Left, newPrintRect.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
                     Drawer.Draw(newTextEntity);
                 }
             }
@@ -425,7 +425,7 @@ namespace Evteria.RemoteOperator.Presenters
         {
             ByteBits bits = new ByteBits(screenData);
             string sText = "";
-            int iStrTextColor = 0;
+            int iFontIndex = 0;
 
             SimpleTextEntity newTextEntity;
 
@@ -446,13 +446,13 @@ namespace Evteria.RemoteOperator.Presenters
             {
                 short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayRefresh;
                 sText = "";
-                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
                 // The value returned from storage is replaced with the size-36 code, so every
                 // label in this bar is drawn at one size whatever storage returns.
-                iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
+                iFontIndex = (int)(FontDrawer.en_TextSize.Size36);
                 m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmRefreshButtonNew, 10, RemotePLC.DisplayHeight - 40, 0, 0);
-                newTextEntity = new SimpleTextEntity(50, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                newTextEntity = new SimpleTextEntity(50, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
 
             }
@@ -460,24 +460,24 @@ namespace Evteria.RemoteOperator.Presenters
             {
                 short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayAck;
                 sText = "";
-                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
+                iFontIndex = (int)(FontDrawer.en_TextSize.Size36);
                 // Acknowledge is drawn mid-screen on the right, at image Y DisplayHeight / 2 + 15
                 // and text Y + 110. For example, a 480-pixel-high display gives 255 and 350.
                 m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmAckButtonBigNoV, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
-                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
             }
             else if (screenStatus == en_ScreenStatus.AlarmDetails)
             {
                 short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayAck;
                 sText = "";
-                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
+                iFontIndex = (int)(FontDrawer.en_TextSize.Size36);
                 m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmAckButtonBigWithV, 565, RemotePLC.DisplayHeight / 2 + 15, 0, 0);
-                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                newTextEntity = new SimpleTextEntity(620, RemotePLC.DisplayHeight / 2 + 110, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                 Drawer.Draw(newTextEntity);
             }
 
@@ -489,11 +489,11 @@ namespace Evteria.RemoteOperator.Presenters
                 {
                     short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayRefresh;
                     sText = "";
-                    Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+                    Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-                    iStrTextColor = (int)(FontDrawer.en_TextSize.Size36);
+                    iFontIndex = (int)(FontDrawer.en_TextSize.Size36);
                     m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmEmptyButton, 680, RemotePLC.DisplayHeight - 40, 0, 0);
-                    newTextEntity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
+                    newTextEntity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, true);
                     Drawer.Draw(newTextEntity);
                 }
             }
@@ -510,7 +510,7 @@ namespace Evteria.RemoteOperator.Presenters
         /// </summary>
         private void drawAlarmsListDisplayStaticElements()
         {
-            int iStrTextColor = 0;
+            int iFontIndex = 0;
             string sText = "";
             var buttonRect = new Rectangle();
 
@@ -545,12 +545,12 @@ namespace Evteria.RemoteOperator.Presenters
             };
             short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayGroupID;
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+            var textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
             // Overrides the centered X so the group label starts 10 pixels from the left edge.
             textPos.X = ((RemotePLC.DisplayWidth - 320) / 2) + 10;
-            var newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
+            var newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.White, -1, false);
             Drawer.Draw(newTextEntity);
 
             // Empty pressed frame from +80 to +116, where the group ID is shown. It is drawn after
@@ -586,10 +586,10 @@ namespace Evteria.RemoteOperator.Presenters
 
             iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecActiveAlarms;
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
-            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, false);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
+            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Black, -1, false);
             Drawer.Draw(newTextEntity);
 
             buttonRect = new Rectangle()
@@ -608,10 +608,10 @@ namespace Evteria.RemoteOperator.Presenters
 
             iTextID = m_AlarmsDluStruct.tADS.iSSEsc;
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
-            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Black, (int)DrawingUtils.en_ColorIndex.Green, -1, false);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
+            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Black, (int)DrawingUtils.en_ColorIndex.Green, -1, false);
             Drawer.Draw(newTextEntity);
 
 
@@ -634,38 +634,38 @@ namespace Evteria.RemoteOperator.Presenters
 
             iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayID;
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
             textPos.X = ((RemotePLC.DisplayWidth - 320) / 2) + 12;
-            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
 
             iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayTimeOn;
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
             textPos.X = ((RemotePLC.DisplayWidth - 320) / 2) + 39;
-            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
 
             iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAck;
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
             textPos.X = ((RemotePLC.DisplayWidth - 320) / 2) + 104;
-            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
 
             iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayDetails;
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
             textPos.X = ((RemotePLC.DisplayWidth - 320) / 2) + 267;
-            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
 
             iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAlarmName;
@@ -677,10 +677,10 @@ namespace Evteria.RemoteOperator.Presenters
                 Height = 30
             };
             sText = "";
-            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iStrTextColor, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sText, out iFontIndex, Plc);
 
-            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iStrTextColor);
-            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iStrTextColor, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
+            textPos = m_FontDrawer.CalculateTextPosition(buttonRect, FontDrawer.en_TextAlignment.MiddleCenter, sText, iFontIndex);
+            newTextEntity = new SimpleTextEntity(textPos.Left, textPos.Top, sText, m_FontDrawer, iFontIndex, (int)DrawingUtils.en_ColorIndex.Yellow, (int)DrawingUtils.en_ColorIndex.Grey, -1, false);
             Drawer.Draw(newTextEntity);
         }
         #endregion
