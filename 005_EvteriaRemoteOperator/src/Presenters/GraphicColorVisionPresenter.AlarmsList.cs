@@ -118,11 +118,11 @@ namespace Evteria.RemoteOperator.Presenters
         /// recordStart down by the row height. The caller passes the same variable for each row, so
         /// the rows stack without overlapping.
         /// </summary>
-        private void drawSingleAlarmRecord(ref int recordStart, Utils.AlarmRecord groupRecord)
+        private void drawSingleAlarmRecord(ref int recordStart, Utils.AlarmRecord alarmRecord)
         {
-            int iRecordHight, iRecordWidth;
+            int iRecordHight, iCellHeight;
             iRecordHight = 35;
-            iRecordWidth = 24;
+            iCellHeight = 24;
             DrawingUtils.en_ButtonState state = DrawingUtils.en_ButtonState.Pressed;
             int iFontIndex = 0;
             int iStrID = 0;
@@ -135,33 +135,33 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(rect);
 
             // id background
-            var rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 5, 5 + recordStart, 36, iRecordWidth + 1);
-            rect = new GradientRectangleEntity(rect1) {  ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            var rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 5, 5 + recordStart, 36, iCellHeight + 1);
+            rect = new GradientRectangleEntity(rect1) {  ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)alarmRecord.byColorBack };
             Drawer.Draw(rect);
             // id
-            sStr = groupRecord.iID.ToString().PadLeft(3, '0');
+            sStr = alarmRecord.iID.ToString().PadLeft(3, '0');
             // iFontIndex is 0 at this point. Later it is overwritten by the font index each string
             // read returns, and that value is then used for positioning and drawing.
             var coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // time background
-            rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 43, 5 + recordStart, 60, iRecordWidth + 1);
-            rect = new GradientRectangleEntity(rect1) {  ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 43, 5 + recordStart, 60, iCellHeight + 1);
+            rect = new GradientRectangleEntity(rect1) {  ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)alarmRecord.byColorBack };
             Drawer.Draw(rect);
             // time in string
-            Array.Copy(groupRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
+            Array.Copy(alarmRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
             sStr = convertTimeByteArrayToString(TimeByte, en_TimeFormat.HH_MM_SS);
             coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // ACK background
-            rect = new GradientRectangleEntity { Left = (RemotePLC.DisplayWidth - 320) / 2 + 105, Top = 5 + recordStart, Width = 23, Height = iRecordWidth + 1, ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            rect = new GradientRectangleEntity { Left = (RemotePLC.DisplayWidth - 320) / 2 + 105, Top = 5 + recordStart, Width = 23, Height = iCellHeight + 1, ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)alarmRecord.byColorBack };
             Drawer.Draw(rect);
             // ack var
-            switch (groupRecord.byAckStatus)
+            switch (alarmRecord.byAckStatus)
             {
                 // Status 1 shows the "yes" string and 2 the "no" string. Any other status leaves
                 // the ACK cell empty.
@@ -172,31 +172,31 @@ namespace Evteria.RemoteOperator.Presenters
             // ACK display
             if (iStrID != -1)
             {
-                rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 106, 5 + recordStart, 22, iRecordWidth + 1);
+                rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 106, 5 + recordStart, 22, iCellHeight + 1);
                 sStr = "";
                 Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iFontIndex, Plc);
                 coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
-                textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+                textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
                 Drawer.Draw(textEntity);
             }
 
             // Alarm Name backGround
-            rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 130, 5 + recordStart, 149, iRecordWidth + 1);
-            rect = new GradientRectangleEntity(rect1) { ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)groupRecord.byColorBack };
+            rect1 = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 130, 5 + recordStart, 149, iCellHeight + 1);
+            rect = new GradientRectangleEntity(rect1) { ButtonState = state, GradientPivotColors = (DrawingUtils.en_GradientPivotColors)alarmRecord.byColorBack };
             Drawer.Draw(rect);
             // Alarm Name
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(alarmRecord.iStrID, out sStr, out iFontIndex, Plc);
             coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
             // The text stays vertically centred but is left-aligned, 5 pixels in from the cell
             // edge.
             coords.X = rect1.Left + 5;
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)groupRecord.byColorFore, (int)groupRecord.byColorBack, -1, false);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // Only bit 0 of byPriority is checked. Any value with that bit set gets the high
             // image; everything else keeps the low one.
-            ByteBits priority = new ByteBits(groupRecord.byPriority);
+            ByteBits priority = new ByteBits(alarmRecord.byPriority);
             if (priority[0] != 0)
             {
                 priorityImage = DrawingUtils.en_SystemIcons.CriticalAlarm; // high
@@ -211,7 +211,7 @@ namespace Evteria.RemoteOperator.Presenters
         /// date, priority, separator and ack. It advances recordStart by 32 pixels. The x positions
         /// match the header columns drawn in drawAlarmsListDisplayStaticElementsV2.
         /// </summary>
-        private void drawSingleAlarmRecordV2(ref int recordStart, Utils.AlarmRecord groupRecord)
+        private void drawSingleAlarmRecordV2(ref int recordStart, Utils.AlarmRecord alarmRecord)
         {
             int iRecordHight;
             iRecordHight = 32;
@@ -222,18 +222,18 @@ namespace Evteria.RemoteOperator.Presenters
             byte[] TimeByte = new byte[4];
             
             // id
-            sStr = groupRecord.iID.ToString().PadLeft(3, '0');
+            sStr = alarmRecord.iID.ToString().PadLeft(3, '0');
             textEntity = new SimpleTextEntity(60, recordStart, sStr, m_FontDrawer, 1, 6, 0, -1,true);
             Drawer.Draw(textEntity);
             
             // time
-            Array.Copy(groupRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
+            Array.Copy(alarmRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
             sStr = convertTimeByteArrayToString(TimeByte, en_TimeFormat.HH_MM_SS);
             textEntity = new SimpleTextEntity(330, recordStart, sStr, m_FontDrawer, 1, 6, 0, -1,true);
             Drawer.Draw(textEntity);
             
             // date
-            Array.Copy(groupRecord.byTimeOn, 4, TimeByte, 0, TimeByte.Length);
+            Array.Copy(alarmRecord.byTimeOn, 4, TimeByte, 0, TimeByte.Length);
             // The date layout comes from the controller's byDateFormat value, cast straight to
             // en_DateFormat.
             sStr = convertDateByteArrayToString(TimeByte, (en_DateFormat)m_AlarmsDluStruct.tAGP.byDateFormat);
@@ -241,7 +241,7 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(textEntity);
             
             // ack
-            if (groupRecord.byAckStatus == 1)
+            if (alarmRecord.byAckStatus == 1)
             {
                 // Only status 1 draws the ack image. Status 2 and all other values draw nothing in
                 // this column.
@@ -250,7 +250,7 @@ namespace Evteria.RemoteOperator.Presenters
             
             // description
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(groupRecord.iStrID, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(alarmRecord.iStrID, out sStr, out iFontIndex, Plc);
             // Descriptions are cut to at most 26 characters so they stay inside the column before
             // the next one. A string of exactly 26 characters is unchanged by the cut.
             if (sStr.Length >= 26)
@@ -261,7 +261,7 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(textEntity);
             
             // priority
-            switch ((en_Priority)groupRecord.byPriority)
+            switch ((en_Priority)alarmRecord.byPriority)
             {
                 case en_Priority.Low: iStrID = m_AlarmsDluStruct.tADS.iPriorityLowStrID; break;
                 case en_Priority.Medium: iStrID = m_AlarmsDluStruct.tADS.iPriorityMedStrID; break;
@@ -279,17 +279,17 @@ namespace Evteria.RemoteOperator.Presenters
             }
             
             // active alarms
-            SystemImages imageInactive;
+            SystemImages activityImage;
             // Any non-zero bySpare01 is shown as an active alarm, and zero as inactive.
-            if(groupRecord.bySpare01 != 0)
+            if(alarmRecord.bySpare01 != 0)
             {
-                imageInactive = SystemImages.AlarmActiveSmall;
+                activityImage = SystemImages.AlarmActiveSmall;
             }
             else
             {
-                imageInactive = SystemImages.AlarmInactiveSmall;
+                activityImage = SystemImages.AlarmInactiveSmall;
             }
-            m_ImageDrawer.DrawImageByIndex((int)imageInactive, (470), recordStart - 7, 0, 0);
+            m_ImageDrawer.DrawImageByIndex((int)activityImage, (470), recordStart - 7, 0, 0);
                         
             // details button
             m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmDetailsButton, (630), recordStart-5, 0, 0);
