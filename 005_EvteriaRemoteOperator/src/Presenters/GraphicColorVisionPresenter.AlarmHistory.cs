@@ -21,8 +21,8 @@ namespace Evteria.RemoteOperator.Presenters
             int iHalfOfHeight = 20;
             int iStartY;
             int iStringsHeight = 23;
-            byte[] byDateTimeOnSource = new byte[4] { 0, 0, 0, 0 };
-            byte[] byDateTimeOnDest = new byte[4] { 0, 0, 0, 0 };
+            byte[] byTimePart = new byte[4] { 0, 0, 0, 0 };
+            byte[] byDatePart = new byte[4] { 0, 0, 0, 0 };
             string strString;
             Rectangle destRectangle;
             Rectangle tempRectangle;
@@ -281,15 +281,14 @@ namespace Evteria.RemoteOperator.Presenters
             };
             Drawer.Draw(gradientRectangle);
 
-            // Each 8-byte timestamp holds the time in bytes 0-3 and the date in bytes 4-7. Despite
-            // the names, byDateTimeOnSource always receives the time half and byDateTimeOnDest the
-            // date half. The array must hold at least 8 bytes or Array.Copy throws.
-            Array.Copy(dataToDisplay.byDateTimeON, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-            Array.Copy(dataToDisplay.byDateTimeON, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
+            // Each 8-byte timestamp holds the time in bytes 0-3 and the date in bytes 4-7. The
+            // array must hold at least 8 bytes or Array.Copy throws.
+            Array.Copy(dataToDisplay.byDateTimeON, 0, byTimePart, 0, byTimePart.Length);
+            Array.Copy(dataToDisplay.byDateTimeON, 4, byDatePart, 0, byDatePart.Length);
             // The date comes first, then two spaces, then hours and minutes, all inside a
             // 119-pixel-wide box.
-            strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
-                                    + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
+            strString = convertDateByteArrayToString(byDatePart, en_DateFormat.DD_MM_YY) + "  "
+                                    + convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM);
             tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
@@ -325,10 +324,10 @@ namespace Evteria.RemoteOperator.Presenters
 
             // The same two 4-byte buffers are reused for the fall, acknowledge and reset stamps.
             // Each use overwrites all 4 bytes, so nothing from the previous row carries over.
-            Array.Copy(dataToDisplay.byDateTimeOFF, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-            Array.Copy(dataToDisplay.byDateTimeOFF, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
-            strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
-                                    + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
+            Array.Copy(dataToDisplay.byDateTimeOFF, 0, byTimePart, 0, byTimePart.Length);
+            Array.Copy(dataToDisplay.byDateTimeOFF, 4, byDatePart, 0, byDatePart.Length);
+            strString = convertDateByteArrayToString(byDatePart, en_DateFormat.DD_MM_YY) + "  "
+                                    + convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM);
             tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
@@ -350,18 +349,18 @@ namespace Evteria.RemoteOperator.Presenters
                 // the earlier one. The result uses the same 8-byte layout as a record: time in
                 // bytes 0-3, date in bytes 4-7.
                 byte[] byResult = calcTimeDiff(dataToDisplay.byDateTimeOFF, dataToDisplay.byDateTimeON);
-                Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-                Array.Copy(byResult, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
-                strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
-                                        + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
+                Array.Copy(byResult, 0, byTimePart, 0, byTimePart.Length);
+                Array.Copy(byResult, 4, byDatePart, 0, byDatePart.Length);
+                strString = convertDateByteArrayToString(byDatePart, en_DateFormat.DD_MM_YY) + "  "
+                                        + convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM);
                 // The duration is printed only when bytes 4 and 5 of the difference are both zero.
                 // It is then shown as HH:MM:SS from the time half. If either byte is non-zero, the
                 // date-plus-time string built above is replaced or dropped, and no duration text
                 // is drawn.
                 if ((byResult[4] == 0) && (byResult[5] == 0))
                 {
-                    Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-                    strString = convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM_SS);
+                    Array.Copy(byResult, 0, byTimePart, 0, byTimePart.Length);
+                    strString = convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM_SS);
                     tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
                     devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
                     Drawer.Draw(devSimpleText);
@@ -389,10 +388,10 @@ namespace Evteria.RemoteOperator.Presenters
             };
             Drawer.Draw(gradientRectangle);
 
-            Array.Copy(dataToDisplay.byDateTimeACK, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-            Array.Copy(dataToDisplay.byDateTimeACK, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
-            strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
-                                    + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
+            Array.Copy(dataToDisplay.byDateTimeACK, 0, byTimePart, 0, byTimePart.Length);
+            Array.Copy(dataToDisplay.byDateTimeACK, 4, byDatePart, 0, byDatePart.Length);
+            strString = convertDateByteArrayToString(byDatePart, en_DateFormat.DD_MM_YY) + "  "
+                                    + convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM);
             tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
@@ -410,14 +409,14 @@ namespace Evteria.RemoteOperator.Presenters
             if (BitConverter.ToInt64(dataToDisplay.byDateTimeACK, 0) != 0)
             {
                 byte[] byResult = calcTimeDiff(dataToDisplay.byDateTimeACK, dataToDisplay.byDateTimeON);
-                Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-                Array.Copy(byResult, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
-                strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
-                                        + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
+                Array.Copy(byResult, 0, byTimePart, 0, byTimePart.Length);
+                Array.Copy(byResult, 4, byDatePart, 0, byDatePart.Length);
+                strString = convertDateByteArrayToString(byDatePart, en_DateFormat.DD_MM_YY) + "  "
+                                        + convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM);
                 if ((byResult[4] == 0) && (byResult[5] == 0))
                 {
-                    Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-                    strString = convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM_SS);
+                    Array.Copy(byResult, 0, byTimePart, 0, byTimePart.Length);
+                    strString = convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM_SS);
                     tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
                     devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
                     Drawer.Draw(devSimpleText);
@@ -443,10 +442,10 @@ namespace Evteria.RemoteOperator.Presenters
             };
             Drawer.Draw(gradientRectangle);
 
-            Array.Copy(dataToDisplay.byDateTimeRST, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-            Array.Copy(dataToDisplay.byDateTimeRST, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
-            strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
-                                    + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
+            Array.Copy(dataToDisplay.byDateTimeRST, 0, byTimePart, 0, byTimePart.Length);
+            Array.Copy(dataToDisplay.byDateTimeRST, 4, byDatePart, 0, byDatePart.Length);
+            strString = convertDateByteArrayToString(byDatePart, en_DateFormat.DD_MM_YY) + "  "
+                                    + convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM);
             tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
             devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
             Drawer.Draw(devSimpleText);
@@ -462,14 +461,14 @@ namespace Evteria.RemoteOperator.Presenters
             if (BitConverter.ToInt64(dataToDisplay.byDateTimeRST, 0) != 0)
             {
                 byte[] byResult = calcTimeDiff(dataToDisplay.byDateTimeRST, dataToDisplay.byDateTimeON);
-                Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-                Array.Copy(byResult, 4, byDateTimeOnDest, 0, byDateTimeOnDest.Length);
-                strString = convertDateByteArrayToString(byDateTimeOnDest, en_DateFormat.DD_MM_YY) + "  "
-                                        + convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM);
+                Array.Copy(byResult, 0, byTimePart, 0, byTimePart.Length);
+                Array.Copy(byResult, 4, byDatePart, 0, byDatePart.Length);
+                strString = convertDateByteArrayToString(byDatePart, en_DateFormat.DD_MM_YY) + "  "
+                                        + convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM);
                 if ((byResult[4] == 0) && (byResult[5] == 0))
                 {
-                    Array.Copy(byResult, 0, byDateTimeOnSource, 0, byDateTimeOnSource.Length);
-                    strString = convertTimeByteArrayToString(byDateTimeOnSource, en_TimeFormat.HH_MM_SS);
+                    Array.Copy(byResult, 0, byTimePart, 0, byTimePart.Length);
+                    strString = convertTimeByteArrayToString(byTimePart, en_TimeFormat.HH_MM_SS);
                     tempRectangle = m_FontDrawer.CalculateTextPosition(destRectangle2, FontDrawer.en_TextAlignment.MiddleCenter, strString, iFontIndex4);
                     devSimpleText = new SimpleTextEntity(tempRectangle.Left, tempRectangle.Top, strString, m_FontDrawer, iFontIndex4, 6, 103, -1, false);
                     Drawer.Draw(devSimpleText);
