@@ -30,47 +30,47 @@ namespace Evteria.RemoteOperator.Presenters
             m_ImageDrawer.DrawImageByIndex((int)SystemImages.AlarmEmptyButton, 680, RemotePLC.DisplayHeight - 40, 0, 0);
 
             // Print SortBy
-            short tmp = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
+            short iTextID = m_AlarmsDluStruct.tADS.iSSAlarmFirstDisplayReset;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             // The font index returned by the read is replaced with 1 before this label is drawn.
             iFontIndex = 1;
             SimpleTextEntity entity = new SimpleTextEntity(720, RemotePLC.DisplayHeight - 30, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Active Alarms
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecActiveAlarms;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecActiveAlarms;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(300, 15, sStr, m_FontDrawer, iFontIndex, 0xFF, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print ESC
-            tmp = m_AlarmsDluStruct.tADS.iSSEsc;
+            iTextID = m_AlarmsDluStruct.tADS.iSSEsc;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(720, 15, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // draw Header lines
             // Print Alarm ID
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayID;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayID;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(55, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Alarm Name
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAlarmName;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAlarmName;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(180, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print time On
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayTimeOn;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayTimeOn;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             // Only the exact, case-sensitive text " On" is removed, every time it occurs. A label
             // without it is drawn unchanged.
             sStr = sStr.Replace(" On", "");
@@ -78,37 +78,37 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(entity);
 
             // Print Date
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayDate;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayDate;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(400, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print WAS ACTIVE
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayActive;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayActive;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(470, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Priority
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayPriority;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayPriority;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(540, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print Details
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayDetails;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayDetails;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(630, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
 
             // Print ACK
-            tmp = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAck;
+            iTextID = m_AlarmsDluStruct.tADS.iSSAlarmSecDisplayAck;
             sStr = "";
-            Utils.ReadStorageStringParamsFromPlc(tmp, out sStr, out iFontIndex, Plc);
+            Utils.ReadStorageStringParamsFromPlc(iTextID, out sStr, out iFontIndex, Plc);
             entity = new SimpleTextEntity(730, 60, sStr, m_FontDrawer, iFontIndex, 6, 96, -1, true);
             Drawer.Draw(entity);
         }
