@@ -27,8 +27,8 @@ namespace Evteria.RemoteOperator.Presenters
             Byte[] dateTmp = new Byte[4];
             Byte[] timeTmp = new Byte[4];
 
-            FlatRectangleEntity r;
-            GradientRectangleEntity r2;
+            FlatRectangleEntity flatRectangle;
+            GradientRectangleEntity gradientRectangle;
             SimpleTextEntity SimpleText1;
             
             int iPriorityStringID=0;
@@ -37,7 +37,7 @@ namespace Evteria.RemoteOperator.Presenters
             // Draw the header
 
             // Draw the light yellow background of the entire frame
-            r2 = new GradientRectangleEntity()
+            gradientRectangle = new GradientRectangleEntity()
             {
                 Left = (RemotePLC.DisplayWidth - 320) / 2,
                 Top = (RemotePLC.DisplayHeight - 240) / 2,
@@ -48,10 +48,10 @@ namespace Evteria.RemoteOperator.Presenters
             };
             // The header background must be drawn before the boxes and texts on top of it, or it
             // would paint over them.
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
 
             //draw alarm priority box
-            r2 = new GradientRectangleEntity()
+            gradientRectangle = new GradientRectangleEntity()
             {
                 Left = ((RemotePLC.DisplayWidth - 320) / 2 + 59),
                 Top = ((RemotePLC.DisplayHeight - 240) / 2) + 4,
@@ -60,7 +60,7 @@ namespace Evteria.RemoteOperator.Presenters
                 ButtonState = DrawingUtils.en_ButtonState.Pressed,
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinButton
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
 
             //draw priority text
             GraphicColorVisionPresenter.en_Priority alarmPriority = (GraphicColorVisionPresenter.en_Priority)dataToDisplay.byPriority;
@@ -110,7 +110,7 @@ namespace Evteria.RemoteOperator.Presenters
             //Draw second screen part (with black background), alarm text
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 105, ((RemotePLC.DisplayHeight - 240) / 2) + 4, 145, 30);
             // Draw the black filled rectangle containing the data
-            r = new FlatRectangleEntity()
+            flatRectangle = new FlatRectangleEntity()
             {
                 Left = (int)rectPosition.Left,
                 Top = (int)rectPosition.Top,
@@ -119,7 +119,7 @@ namespace Evteria.RemoteOperator.Presenters
                 FlatColorIndex = 0
             };
             // The black fill is drawn before its text so the text stays visible on top of it.
-            Drawer.Draw(r);
+            Drawer.Draw(flatRectangle);
             
             string_result = "";
             Utils.ReadStorageStringParamsFromPlc(m_AlarmsDluStruct.tADS.iSSAlarmThirdDisplayAlarm, out string_result, out fontNumber, Plc);
@@ -130,12 +130,12 @@ namespace Evteria.RemoteOperator.Presenters
 
             //third screen part, esc box
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 254, ((RemotePLC.DisplayHeight - 240) / 2) + 4, 62, 30);
-            r2 = new GradientRectangleEntity(rectPosition)
+            gradientRectangle = new GradientRectangleEntity(rectPosition)
             {
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.Yellow,
                 ButtonState = DrawingUtils.en_ButtonState.Unpressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
 
             string_result = "";
             Utils.ReadStorageStringParamsFromPlc(m_AlarmsDluStruct.tADS.iSSEsc, out string_result, out fontNumber, Plc);
@@ -151,7 +151,7 @@ namespace Evteria.RemoteOperator.Presenters
             mYCursor = ((RemotePLC.DisplayHeight - 240) / 2) + 40;
             
             //Draw Group ID box
-            r2 = new GradientRectangleEntity()
+            gradientRectangle = new GradientRectangleEntity()
             {
                 Left = ((RemotePLC.DisplayWidth - 320) / 2 + 60),
                 Top = mYCursor,
@@ -160,7 +160,7 @@ namespace Evteria.RemoteOperator.Presenters
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame,
                 ButtonState = DrawingUtils.en_ButtonState.Pressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
             
             //Draw Group title left box
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2, mYCursor, 61, iRowHeight + 1);
@@ -184,12 +184,12 @@ namespace Evteria.RemoteOperator.Presenters
             
             //Populate Group des
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 105, mYCursor, 206, iRowHeight + 1);
-            r2 = new GradientRectangleEntity(rectPosition)
+            gradientRectangle = new GradientRectangleEntity(rectPosition)
             {
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame,
                 ButtonState = DrawingUtils.en_ButtonState.Pressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
 
             string_result = "";
             Utils.ReadStorageStringParamsFromPlc(dataToDisplay.iGroupStrID, out string_result, out fontNumber, Plc);
@@ -205,12 +205,12 @@ namespace Evteria.RemoteOperator.Presenters
             //draw next row with title font and the alarm id
             mYCursor += (iRowHeight + 5);
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 60, mYCursor, 41, iRowHeight + 1);
-            r2 = new GradientRectangleEntity(rectPosition)
+            gradientRectangle = new GradientRectangleEntity(rectPosition)
             {
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame,
                 ButtonState = DrawingUtils.en_ButtonState.Pressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
 
             // The alarm number is zero-padded to three digits, so 5 shows as "005".
             string_result = dataToDisplay.iAlarmID.ToString().PadLeft(3,'0');
@@ -227,7 +227,7 @@ namespace Evteria.RemoteOperator.Presenters
             SimpleText1 = new SimpleTextEntity(TxtRec.Left, TxtRec.Top, string_result, m_FontDrawer, fontNumber, 6, 104, -1, false);
             Drawer.Draw(SimpleText1);
 
-            r2 = new GradientRectangleEntity()
+            gradientRectangle = new GradientRectangleEntity()
             {
                 Left = ((RemotePLC.DisplayWidth - 320) / 2 + 105),
                 Top = mYCursor,
@@ -236,7 +236,7 @@ namespace Evteria.RemoteOperator.Presenters
                 ButtonState = DrawingUtils.en_ButtonState.Pressed,
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
 
             //draw text inside alarm text box
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 100, mYCursor, 211, iRowHeight + 1);
@@ -261,12 +261,12 @@ namespace Evteria.RemoteOperator.Presenters
 
             //draw date, year rectangle
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 60, mYCursor, 251, iRowHeight + 1);
-            r2 = new GradientRectangleEntity(rectPosition)
+            gradientRectangle = new GradientRectangleEntity(rectPosition)
             {
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame,
                 ButtonState = DrawingUtils.en_ButtonState.Pressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
             
             //draw date
             //split the date and time from the encoded byte array
@@ -296,12 +296,12 @@ namespace Evteria.RemoteOperator.Presenters
 
 
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 60, mYCursor, 41, iRowHeight + 1);
-            r2 = new GradientRectangleEntity(rectPosition)
+            gradientRectangle = new GradientRectangleEntity(rectPosition)
             {
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame,
                 ButtonState = DrawingUtils.en_ButtonState.Pressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
             
             string_result = dataToDisplay.iCount.ToString();
             fontNumber = 1;
@@ -313,12 +313,12 @@ namespace Evteria.RemoteOperator.Presenters
 
             //Display details
             rectPosition = new Rectangle((RemotePLC.DisplayWidth - 320) / 2 + 104, mYCursor, 207, 71);
-            r2 = new GradientRectangleEntity(rectPosition)
+            gradientRectangle = new GradientRectangleEntity(rectPosition)
             {
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame,
                 ButtonState = DrawingUtils.en_ButtonState.Pressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
 
             // An iInfoStrID of -1 or less means the alarm has no extra information text, so the
             // details box stays empty.
@@ -358,7 +358,7 @@ namespace Evteria.RemoteOperator.Presenters
             Drawer.Draw(SimpleText1);
 
 
-            r2 = new GradientRectangleEntity()
+            gradientRectangle = new GradientRectangleEntity()
             {
                 Left = ((RemotePLC.DisplayWidth - 320) / 2 + 60),
                 Top = mYCursor,
@@ -367,7 +367,7 @@ namespace Evteria.RemoteOperator.Presenters
                 GradientPivotColors = DrawingUtils.en_GradientPivotColors.SkinFrame,
                 ButtonState = DrawingUtils.en_ButtonState.Pressed
             };
-            Drawer.Draw(r2);
+            Drawer.Draw(gradientRectangle);
             
             // The active flag is read as a plain byte, and only zero versus non-zero matters.
             Byte active=dataToDisplay.byActive;
