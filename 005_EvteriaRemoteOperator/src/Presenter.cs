@@ -8,7 +8,7 @@ namespace Evteria.RemoteOperator
         public MouseEvent MouseEvent;
         public KeyEvent KeyEvent;
         /// <summary>
-        /// Set by the public entry points and never cleared in the shown code, so once set every
+        /// Set by the public entry points and never cleared, so once set every
         /// later sendInputEvents pass checks both events.
         /// </summary>
         protected bool _hasInputEvents;
