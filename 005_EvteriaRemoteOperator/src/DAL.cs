@@ -134,8 +134,8 @@ namespace Evteria.RemoteOperator
             newImageItemToDB.Index = index; //set system image index
             newImageItemToDB.Data8bpp = imageBytes;
             newImageItemToDB.Crc = imageHeader.Crc;
-            newImageItemToDB.Dx = (int)imageHeader.Dx;
-            newImageItemToDB.Dy = (int)imageHeader.Dy;
+            newImageItemToDB.Dx = imageHeader.Dx;
+            newImageItemToDB.Dy = imageHeader.Dy;
             // The DB reads 0 as 32bpp. Every type other than 16 is stored as 0, and
             // ConvertImageTo32Bpp then relies on the data length to tell the format.
             newImageItemToDB.Bits = (imageHeader.ImageType == 16) ? 16 : 0; //not used in OperatorRemote, but send 0 to DB which means 32bpp unless ==16

@@ -143,7 +143,7 @@ namespace Evteria.RemoteOperator.Presenters
             // iFontIndex is 0 at this point. Later it is overwritten by the font index each string
             // read returns, and that value is then used for positioning and drawing.
             var coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, alarmRecord.byColorFore, alarmRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // time background
@@ -154,7 +154,7 @@ namespace Evteria.RemoteOperator.Presenters
             Array.Copy(alarmRecord.byTimeOn, 0, TimeByte, 0, TimeByte.Length);
             sStr = convertTimeByteArrayToString(TimeByte, en_TimeFormat.HH_MM_SS);
             coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, alarmRecord.byColorFore, alarmRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // ACK background
@@ -176,7 +176,7 @@ namespace Evteria.RemoteOperator.Presenters
                 sStr = "";
                 Utils.ReadStorageStringParamsFromPlc(iStrID, out sStr, out iFontIndex, Plc);
                 coords = m_FontDrawer.CalculateTextPosition(rect1, FontDrawer.en_TextAlignment.MiddleCenter, sStr, iFontIndex);
-                textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
+                textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, alarmRecord.byColorFore, alarmRecord.byColorBack, -1, false);
                 Drawer.Draw(textEntity);
             }
 
@@ -191,7 +191,7 @@ namespace Evteria.RemoteOperator.Presenters
             // The text stays vertically centred but is left-aligned, 5 pixels in from the cell
             // edge.
             coords.X = rect1.Left + 5;
-            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, (int)alarmRecord.byColorFore, (int)alarmRecord.byColorBack, -1, false);
+            textEntity = new SimpleTextEntity(coords.Left, coords.Top, sStr, m_FontDrawer, iFontIndex, alarmRecord.byColorFore, alarmRecord.byColorBack, -1, false);
             Drawer.Draw(textEntity);
 
             // Only bit 0 of byPriority is checked. Any value with that bit set gets the high

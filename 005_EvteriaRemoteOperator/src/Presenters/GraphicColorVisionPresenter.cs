@@ -580,8 +580,8 @@ namespace Evteria.RemoteOperator.Presenters
 
             int keypadFontIndex = 3;
             keypadType = (en_VirtualKeypadFormat)res[1];
-            int firstRow = (int)res[2];
-            int varNameStringlen = (int)res[3];
+            int firstRow = res[2];
+            int varNameStringlen = res[3];
             byte[] varNameStringbytes;
             if (varNameStringlen > 0)
             {
@@ -593,8 +593,8 @@ namespace Evteria.RemoteOperator.Presenters
             // a gap at 4 + length that is never read. With a 6-character name, the cursor is at
             // byte 11 and the input length at byte 12.
             int current_index = 5 + varNameStringlen;
-            int you_are_here = (int)res[current_index++];
-            int tempInputstrlen = (int)res[current_index++];
+            int you_are_here = res[current_index++];
+            int tempInputstrlen = res[current_index++];
             if (tempInputstrlen > 0)
             {
                 varNameStringbytes = new byte[tempInputstrlen];
@@ -777,7 +777,7 @@ namespace Evteria.RemoteOperator.Presenters
             #region AlphaNumeric values assign value
             int AlphanumericKeyboardIndex = AlhakeyboardRes[1];
             int AlphanumericKeyboardType = AlhakeyboardRes[2];
-            AlhaInputstrlen = (int)AlhakeyboardRes[3];
+            AlhaInputstrlen = AlhakeyboardRes[3];
             #endregion
             #region Getting Input Data
             if (AlhaInputstrlen > 0)
@@ -793,9 +793,9 @@ namespace Evteria.RemoteOperator.Presenters
             // the name's length and text. This index walks that layout. For example, a 5-character
             // input puts the cursor at byte 9 and the format at byte 10.
             int responseIndex = 4 + AlhaInputstrlen;
-            AlhaInputYouAreHere = (int)AlhakeyboardRes[responseIndex];
+            AlhaInputYouAreHere = AlhakeyboardRes[responseIndex];
             responseIndex++;
-            AlhakeypadFormat = (int)AlhakeyboardRes[responseIndex];
+            AlhakeypadFormat = AlhakeyboardRes[responseIndex];
             responseIndex++;
 
             #region Drawing AlphaNumeric from DLU 13
@@ -859,10 +859,10 @@ namespace Evteria.RemoteOperator.Presenters
             #endregion
 
             #region ShowVarableNameString
-            int AlhakeypadFirstRow = (int)AlhakeyboardRes[responseIndex];
+            int AlhakeypadFirstRow = AlhakeyboardRes[responseIndex];
             responseIndex++;
 
-            int stringLen = (int)AlhakeyboardRes[responseIndex];
+            int stringLen = AlhakeyboardRes[responseIndex];
             if (stringLen > 0)
             {
                 StringBytes = new byte[stringLen];
