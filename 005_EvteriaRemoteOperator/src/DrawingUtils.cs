@@ -832,7 +832,7 @@ namespace Evteria.RemoteOperator
             // Width 10 gives 2 bytes, padded to 4.
             int LineByteLength = (width + 7) / 8;
             // line length must be aligned to 4 bytes
-            LineByteLength = ((int)((LineByteLength + 3) / 4)) * 4;
+            LineByteLength = ((LineByteLength + 3) / 4) * 4;
 
             // Color channels are 0..1 and are scaled to bytes in R, G, B, A order.
             byte[] backgroundColorBytes = new byte[] { (byte)(background.R * 255), (byte)(background.G * 255), (byte)(background.B * 255), (byte)(background.A * 255) };

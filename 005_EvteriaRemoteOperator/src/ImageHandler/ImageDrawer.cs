@@ -51,7 +51,7 @@ namespace Evteria.RemoteOperator.ImageHandler {
                 DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out left, out top, m_DisplayWidth);
             }
 
-            byte statusByte = ( byte )( imageStructure[ 4 ] );
+            byte statusByte = imageStructure[ 4 ];
             bool hasAction = statusByte != 0;
             byte status = imageStructure[ 6 ];
 

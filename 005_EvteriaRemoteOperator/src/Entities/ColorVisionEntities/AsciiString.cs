@@ -55,12 +55,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             #region Retrieve common parmas
 
-            width = (int)BitConverter.ToUInt16(objectTable, 40);
-            height = (int)BitConverter.ToUInt16(objectTable, 42);
-            displayAddress = (int)BitConverter.ToInt32(objectTable, 44);
+            width = BitConverter.ToUInt16(objectTable, 40);
+            height = BitConverter.ToUInt16(objectTable, 42);
+            displayAddress = BitConverter.ToInt32(objectTable, 44);
             borderStyle = (DrawingUtils.en_RectAppearance)objectTable[50];
             buttonState = (DrawingUtils.en_ButtonState)objectTable[51];
-            DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out dispX, out dispY, (int)this.ParentPageEntity.Width);
+            DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out dispX, out dispY, this.ParentPageEntity.Width);
 
             #endregion
 
@@ -115,7 +115,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             bool asterisk = objectData[5] == 1;
 
-            DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 6), out dispX, out dispY, (int)this.ParentPageEntity.Width);
+            DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 6), out dispX, out dispY, this.ParentPageEntity.Width);
             // Byte 10 is the maximum number of characters. It is converted below into the number
             // of operand words to read: a 16-bit int holds 2 characters and a long or DW holds 4.
             // For example, 7 characters need (7 - 1) / 2 + 1 = 4 ints or (7 - 1) / 4 + 1 = 2

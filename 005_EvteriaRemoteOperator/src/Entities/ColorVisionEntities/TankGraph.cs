@@ -20,7 +20,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 		private void redraw(byte[] objectData, byte[] objectTable)
 		{
-			int tankFillColor = (int)objectTable[48];
+			int tankFillColor = objectTable[48];
 			// A fill colour byte of 255 is turned into -1, which is passed on to the rectangle
 			// drawer as the tank colour.
 			if (tankFillColor == 255)
@@ -37,8 +37,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			{
 				linkOperandValue = BitConverter.ToInt32(objectTable, 58);
 			}
-			int width = (int)BitConverter.ToUInt16(objectTable, 40);
-			int height = (int)BitConverter.ToUInt16(objectTable, 42);
+			int width = BitConverter.ToUInt16(objectTable, 40);
+			int height = BitConverter.ToUInt16(objectTable, 42);
 			int left;
 			int top;
 			DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectTable, 44), out left, out top, this.ParentPageEntity.Width);
@@ -54,9 +54,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			Array.Copy(objectData, 2, imageBinaryData, 0, imageBinaryData.Length);
 			// The 14 bytes after the two-byte data header describe the background image.
 			base.ParentPageEntity.ImageDrawer.DrawImage(imageBinaryData, -1, width, height, 16777215, -1, -1);
-			int barGraphWidth = (int)BitConverter.ToUInt16(objectData, 16);
-			int barGraphHeight = (int)BitConverter.ToUInt16(objectData, 18);
-			int barGraphFillColor = (int)objectData[30];
+			int barGraphWidth = BitConverter.ToUInt16(objectData, 16);
+			int barGraphHeight = BitConverter.ToUInt16(objectData, 18);
+			int barGraphFillColor = objectData[30];
 			int XPosition;
 			int YPosition;
 			DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 20), out XPosition, out YPosition, this.ParentPageEntity.Width);
@@ -189,8 +189,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			Array.Copy(objectData, 2, imageBinaryData, 0, imageBinaryData.Length);
 			this.ParentPageEntity.ImageDrawer.DrawImage(imageBinaryData, -1, width, height);
 			
-			int barGraphWidth = (int)BitConverter.ToUInt16(objectData, 16);
-			int barGraphHeight = (int)BitConverter.ToUInt16(objectData, 18);
+			int barGraphWidth = BitConverter.ToUInt16(objectData, 16);
+			int barGraphHeight = BitConverter.ToUInt16(objectData, 18);
 			int XPosition, YPosition;
 			DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 20), out XPosition, out YPosition, this.ParentPageEntity.Width);
 			int gaugeHeight = 0;

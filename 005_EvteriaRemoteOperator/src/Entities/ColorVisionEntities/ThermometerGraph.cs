@@ -54,7 +54,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 			long numerator = linkOperandValue - minValue;
 			// Subtracts in 64-bit so a wide int range cannot overflow.
-			long denominator = (long)maxValue - (long)minValue;
+			long denominator = (long)maxValue - minValue;
 
 			if (linkOperandValue > maxValue)
 			{
@@ -87,8 +87,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			int textFontStyle = objectData[47];
 			int pointerCount = objectData[48];
 			int decimalPointLength = objectData[29];
-			width = (int)BitConverter.ToUInt16(objectTable, 40);
-			height = (int)BitConverter.ToUInt16(objectTable, 42);
+			width = BitConverter.ToUInt16(objectTable, 40);
+			height = BitConverter.ToUInt16(objectTable, 42);
 			DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectTable, 44), out left, out top, this.ParentPageEntity.Width);
 			
 			DrawingUtils.en_RectAppearance rectAppearance = (DrawingUtils.en_RectAppearance)objectTable[50];
@@ -131,7 +131,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			}
 			
 			Array.Copy(objectData, 2, imageBinaryData, 0, imageBinaryData.Length);
-			this.ParentPageEntity.ImageDrawer.DrawImage(imageBinaryData, barGraphFillColor, (int)barGraphWidth, (int)barGraphHeight);
+			this.ParentPageEntity.ImageDrawer.DrawImage(imageBinaryData, barGraphFillColor, barGraphWidth, barGraphHeight);
 			
 			int gaugeHeight = 0;
 			int YGaugeFillTopPoint = 0;

@@ -22,7 +22,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			if (objectTable[2] == 27)
 			{
 				byte[] newobjData;
-				int controlId = (int)objectData[3];
+				int controlId = objectData[3];
 				newobjData = new byte[objectData.Length - 12 - 2 - controlId];
 				Array.Copy(objectData, 16 + controlId, newobjData, 2, newobjData.Length - 2);
 				objectData = newobjData;
@@ -172,7 +172,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 						// 7, cell 9 is at column slot 2 of row 1.
 						int rowMod = index % xStep;
 						int column = (index - rowMod) / xStep;
-						if (IntegerToBits[index] == (byte)1)
+						if (IntegerToBits[index] == 1)
 						{
 							if (rectAppearance == DrawingUtils.en_RectAppearance.Gradient)
 								DrawingUtils.DrawRectangleWithGradientEdges(strStartPosX1 + (width1 * rowMod), (strStartPosY1 + (height1 * column)) + 1, width1, height1, (DrawingUtils.en_GradientPivotColors)this.ParentPageEntity.FocusColorAsIndex, DrawingUtils.en_ButtonState.Pressed);//Gradient
@@ -202,7 +202,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 						// otherwise IndexOf returns -1 and Substring throws.
 						sout = sout.Substring(0, sout.IndexOf('\0'));
 						DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, HeaderAndFunctionsOffset + ((index + 1) * (textSize + 4)) - 4), out Posx, out Posy, this.ParentPageEntity.Width);
-						if (IntegerToBits[index] == (byte)1)
+						if (IntegerToBits[index] == 1)
 						{
 							// Selected cells use the page focus colours regardless of the
 							// element's own colour state.

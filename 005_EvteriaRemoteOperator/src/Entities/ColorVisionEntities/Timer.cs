@@ -22,7 +22,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 if (bytArr_Data.Length < 4)
                     return;
 
-                int nTextLength = (int)bytArr_Data[3];
+                int nTextLength = bytArr_Data[3];
 
                 // The header plus the text must fit, or the copy below would read past the data.
                 if (bytArr_Data.Length < (12 + 4) + nTextLength)
