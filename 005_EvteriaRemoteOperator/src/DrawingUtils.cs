@@ -808,8 +808,7 @@ namespace Evteria.RemoteOperator
                 Array.Copy(incomingBuffer, blockIndex, data, 0, width);
                 for (k = 0; k <= width - 1; k++)
                 {
-                    byte m1 = data[k];
-                    ByteBits m2 = new ByteBits(m1);
+                    ByteBits m2 = new ByteBits(data[k]);
 
                     for (l = 0; l <= 7; l++)  //bits
                     {

@@ -210,7 +210,6 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // As in the numeric element, any unit text length above 0 is shown.
             if (unitTextLength > 0)
 			{
-                int sizeOf = unitTextLength;
                 var txtType = DrawingUtils.en_TextType.FixedText;
 
                 txtType = (DrawingUtils.en_TextType)objectData[69];
@@ -221,7 +220,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 					// Storage text
 					case DrawingUtils.en_TextType.StorageIdToTextDirect:
 						{
-							byte[] storageTextData = new byte[sizeOf];
+							byte[] storageTextData = new byte[unitTextLength];
                             int length = Math.Min(storageTextData.Length, objectData.Length - 70);
                             Array.Copy(objectData, 70, storageTextData, 0, length);
 
@@ -248,7 +247,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 								idValue = Convert.ToInt64(req.Values[0]);
 							}
 
-							byte[] storageTextData = new byte[sizeOf - 8];
+							byte[] storageTextData = new byte[unitTextLength - 8];
 							int length = Math.Min(storageTextData.Length, objectData.Length - 78);
 							Array.Copy(objectData, 78, storageTextData, 0, length);
 
@@ -266,8 +265,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 					default:
 						{
-                            var unitTextData = new byte[sizeOf];
-                            Array.Copy(objectData, 67, unitTextData, 0, sizeOf);
+                            var unitTextData = new byte[unitTextLength];
+                            Array.Copy(objectData, 67, unitTextData, 0, unitTextLength);
                             unitText = Utils.GetTextFromByteArray(unitTextData);
 							isStorageText = false;
 							break;

@@ -42,10 +42,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			int left;
 			int top;
 			DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectTable, 44), out left, out top, this.ParentPageEntity.Width);
-			ColorVisionEntity.en_ActiveElementOperands activeElementOperands = base.ActiveElementOperands;
 			// Only the hide state is handled here; other states leave the configured colours
 			// unchanged.
-			if (activeElementOperands == ColorVisionEntity.en_ActiveElementOperands.Hide)
+			if (base.ActiveElementOperands == ColorVisionEntity.en_ActiveElementOperands.Hide)
 			{
 				DrawingUtils.DrawFlatRectangle(left, top, width, height, base.ParentPageEntity.BackColor);
 				return;

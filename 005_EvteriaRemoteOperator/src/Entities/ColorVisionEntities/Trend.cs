@@ -77,15 +77,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             {
                 case en_ActiveElementOperands.Disable:
                     fillColor = ParentPageEntity.DisableModeColorAsIndex;
-                    var tempVar1 = ParentPageEntity.DisableModeTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.Marking:
                     fillColor = ParentPageEntity.MarkingViewColorAsIndex;
-                    var tempVar2 = ParentPageEntity.MarkingViewTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.Focus:
                     fillColor = ParentPageEntity.FocusColorAsIndex;
-                    var tempVar3 = ParentPageEntity.FocusTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.TouchColor:
                     fillColor = textColor;
@@ -134,16 +131,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             int DynamicValueTemp;
 
 
-            byte[] TempDataTrend;
             byte NumberOfCurves;
 
 
 
-            TempDataTrend = objectData;
-
             // The curve count comes from the layout data and sizes every per-curve array and loop
             // below. Curve descriptors are 54 bytes apart, and the first one starts at offset 222.
-            NumberOfCurves = TempDataTrend[220];
+            NumberOfCurves = objectData[220];
 
             var curveMin = new short[NumberOfCurves];
             var curveMax = new short[NumberOfCurves];
@@ -192,11 +186,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 curveMax[colorCounter] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 16 + (4 * colorCounter));
             }
 
-            trendNumber = TempDataTrend[22];
+            trendNumber = objectData[22];
             // The trend index lookup is assumed to succeed. TrendsData is indexed with the result
             // without any check.
             trendIndexInList = ParentPageEntity.GetTrendIndexByTrendNumber(trendNumber);
-            if (TempDataTrend[23] != 0)
+            if (objectData[23] != 0)
             {
                 drawLinesBetweenPoints = true;
             }
@@ -206,20 +200,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             stopRun = stopRun && ParentPageEntity.TrendsData[trendIndexInList].StopRunOperandExists;
 
             DrawingUtils.GetPositionFromDisplayAddress(
-                System.BitConverter.ToInt32(TempDataTrend, 24), out Left, out Top, ParentPageEntity.Width);
+                System.BitConverter.ToInt32(objectData, 24), out Left, out Top, ParentPageEntity.Width);
             UpperLeftCorner = new Xamarin.Forms.Point(Left, Top);
 
-            Width = System.BitConverter.ToUInt16(TempDataTrend, 28);
-            Height = System.BitConverter.ToUInt16(TempDataTrend, 30);
+            Width = System.BitConverter.ToUInt16(objectData, 28);
+            Height = System.BitConverter.ToUInt16(objectData, 30);
             var chartWidth = Width;
             var chartHeight = Height;
             // Width is read a second time from offset 28. The later button code overwrites Width,
             // so originalWidth keeps the chart width and is used for centering the curve label.
-            Width = System.BitConverter.ToUInt16(TempDataTrend, 28);
+            Width = System.BitConverter.ToUInt16(objectData, 28);
             originalWidth = Width;
-            var gridHorizontalWidth = System.BitConverter.ToUInt16(TempDataTrend, 34);
-            var gridVerticalHeight = System.BitConverter.ToUInt16(TempDataTrend, 36);
-            var gridColor = TempDataTrend[38];
+            var gridHorizontalWidth = System.BitConverter.ToUInt16(objectData, 34);
+            var gridVerticalHeight = System.BitConverter.ToUInt16(objectData, 36);
+            var gridColor = objectData[38];
 
             DrawingUtils.DrawLine(
                 UpperLeftCorner.X, UpperLeftCorner.Y, UpperLeftCorner.X + Width, UpperLeftCorner.Y, gridColor, 1);
@@ -261,17 +255,17 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // samples that fit on screen. Example: 300 pixels at 3 pixels per point gives 100
             // samples. A spacing of zero throws. epochRestartInterval keeps this full-screen
             // count, because the gridExponent value itself may be reduced later.
-            gridExponent = Width / TempDataTrend[195];
+            gridExponent = Width / objectData[195];
             var epochRestartInterval = gridExponent;
 
             // Draw Min & Max Values
             if (stopRunOperandExists)
             {
                 // Draw Min Button
-                Width = System.BitConverter.ToUInt16(TempDataTrend, 62);
-                Height = System.BitConverter.ToUInt16(TempDataTrend, 64);
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 66), out Left, out Top, ParentPageEntity.Width);
-                DynamicValueTemp = TempDataTrend[70];
+                Width = System.BitConverter.ToUInt16(objectData, 62);
+                Height = System.BitConverter.ToUInt16(objectData, 64);
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 66), out Left, out Top, ParentPageEntity.Width);
+                DynamicValueTemp = objectData[70];
 
                 if (ActiveElementOperands == en_ActiveElementOperands.Disable)
                 {
@@ -289,22 +283,22 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
                         DrawingUtils.en_ButtonState.Unpressed);
 
-                letterSize = System.BitConverter.ToUInt16(TempDataTrend, 74);
-                gridColor = TempDataTrend[76];
+                letterSize = System.BitConverter.ToUInt16(objectData, 74);
+                gridColor = objectData[76];
 
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 80), out Left, out Top, ParentPageEntity.Width);
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 80), out Left, out Top, ParentPageEntity.Width);
 
                 ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
 
                 // Draw Max Button
-                Width = System.BitConverter.ToUInt16(TempDataTrend, 90);
-                Height = System.BitConverter.ToUInt16(TempDataTrend, 92);
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 94), out Left, out Top, ParentPageEntity.Width);
-                DynamicValueTemp = TempDataTrend[98];
+                Width = System.BitConverter.ToUInt16(objectData, 90);
+                Height = System.BitConverter.ToUInt16(objectData, 92);
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 94), out Left, out Top, ParentPageEntity.Width);
+                DynamicValueTemp = objectData[98];
 
-                letterSize = System.BitConverter.ToUInt16(TempDataTrend, 102);
-                gridColor = TempDataTrend[104];
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 108), out Left, out Top, ParentPageEntity.Width);
+                letterSize = System.BitConverter.ToUInt16(objectData, 102);
+                gridColor = objectData[104];
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 108), out Left, out Top, ParentPageEntity.Width);
                 if (ActiveElementOperands == en_ActiveElementOperands.Disable)
                 {
                     DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
@@ -329,8 +323,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             else
             {
                 DrawingUtils.GetPositionFromDisplayAddress(
-                    System.BitConverter.ToInt32(TempDataTrend, 108), out Left, out Top, ParentPageEntity.Width);
-                gridColor = TempDataTrend[104];
+                    System.BitConverter.ToInt32(objectData, 108), out Left, out Top, ParentPageEntity.Width);
+                gridColor = objectData[104];
 
                 if (stopRun)
                 {
@@ -349,8 +343,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 
             long epochTime = trendBufferDateTime;
-            int DisplayAddress = System.BitConverter.ToInt32(TempDataTrend, 186); ;
-            gridColor = TempDataTrend[38];
+            int DisplayAddress = System.BitConverter.ToInt32(objectData, 186); ;
+            gridColor = objectData[38];
 
             DrawingUtils.GetPositionFromDisplayAddress(DisplayAddress, out Left, out Top, ParentPageEntity.Width);
 
@@ -402,8 +396,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 
 
-            DisplayAddress = System.BitConverter.ToInt32(TempDataTrend, 174); ;
-            gridColor = TempDataTrend[38];
+            DisplayAddress = System.BitConverter.ToInt32(objectData, 174); ;
+            gridColor = objectData[38];
 
             DrawingUtils.GetPositionFromDisplayAddress(DisplayAddress, out Left, out Top, ParentPageEntity.Width);
             epochTime = 0;
