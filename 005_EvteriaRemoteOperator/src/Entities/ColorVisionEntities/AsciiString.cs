@@ -103,7 +103,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 DrawingUtils.DrawFlatRectangle(dispX, dispY, width, height, brushIndex);
 
             //Pressed or unpressed, we now draw the text
-            int guid = BitConverter.ToUInt16(objectData, 2);
+            int fontIndex = BitConverter.ToUInt16(objectData, 2);
 
             string txtString = "";
 
@@ -220,7 +220,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Masking keeps the string length but shows only asterisks.
             if (asterisk)
                 txtString = new string('*', txtString.Length);
-            this.ParentPageEntity.FontDrawer.DrawText(dispX, dispY, txtString, guid, fontColorIndex, brushIndex, Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+            this.ParentPageEntity.FontDrawer.DrawText(dispX, dispY, txtString, fontIndex, fontColorIndex, brushIndex, Fonts.FontDrawer.en_TextAlignment.None, -1, false);
         }
     }
 }

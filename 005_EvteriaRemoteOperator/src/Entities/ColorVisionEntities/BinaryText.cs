@@ -67,7 +67,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(value, out xPosition, out yPosition, this.ParentPageEntity.Width);
             if ((TouchStatus == 1) && (backgroungElementColor == 0x08))
                 this.ActiveElementOperands = Entities.ColorVisionEntity.en_ActiveElementOperands.TouchColor;
-            int bufferDataOffset = 0;
+            int fontIndex = 0;
             int bufferTextOffset;
             DrawingUtils.en_TextType generatorType = (DrawingUtils.en_TextType)objectData[2];
             // Operand 0 uses the length word at offset 4 and any other value uses the word at
@@ -100,13 +100,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             {
                 case DrawingUtils.en_TextType.False:
                 case DrawingUtils.en_TextType.FixedText:
-                    Utils.GetTextStructParameters(textBuffer, ref bufferDataOffset, ref textColor, out xPositions, out yPositions, out wordsForDisplay, this.ParentPageEntity.Width);
+                    Utils.GetTextStructParameters(textBuffer, ref fontIndex, ref textColor, out xPositions, out yPositions, out wordsForDisplay, this.ParentPageEntity.Width);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextDirect:
-                    Utils.GetStorageTextStructParameters(textBuffer, ref bufferDataOffset, ref textColor, out xPositions, out yPositions, out wordsForDisplay, out alignment, false, (int)operandValue, this.ParentPageEntity.Width, plsOsVersion, this.ParentPageEntity.Plc);
+                    Utils.GetStorageTextStructParameters(textBuffer, ref fontIndex, ref textColor, out xPositions, out yPositions, out wordsForDisplay, out alignment, false, (int)operandValue, this.ParentPageEntity.Width, plsOsVersion, this.ParentPageEntity.Plc);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-                    Utils.GetStorageTextStructParameters(textBuffer, ref bufferDataOffset, ref textColor, out xPositions, out yPositions, out wordsForDisplay, out alignment, true, (int)operandValue, this.ParentPageEntity.Width, plsOsVersion, this.ParentPageEntity.Plc);
+                    Utils.GetStorageTextStructParameters(textBuffer, ref fontIndex, ref textColor, out xPositions, out yPositions, out wordsForDisplay, out alignment, true, (int)operandValue, this.ParentPageEntity.Width, plsOsVersion, this.ParentPageEntity.Plc);
                     // For indirect storage text, the first position is replaced by the display
                     // address stored at text-buffer offset 6.
                     DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(textBuffer, 6), out xPositions[0], out yPositions[0], this.ParentPageEntity.Width);
@@ -160,7 +160,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     // the first word.
                     for (int i = 0; i < wordsForDisplay.Length; i++)
                     {
-                        this.ParentPageEntity.FontDrawer.DrawText(xPositions[i], yPositions[i], wordsForDisplay[i], bufferDataOffset, textColor, colorAttribute, FontDrawer.en_TextAlignment.None, -1, isDisabled);
+                        this.ParentPageEntity.FontDrawer.DrawText(xPositions[i], yPositions[i], wordsForDisplay[i], fontIndex, textColor, colorAttribute, FontDrawer.en_TextAlignment.None, -1, isDisabled);
                     }
                     break;
                 #endregion
@@ -169,9 +169,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 case DrawingUtils.en_TextType.StorageIdToTextIndirect:
                     // PLC OS versions below 200200 ignore the stored alignment.
                     if (plsOsVersion < 200200)
-                        this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], wordsForDisplay[0], bufferDataOffset, textColor, colorAttribute, FontDrawer.en_TextAlignment.None, -1, isDisabled);
+                        this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], wordsForDisplay[0], fontIndex, textColor, colorAttribute, FontDrawer.en_TextAlignment.None, -1, isDisabled);
                     else
-                        this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], wordsForDisplay[0], bufferDataOffset, textColor, colorAttribute, alignment, -1, isDisabled);
+                        this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], wordsForDisplay[0], fontIndex, textColor, colorAttribute, alignment, -1, isDisabled);
                     break;
 
                 default:

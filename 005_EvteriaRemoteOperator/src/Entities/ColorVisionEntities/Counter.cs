@@ -103,7 +103,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             else
                 DrawingUtils.DrawFlatRectangle(xPosition, yPosition, width, height, colorAttribute);
 
-            int numberOfDecimalDigits = objectData[2];
+            int fontIndex = objectData[2];
             short operandVal = 0;
             string printVal = "";
 
@@ -131,7 +131,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     printVal = new string('*', digitsNum);
             }
 
-            this.ParentPageEntity.FontDrawer.DrawText(xPosition, yPosition, printVal, numberOfDecimalDigits, textColor, colorAttribute, FontDrawer.en_TextAlignment.None, -1, false);
+            this.ParentPageEntity.FontDrawer.DrawText(xPosition, yPosition, printVal, fontIndex, textColor, colorAttribute, FontDrawer.en_TextAlignment.None, -1, false);
         }
     }
 }

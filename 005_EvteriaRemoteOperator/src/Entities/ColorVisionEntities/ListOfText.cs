@@ -80,7 +80,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
 
 
-            int txtColorIndex = 0;
+            int fontIndex = 0;
             DrawingUtils.en_TextType txtType = (DrawingUtils.en_TextType)objectData[2];
             byte[] textTable;
             int itemSize;
@@ -116,7 +116,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 {
                     case DrawingUtils.en_TextType.False:
                     case DrawingUtils.en_TextType.FixedText:
-                        Utils.GetTextStructParameters(textTable, ref txtColorIndex, ref txtColor, out itemXPosition, out itemYPosition,
+                        Utils.GetTextStructParameters(textTable, ref fontIndex, ref txtColor, out itemXPosition, out itemYPosition,
                                     out itemTextCaptions, ParentPageEntity.Width);
                         break;
                     case DrawingUtils.en_TextType.StorageIdToTextDirect:
@@ -125,7 +125,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         if (txtType == DrawingUtils.en_TextType.StorageIdToTextIndirect)
                             isIndirect = true;
 
-                        Utils.GetStorageTextStructParameters(textTable, ref txtColorIndex, ref txtColor,
+                        Utils.GetStorageTextStructParameters(textTable, ref fontIndex, ref txtColor,
                                          out itemXPosition, out itemYPosition,
                                          out itemTextCaptions, out verticalAligment,
                                          isIndirect, (int)linkOperandValue, ParentPageEntity.Width,
@@ -200,7 +200,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     {
                         ParentPageEntity.FontDrawer.DrawText(
                             itemXPosition[item], itemYPosition[item],
-                            itemTextCaptions[item], txtColorIndex, txtColor, layerID,
+                            itemTextCaptions[item], fontIndex, txtColor, layerID,
                             FontDrawer.en_TextAlignment.None, -1, textIsHidden);
                     }
                     return;
@@ -218,7 +218,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 // Draw single string
                 ParentPageEntity.FontDrawer.DrawText(
                     itemXPosition[0], itemYPosition[0],
-                    itemTextCaptions[0], txtColorIndex, txtColor, layerID,
+                    itemTextCaptions[0], fontIndex, txtColor, layerID,
                     FontDrawer.en_TextAlignment.None, -1, textIsHidden);
             }
             else
@@ -226,7 +226,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 //plc version => 2.3.0               
                 ParentPageEntity.FontDrawer.DrawText(
                     itemXPosition[0], itemYPosition[0],
-                    itemTextCaptions[0], txtColorIndex, txtColor, layerID,
+                    itemTextCaptions[0], fontIndex, txtColor, layerID,
                     verticalAligment, -1, textIsHidden);
             }
         }

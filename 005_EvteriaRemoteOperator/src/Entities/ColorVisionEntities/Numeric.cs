@@ -124,7 +124,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 			// Entity's data header objects
             int sizeOf = objectData[66];
-            int entityTextColor = objectData[2];
+            int entityFontIndex = objectData[2];
             bool isOnlyAsterisks = objectData[5] == 1;
             int unitTextType = objectData[10];
             string unitText = "";
@@ -197,11 +197,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                         int[] storageTextXPos, storageTextYPos;
                         string[] textArr;
-						int currentMode = 0;
+						int storageTextColor = 0;
                         Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment textAlignment;
 
 						// The element value selects the stored text directly.
-						Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+						Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
                         unitText = textArr[0];
 						isStorageText = true;
@@ -228,10 +228,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                         int[] storageTextXPos, storageTextYPos;
                         string[] textArr;
-						int currentMode = 0;
+						int storageTextColor = 0;
                         Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment textAlignment;
 
-						Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+						Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
                         unitText = textArr[0];
 						isStorageText = true;
@@ -261,7 +261,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 {
                     strHexBin = unitText;
                 }
-				ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityTextColor, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+				ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityFontIndex, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
 
                 return;
             }
@@ -417,7 +417,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			if (addLeadingSpace) strHexBin = '\u0001' + strHexBin;
 			
 			// display entity
-			ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityTextColor, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+			ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityFontIndex, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
 		}
 	}
 }

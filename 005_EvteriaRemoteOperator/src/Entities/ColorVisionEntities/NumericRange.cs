@@ -159,7 +159,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			}
 
 			// Entity's data header objects
-            int entityTextColor = objectData[2];
+            int entityFontIndex = objectData[2];
             int unitTextType = objectData[10];
             int unitTextLength = objectData[66];
             string unitText = "";
@@ -226,10 +226,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 							int[] storageTextXPos, storageTextYPos;
 							string[] textArr;
-							int currentMode = 0;
+							int storageTextColor = 0;
 							Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment textAlignment;
 
-							Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+							Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
 							unitText = textArr[0];
 							isStorageText = true;
@@ -253,10 +253,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 							int[] storageTextXPos, storageTextYPos;
 							string[] textArr;
-							int currentMode = 0;
+							int storageTextColor = 0;
 							Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment textAlignment;
 
-							Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+							Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
 							unitText = textArr[0];
 							isStorageText = true;
@@ -285,7 +285,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 {
                     strHexBin = unitText;
                 }
-                ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityTextColor, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityFontIndex, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
 
                 return;
             }
@@ -427,7 +427,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			}
 
 			// display entity
-			ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityTextColor, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+			ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityFontIndex, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
 		}
 	}
 }

@@ -117,7 +117,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 			// Entity's data header objects
             int dataOffset = 11 + DataStructSizeOf;
-            int entityTextColor = objectData[dataOffset];
+            int entityFontIndex = objectData[dataOffset];
 
 			// Get color
             if (entityNewTextColor == -1)
@@ -137,7 +137,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             var txtType = DrawingUtils.en_TextType.FixedText;
             txtType = (DrawingUtils.en_TextType)objectData[dataOffset + 13];
             int plcOsVersion = ParentPageEntity.GetPlsOsVersion();
-			int currentMode = 0;
+			int storageTextColor = 0;
 
 			int[] storageTextXPos, storageTextYPos;
 			string[] textArr;
@@ -154,10 +154,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 						length = Math.Min(storageTextData.Length, objectData.Length - dataOffset - 14);
                         Array.Copy(objectData, dataOffset + 14, storageTextData, 0, length);
 
-						Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+						Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
 						// Stored text uses its own position and alignment, not the element's.
-						ParentPageEntity.FontDrawer.DrawText(storageTextXPos[0], storageTextYPos[0], textArr[0], entityTextColor, entityNewTextColor, entityBackColor, textAlignment, -1, false);
+						ParentPageEntity.FontDrawer.DrawText(storageTextXPos[0], storageTextYPos[0], textArr[0], entityFontIndex, entityNewTextColor, entityBackColor, textAlignment, -1, false);
 						return;
                     }
 
@@ -178,13 +178,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 						length = Math.Min(storageTextData.Length, objectData.Length - dataOffset - 22);
 						Array.Copy(objectData, dataOffset + 22, storageTextData, 0, length);
 
-						Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+						Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
 						// The position is read again from bytes 6 to 9 of the storage struct,
 						// replacing the first position from the parse.
 						DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(storageTextData, 6), out storageTextXPos[0], out storageTextYPos[0], ParentPageEntity.Width);
 
-						ParentPageEntity.FontDrawer.DrawText(storageTextXPos[0], storageTextYPos[0], textArr[0], entityTextColor, entityNewTextColor, entityBackColor, textAlignment, -1, false);
+						ParentPageEntity.FontDrawer.DrawText(storageTextXPos[0], storageTextYPos[0], textArr[0], entityFontIndex, entityNewTextColor, entityBackColor, textAlignment, -1, false);
 						return;
                     }
 
@@ -197,7 +197,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 		                string[] statedText = new string[1];
                         statedText[0] = Utils.GetTextFromByteArray(statementData);
-			            ParentPageEntity.FontDrawer.DrawText(entityX, entityY, statedText[0], entityTextColor, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+			            ParentPageEntity.FontDrawer.DrawText(entityX, entityY, statedText[0], entityFontIndex, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
                         return;
                     }
             }

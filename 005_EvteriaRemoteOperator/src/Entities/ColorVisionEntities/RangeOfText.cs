@@ -84,7 +84,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
             }
 
-            int language = 0;
+            int fontIndex = 0;
 
 
             var textType = (DrawingUtils.en_TextType)(objectData[2]);
@@ -170,15 +170,15 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 {
                     case DrawingUtils.en_TextType.False:
                     case DrawingUtils.en_TextType.FixedText:
-                        Utils.GetTextStructParameters(textStruct, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                        Utils.GetTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                             out text, ParentPageEntity.Width);
                         break;
                     case DrawingUtils.en_TextType.StorageIdToTextDirect:
-                        Utils.GetStorageTextStructParameters(textStruct, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                        Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                        out text, out horizontalAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                         break;
                     case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-                        Utils.GetStorageTextStructParameters(textStruct, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                        Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                         out text, out horizontalAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                         // For indirect storage text, the struct's own display address at byte 6
                         // replaces the first computed text position.
@@ -245,7 +245,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         {
 
                             ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[i],
-                                textY_AfterPlsTranslation[i], text[i], language, objTextColor, backColor,
+                                textY_AfterPlsTranslation[i], text[i], fontIndex, objTextColor, backColor,
                                 FontDrawer.en_TextAlignment.None, -1, hide);
                         }
                         break;
@@ -254,10 +254,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         // return string with the needed alignment
                         if (plsOsVersion < 200200) // alignment-ignored version
                             ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                                textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
+                                textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
                                 FontDrawer.en_TextAlignment.None, -1, hide);
                         else ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                                textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
+                                textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
                                 horizontalAlignment, -1, hide);
                         break;
                 }

@@ -80,7 +80,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             var newObjDataArray = new byte[objectSize];
             Array.Copy(objectData, 0, newObjDataArray, 0, objectSize);
             objectData = newObjDataArray;
-            var language = 0;
+            var fontIndex = 0;
             var textType = (DrawingUtils.en_TextType)(objectData[18]);
             // The text struct starts at byte 20 of the truncated data, and the text type is at
             // byte 18.
@@ -96,15 +96,15 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             {
                 case DrawingUtils.en_TextType.False:
                 case DrawingUtils.en_TextType.FixedText:
-                    Utils.GetTextStructParameters(bitVar, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                    Utils.GetTextStructParameters(bitVar, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                         out text, ParentPageEntity.Width);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextDirect:
-                    Utils.GetStorageTextStructParameters(bitVar, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                    Utils.GetStorageTextStructParameters(bitVar, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                    out text, out horizontalAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-                    Utils.GetStorageTextStructParameters(bitVar, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                    Utils.GetStorageTextStructParameters(bitVar, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                     out text, out horizontalAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                     // For indirect storage text, the struct's own display address at byte 6
                     // replaces the first text position.
@@ -188,7 +188,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     {
 
                         ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[i],
-                            textY_AfterPlsTranslation[i], text[i], language, objTextColor, backColor,
+                            textY_AfterPlsTranslation[i], text[i], fontIndex, objTextColor, backColor,
                             FontDrawer.en_TextAlignment.None, -1, drawImageFromSdCard);
                     }
                     break;
@@ -197,10 +197,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     // return string with the needed alignment
                     if (plsOsVersion < 200200) // alignment-ignored version
                         ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                            textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
+                            textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
                             FontDrawer.en_TextAlignment.None, -1, drawImageFromSdCard);
                     else ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                            textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
+                            textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
                             horizontalAlignment, -1, drawImageFromSdCard);
                     break;
             }

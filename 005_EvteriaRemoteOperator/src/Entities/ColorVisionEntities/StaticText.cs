@@ -54,7 +54,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 				this.ActiveElementOperands = ColorVisionEntity.en_ActiveElementOperands.TouchColor;
 			}
 
-			int offset = 0;
+			int fontIndex = 0;
 			DrawingUtils.en_TextType staticTextType = (DrawingUtils.en_TextType)objectData[2];
 			// Skips the first four bytes of the object data; the text type byte at index 2 sits
 			// inside that skipped header.
@@ -71,13 +71,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			{
 				case DrawingUtils.en_TextType.False:
 				case DrawingUtils.en_TextType.FixedText:
-					Utils.GetTextStructParameters(staticcData, ref offset, ref textColorIndex, out xPositions, out yPositions, out texts, this.ParentPageEntity.Width);
+					Utils.GetTextStructParameters(staticcData, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, this.ParentPageEntity.Width);
 					break;
 				case DrawingUtils.en_TextType.StorageIdToTextDirect:
-					Utils.GetStorageTextStructParameters(staticcData, ref offset, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment,  false, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
+					Utils.GetStorageTextStructParameters(staticcData, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment,  false, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
 					break;
 				case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-					Utils.GetStorageTextStructParameters(staticcData, ref offset, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment, true, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
+					Utils.GetStorageTextStructParameters(staticcData, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment, true, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
 					// For indirect stored text the first line's position is taken from the data at
 					// offset 6, overriding the position the helper returned.
 					DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(staticcData, 6), out xPositions[0], out yPositions[0], this.ParentPageEntity.Width);
@@ -125,16 +125,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 				case DrawingUtils.en_TextType.False:
 				case DrawingUtils.en_TextType.FixedText:
 					for (int i = 0; i < texts.Length; i++)
-						this.ParentPageEntity.FontDrawer.DrawText(xPositions[i], yPositions[i], texts[i], offset, textColorIndex, colorIndex, FontDrawer.en_TextAlignment.None, -1, IsHidden);
+						this.ParentPageEntity.FontDrawer.DrawText(xPositions[i], yPositions[i], texts[i], fontIndex, textColorIndex, colorIndex, FontDrawer.en_TextAlignment.None, -1, IsHidden);
 					break;
 				case DrawingUtils.en_TextType.StorageIdToTextDirect:
 				case DrawingUtils.en_TextType.StorageIdToTextIndirect:
 					// Controllers below OS version 200200 ignore the stored alignment and always
 					// draw unaligned.
 					if (plcOsVersion < 200200)
-						this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], texts[0], offset, textColorIndex, colorIndex, FontDrawer.en_TextAlignment.None, -1, IsHidden);
+						this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], texts[0], fontIndex, textColorIndex, colorIndex, FontDrawer.en_TextAlignment.None, -1, IsHidden);
 					else
-						this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], texts[0], offset, textColorIndex, colorIndex, textAlignment, -1, IsHidden);
+						this.ParentPageEntity.FontDrawer.DrawText(xPositions[0], yPositions[0], texts[0], fontIndex, textColorIndex, colorIndex, textAlignment, -1, IsHidden);
 					break;
 			}
 		}

@@ -84,7 +84,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			int left, top, width, height;
 			int frameEnabled = objectTable[4];
 			int textFont = objectData[46];
-			int textFontStyle = objectData[47];
+			int textColor = objectData[47];
 			int pointerCount = objectData[48];
 			int decimalPointLength = objectData[29];
 			width = BitConverter.ToUInt16(objectTable, 40);
@@ -173,7 +173,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 				else
 					strOut = "+" + strOut;
 				
-				this.ParentPageEntity.FontDrawer.DrawText(left, top, strOut, textFont, textFontStyle, barGraphFillColor, FontDrawer.en_TextAlignment.None, -1, true);
+				this.ParentPageEntity.FontDrawer.DrawText(left, top, strOut, textFont, textColor, barGraphFillColor, FontDrawer.en_TextAlignment.None, -1, true);
 			}
 		}
 

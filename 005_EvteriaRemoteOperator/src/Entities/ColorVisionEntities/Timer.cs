@@ -113,7 +113,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             if (objectData == null || objectData.Length < 12)
                 return;
 
-            int nFontSize = objectData[2];
+            int nFontIndex = objectData[2];
 
             string strValue = "";
 
@@ -200,7 +200,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     break;
             }
 
-            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, strValue, nFontSize, nTextColorIndex, nColorIndex, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, strValue, nFontIndex, nTextColorIndex, nColorIndex, FontDrawer.en_TextAlignment.None, -1, false);
 
         }
     }

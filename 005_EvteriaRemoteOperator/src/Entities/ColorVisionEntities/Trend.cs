@@ -120,7 +120,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     gridExponent;
             int colorCounter;
             int gridColorInList = 0;
-            int letterSize;
+            int fontIndex;
 
             stopRunOperandExists = false;
             clickEnabled = false;
@@ -283,12 +283,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
                         DrawingUtils.en_ButtonState.Unpressed);
 
-                letterSize = System.BitConverter.ToUInt16(objectData, 74);
+                fontIndex = System.BitConverter.ToUInt16(objectData, 74);
                 gridColor = objectData[76];
 
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 80), out Left, out Top, ParentPageEntity.Width);
 
-                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
 
                 // Draw Max Button
                 Width = System.BitConverter.ToUInt16(objectData, 90);
@@ -296,7 +296,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 94), out Left, out Top, ParentPageEntity.Width);
                 DynamicValueTemp = objectData[98];
 
-                letterSize = System.BitConverter.ToUInt16(objectData, 102);
+                fontIndex = System.BitConverter.ToUInt16(objectData, 102);
                 gridColor = objectData[104];
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 108), out Left, out Top, ParentPageEntity.Width);
                 if (ActiveElementOperands == en_ActiveElementOperands.Disable)
@@ -318,7 +318,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
                         DrawingUtils.en_ButtonState.Unpressed);
 
-                ParentPageEntity.FontDrawer.DrawText(Left, Top, "<<", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(Left, Top, "<<", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
             }
             else
             {
@@ -480,11 +480,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     Left, Top, Width, Height,
                     (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
                     DrawingUtils.en_ButtonState.Unpressed);
-            letterSize = System.BitConverter.ToUInt16(objectData, 130);
+            fontIndex = System.BitConverter.ToUInt16(objectData, 130);
             gridColor = objectData[132];
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 136), out Left, out Top, ParentPageEntity.Width);
 
-            ParentPageEntity.FontDrawer.DrawText(Left, Top, "M", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(Left, Top, "M", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
 
 
 
@@ -502,11 +502,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     Left, Top, Width, Height,
                     (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
                     DrawingUtils.en_ButtonState.Unpressed);
-            letterSize = System.BitConverter.ToUInt16(objectData, 156);
+            fontIndex = System.BitConverter.ToUInt16(objectData, 156);
             gridColor = objectData[158];
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 162), out Left, out Top, ParentPageEntity.Width);
 
-            ParentPageEntity.FontDrawer.DrawText(Left, Top, "G", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(Left, Top, "G", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
 
 
 
@@ -628,21 +628,21 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     break;
                 case 1://string storage
                     ushort addr = System.BitConverter.ToUInt16(objectData, 256 + (gridColorInList * 54));
-                    Utils.ReadStorageStringParamsFromPlc(addr, out fontString, out letterSize, ParentPageEntity.Plc);
+                    Utils.ReadStorageStringParamsFromPlc(addr, out fontString, out fontIndex, ParentPageEntity.Plc);
                     if (fontString.Length > 18)
                         fontString = fontString.Substring(0, 18);
-                    var length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, letterSize);
+                    var length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, fontIndex);
                     var buttonX = Left + length / 2;
-                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, letterSize, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
+                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, fontIndex, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
                 case 2://indirect
                     Array.Copy(objectData, 258 + (gridColorInList * 54), TempCommandData, 0, TempCommandData.Length);
-                    Utils.ReadStorageStringParamsFromPlc(Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]), out fontString, out letterSize, ParentPageEntity.Plc);
+                    Utils.ReadStorageStringParamsFromPlc(Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]), out fontString, out fontIndex, ParentPageEntity.Plc);
                     if (fontString.Length > 18)
                         fontString = fontString.Substring(0, 18);
-                    length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, letterSize);
+                    length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, fontIndex);
                      buttonX = Left + length / 2;
-                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, letterSize, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
+                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, fontIndex, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
 
 

@@ -52,7 +52,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
             // -1 means no state colour chosen yet; the element's own text colour from
             // objectData[4] is used later.
-            int nTransparent = -1;
+            int nTextColor = -1;
             int nFocusedColorMode4 = objectTable[4];
             int nLeft, nTop;
             int nWidth = BitConverter.ToUInt16(objectTable, 40);
@@ -74,25 +74,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 case en_ActiveElementOperands.Disable:
                     {
                         nPenColor = ParentPageEntity.DisableModeColorAsIndex;
-                        nTransparent = ParentPageEntity.DisableModeTextColorAsIndex;
+                        nTextColor = ParentPageEntity.DisableModeTextColorAsIndex;
                         break;
                     }
                 case en_ActiveElementOperands.Marking:
                     {
                         nPenColor = ParentPageEntity.MarkingViewColorAsIndex;
-                        nTransparent = ParentPageEntity.MarkingViewTextColorAsIndex;
+                        nTextColor = ParentPageEntity.MarkingViewTextColorAsIndex;
                         break;
                     }
                 case en_ActiveElementOperands.Focus:
                     {
                         nPenColor = ParentPageEntity.FocusColorAsIndex;
-                        nTransparent = ParentPageEntity.FocusTextColorAsIndex;
+                        nTextColor = ParentPageEntity.FocusTextColorAsIndex;
                         break;
                     }
                 case en_ActiveElementOperands.TouchColor:
                     {
                         nPenColor = nPenColorHigh;
-                        nTransparent = nTextColorHigh;
+                        nTextColor = nTextColorHigh;
                         break;
                     }
                 // A hidden element only clears its area to the page background and draws no text.
@@ -113,13 +113,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
 
 
-            int nTextSizeMode = objectData[2];
+            int nFontIndex = objectData[2];
 
             string sTextToDraw = "";
 
             // Only replace the text colour when no highlight state has set one.
-            if (nTransparent == -1)
-                nTransparent = objectData[4];
+            if (nTextColor == -1)
+                nTextColor = objectData[4];
 
             DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 6), out nLeft, out nTop, ParentPageEntity.Width);
 
@@ -227,7 +227,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     }
             }
 
-            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, sTextToDraw, nTextSizeMode, nTransparent, nPenColor,
+            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, sTextToDraw, nFontIndex, nTextColor, nPenColor,
                 FontDrawer.en_TextAlignment.None, -1, false);
 
         }
