@@ -195,9 +195,9 @@ namespace Evteria.RemoteOperator.Entities
 
             // Elements are drawn after the background and in list order, so a later element paints
             // over an earlier one.
-            foreach (ColorVisionEntity dispEntt in displayEntityList)
+            foreach (ColorVisionEntity hmiElement in displayEntityList)
             {
-                this.Drawer.Draw(dispEntt);
+                this.Drawer.Draw(hmiElement);
             }
         }
 
@@ -271,9 +271,9 @@ namespace Evteria.RemoteOperator.Entities
             List<KeyValuePair<int, Utils.ColorVisionEntityMultiReadRequestsContainer>> requestResponseHelpers = new List<KeyValuePair<int, Utils.ColorVisionEntityMultiReadRequestsContainer>>();
             List<Utils.MultiReadStruct> completeRequests = new List<Utils.MultiReadStruct>();
 
-            for (int elementIait = 0; elementIait < elementCount; elementIait++)
+            for (int elementIndex = 0; elementIndex < elementCount; elementIndex++)
             {
-                int currHmiElementGuid = BitConverter.ToUInt16(m_PageDluBinaryData, 34 + elementIait * 2);
+                int currHmiElementGuid = BitConverter.ToUInt16(m_PageDluBinaryData, 34 + elementIndex * 2);
                 int address;
                 int length;
                 // Each guid is resolved to the element's address and length in controller memory
@@ -563,14 +563,14 @@ namespace Evteria.RemoteOperator.Entities
             {
                 // When the touch status is 1, the button state at byte 51 is inverted and written
                 // back into the element's own data, so the next draw sees the new state.
-                DrawingUtils.en_ButtonState etcBtnState = (DrawingUtils.en_ButtonState)hmiElementBinData[51];
-                if (etcBtnState == DrawingUtils.en_ButtonState.Pressed)
-                    etcBtnState = DrawingUtils.en_ButtonState.Unpressed;
+                DrawingUtils.en_ButtonState buttonState = (DrawingUtils.en_ButtonState)hmiElementBinData[51];
+                if (buttonState == DrawingUtils.en_ButtonState.Pressed)
+                    buttonState = DrawingUtils.en_ButtonState.Unpressed;
                 else
-                    etcBtnState = DrawingUtils.en_ButtonState.Pressed;
+                    buttonState = DrawingUtils.en_ButtonState.Pressed;
 
                 // update binary data
-                hmiElementBinData[51] = (byte)etcBtnState;
+                hmiElementBinData[51] = (byte)buttonState;
             }
         }
 

@@ -120,8 +120,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // of operand words to read: a 16-bit int holds 2 characters and a long or DW holds 4.
             // For example, 7 characters need (7 - 1) / 2 + 1 = 4 ints or (7 - 1) / 4 + 1 = 2
             // longs.
-            byte operandAddressType = objectData[10];
-            int mainVirtualLimit = operandAddressType;
+            byte operandCount = objectData[10];
+            int maxCharacters = operandCount;
 
             byte[] addressStruct = new byte[8];
             // The 8-byte operand address block starts at parameter offset 12; its first byte is
@@ -135,7 +135,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 case Utils.en_OperandTypes.FastInt:
                 case Utils.en_OperandTypes.MemoryInt:
                     {
-                        operandAddressType = (byte)((operandAddressType - 1) / 2 + 1);
+                        operandCount = (byte)((operandCount - 1) / 2 + 1);
                         break;
                     }
                 case Utils.en_OperandTypes.SystemLong:
@@ -144,14 +144,14 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 case Utils.en_OperandTypes.FastDW:
                 case Utils.en_OperandTypes.MemoryLong:
                 case Utils.en_OperandTypes.DW:
-                    operandAddressType = (byte)((operandAddressType - 1) / 4 + 1);
+                    operandCount = (byte)((operandCount - 1) / 4 + 1);
                     break;
             }
 
             // All the words that make up the string are read in one request.
-            OperandRequest operandValueStruct = Utils.GetOperandStructValue(addressStruct, operandAddressType, this.ParentPageEntity.Plc);
+            OperandRequest operandValueStruct = Utils.GetOperandStructValue(addressStruct, operandCount, this.ParentPageEntity.Plc);
 
-            for (int iter = 0; iter < operandAddressType; iter++)
+            for (int iter = 0; iter < operandCount; iter++)
             {
                 byte[] stringBytes;
 
@@ -166,7 +166,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToInt16(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 1; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= maxCharacters)
                                 {
                                     shouldBreak = true;//break from external loop as well
                                     break;
@@ -184,7 +184,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToInt32(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 3; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= maxCharacters)
                                 {
                                     shouldBreak = true;//break from external loop as well
                                     break;
@@ -201,7 +201,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToUInt32(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 3; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= maxCharacters)
                                 {
                                     shouldBreak = true; //break from external loop as well
                                     break;

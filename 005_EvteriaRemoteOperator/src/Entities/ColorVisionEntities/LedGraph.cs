@@ -42,8 +42,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
         {
             //Object Table Data structure parameters
             int layerID = objectTable[48];
-            int transparentColorID = objectTable[70];
-            int statusBackColorID = objectTable[74];
+            int touchColorID = objectTable[70];
+            int touchTextColorID = objectTable[74];
             int operandType = objectTable[54];
             Int16 linkMassAddress = BitConverter.ToInt16(objectTable, 16);
             long linkOperandValue = 0;
@@ -63,7 +63,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
 
             // Touch colouring applies only when this byte equals 8.
-            int isVisible = objectTable[4];
+            int objectSubType = objectTable[4];
 
             int positionX, positionY;
             int width = BitConverter.ToUInt16(objectTable, 40);
@@ -74,7 +74,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out positionX, out positionY, ParentPageEntity.Width);
 
             //If Touched color 
-            if (TouchStatus == 1 && isVisible == 8)//Touch event //Set touch color
+            if (TouchStatus == 1 && objectSubType == 8)//Touch event //Set touch color
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
 
             //Object Data Structure
@@ -97,7 +97,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     txtColorIndex = ParentPageEntity.FocusTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.TouchColor:
-                    layerID = transparentColorID;
+                    layerID = touchColorID;
                     break;
                 case en_ActiveElementOperands.Hide:
                     DrawingUtils.DrawFlatRectangle(positionX, positionY, width, height,

@@ -90,7 +90,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             if (layerID > -1)
                 DrawingUtils.DrawFlatRectangle(positionX, positionY, width, height, layerID);
 
-            List<Range> rangeiVariableStart = new List<Range>();
+            List<Range> rangeList = new List<Range>();
             byte[] ranges = new byte[8];
 
             for (int item = 0; item < listSize; item++)
@@ -100,19 +100,19 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 Array.Copy(objectData, 4 + item * 30, ranges, 0, ranges.Length);
                 // Range bounds are operand structures resolved through the PLC, so they can refer
                 // to live values rather than constants.
-                OperandRequest x = Utils.GetOperandStructValue(ranges, 1, ParentPageEntity.Plc);
-                range.FromValue = int.Parse(x.Values[0].ToString());
+                OperandRequest bound = Utils.GetOperandStructValue(ranges, 1, ParentPageEntity.Plc);
+                range.FromValue = int.Parse(bound.Values[0].ToString());
 
                 Array.Copy(objectData, 12 + item * 30, ranges, 0, ranges.Length);
-                x = Utils.GetOperandStructValue(ranges, 1, ParentPageEntity.Plc);
-                range.ToValue = int.Parse(x.Values[0].ToString());
+                bound = Utils.GetOperandStructValue(ranges, 1, ParentPageEntity.Plc);
+                range.ToValue = int.Parse(bound.Values[0].ToString());
 
-                rangeiVariableStart.Add(range);
+                rangeList.Add(range);
             }
 
             // Both bounds are inclusive. When ranges overlap, the first matching entry wins; with
             // no match, no image is drawn.
-            var matchRange = rangeiVariableStart.Where(range =>
+            var matchRange = rangeList.Where(range =>
                                                                 range.FromValue <= linkOperandValue &&
                                                                 linkOperandValue <= range.ToValue
                                                               ).ToArray();
@@ -122,7 +122,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 ranges = new byte[14];
 
                 // The image entry follows the two 8-byte bounds, at offset 20 within the entry.
-                Array.Copy(objectData, 20 + 30 * rangeiVariableStart.IndexOf(matchRange[0]),
+                Array.Copy(objectData, 20 + 30 * rangeList.IndexOf(matchRange[0]),
                             ranges, 0, ranges.Length);
 
                 ParentPageEntity.ImageDrawer.DrawImage(ranges, layerID, width, height);

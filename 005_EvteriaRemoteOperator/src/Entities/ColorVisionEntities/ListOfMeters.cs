@@ -38,7 +38,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             #region Get Object Variables
 
             //Object Data structure parameters
-            int width = BitConverter.ToUInt16(objectData, 2);
+            int meterCount = BitConverter.ToUInt16(objectData, 2);
             int singleMeterSize = BitConverter.ToUInt16(objectData, 4);
             int linkMassAddress = BitConverter.ToInt16(objectTable, 16);
             int operandType = objectTable[54];
@@ -60,7 +60,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             // Here the value at objectData offset 2 is used as the meter count, so the linked
             // value must be between 0 and that count minus 1.
-            if (linkOperandValue > -1 && linkOperandValue < width)
+            if (linkOperandValue > -1 && linkOperandValue < meterCount)
             {
                 // The meter data is shifted by 2 bytes so its offsets match those of a single
                 // Meter's object data, which drawSingleMeter reads from.
@@ -71,15 +71,15 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 // resolved through the PLC, and its own type drives the min and max decoding.
                 Array.Copy(objectData, 6 + (int)(singleMeterSize * linkOperandValue), linkVar, 0, linkVar.Length);
 
-                OperandRequest x = Utils.GetOperandStructValue(linkVar, 1, ParentPageEntity.Plc);
-                long operandValue = long.Parse(x.Values[0].ToString());
+                OperandRequest pointerOperand = Utils.GetOperandStructValue(linkVar, 1, ParentPageEntity.Plc);
+                long operandValue = long.Parse(pointerOperand.Values[0].ToString());
 
                 // The remainder of the record, after the 8-byte operand, is copied into meterData
                 // from index 2 onward.
                 Array.Copy(objectData, 6 + (int)(singleMeterSize * linkOperandValue + 8), meterData, 2, meterData.Length - 2);
 
                 drawSingleMeter(objectTable,
-                                meterData, operandValue, x.OperandType);
+                                meterData, operandValue, pointerOperand.OperandType);
             }
         }
 

@@ -35,8 +35,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
         {
             #region Get objectTable Parameters
             int layerID = objectTable[48];
-            int transparentColorID = objectTable[70];
-            int statusBackColorID = objectTable[74];
+            int touchColorID = objectTable[70];
+            int touchTextColorID = objectTable[74];
             int operand = objectTable[54];
             int linkMassAddress = BitConverter.ToInt16(objectTable, 16);
             bool textIsHidden = false;
@@ -64,7 +64,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             int width;
             int height;
-            int isVisible = objectTable[4];
+            int objectSubType = objectTable[4];
 
             int positionX, positionY;
             width = BitConverter.ToUInt16(objectTable, 40);
@@ -76,20 +76,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out positionX, out positionY, ParentPageEntity.Width);
 
             //If Touched color 
-            if (TouchStatus == 1 && isVisible == 8)//Touch event //Set touch color
+            if (TouchStatus == 1 && objectSubType == 8)//Touch event //Set touch color
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
 
 
             int fontIndex = 0;
             DrawingUtils.en_TextType txtType = (DrawingUtils.en_TextType)objectData[2];
             byte[] textTable;
-            int itemSize;
+            int itemOffset;
             int amountOfItems = BitConverter.ToUInt16(objectData, 4);
             string[] itemTextCaptions = new string[] { };
             bool validateLink = false;
             int[] itemXPosition = null;
             int[] itemYPosition = null;
-            FontDrawer.en_TextAlignment verticalAligment = FontDrawer.en_TextAlignment.None;
+            FontDrawer.en_TextAlignment textAlignment = FontDrawer.en_TextAlignment.None;
             #endregion
 
             int osVersion = ParentPageEntity.GetPlsOsVersion();
@@ -98,17 +98,17 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             {
                 // A 2-byte offset table starts at offset 6, with one entry per item; each entry is
                 // relative to the position of that table entry.
-                itemSize = BitConverter.ToUInt16(objectData, 6 + (int)(2 * linkOperandValue));
+                itemOffset = BitConverter.ToUInt16(objectData, 6 + (int)(2 * linkOperandValue));
                 // The absolute start of the item is the position of its table entry plus the
                 // stored offset. For example, for item 1 with a stored offset 40, the start is 6 +
                 // 2 + 40 = 48.
-                itemSize = 6 + (int)(2 * linkOperandValue) + itemSize;  // At point of loading List of text from version 2.3, 
+                itemOffset = 6 + (int)(2 * linkOperandValue) + itemOffset;  // At point of loading List of text from version 2.3, 
                                                                         // 6 is missing(6 bytes blank before a Text object definition)
-                itemSize += 8;
-                layerID = objectData[itemSize];
-                itemSize += 4;//Remove backcolor 2 bytes and empty character 2 bytes
-                textTable = new byte[objectData.Length - itemSize];
-                Array.Copy(objectData, itemSize, textTable, 0, textTable.Length);
+                itemOffset += 8;
+                layerID = objectData[itemOffset];
+                itemOffset += 4;//Remove backcolor 2 bytes and empty character 2 bytes
+                textTable = new byte[objectData.Length - itemOffset];
+                Array.Copy(objectData, itemOffset, textTable, 0, textTable.Length);
 
                 validateLink = true;
 
@@ -127,7 +127,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                         Utils.GetStorageTextStructParameters(textTable, ref fontIndex, ref txtColor,
                                          out itemXPosition, out itemYPosition,
-                                         out itemTextCaptions, out verticalAligment,
+                                         out itemTextCaptions, out textAlignment,
                                          isIndirect, (int)linkOperandValue, ParentPageEntity.Width,
                                          osVersion, ParentPageEntity.Plc);
 
@@ -161,8 +161,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     txtColor = ParentPageEntity.FocusTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.TouchColor:
-                    layerID = transparentColorID;
-                    txtColor = statusBackColorID;
+                    layerID = touchColorID;
+                    txtColor = touchTextColorID;
                     break;
                 case en_ActiveElementOperands.Hide:
                     if (!textIsHidden)
@@ -227,7 +227,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 ParentPageEntity.FontDrawer.DrawText(
                     itemXPosition[0], itemYPosition[0],
                     itemTextCaptions[0], fontIndex, txtColor, layerID,
-                    verticalAligment, -1, textIsHidden);
+                    textAlignment, -1, textIsHidden);
             }
         }
 

@@ -123,7 +123,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			}
 
 			// Entity's data header objects
-            int sizeOf = objectData[66];
+            int unitTextLength = objectData[66];
             int entityFontIndex = objectData[2];
             bool isOnlyAsterisks = objectData[5] == 1;
             int unitTextType = objectData[10];
@@ -176,7 +176,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			}
 
 			bool isStorageText = false;
-			if (sizeOf > 0)
+			if (unitTextLength > 0)
 			{
                 var txtType = DrawingUtils.en_TextType.FixedText;
 
@@ -189,7 +189,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     // Storage text
                     case DrawingUtils.en_TextType.StorageIdToTextDirect:
                     {
-                        byte[] storageTextData = new byte[sizeOf];
+                        byte[] storageTextData = new byte[unitTextLength];
                         // The copy is clamped to the bytes left, so a short record leaves the rest
                         // of the buffer zero.
                         int length = Math.Min(storageTextData.Length, objectData.Length - 70);
@@ -221,8 +221,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 						}
 
                         // The first 8 bytes of the sized block are the id operand, so the storage
-                        // struct is sizeOf minus 8 bytes from offset 78.
-                        byte[] storageTextData = new byte[sizeOf - 8];
+                        // struct is unitTextLength minus 8 bytes from offset 78.
+                        byte[] storageTextData = new byte[unitTextLength - 8];
 						int length = Math.Min(storageTextData.Length, objectData.Length - 78);
 						Array.Copy(objectData, 78, storageTextData, 0, length);
 
@@ -240,8 +240,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                     default:
                     {
-                        var unitTextData = new byte[sizeOf];
-                        Array.Copy(objectData, 67, unitTextData, 0, sizeOf);
+                        var unitTextData = new byte[unitTextLength];
+                        Array.Copy(objectData, 67, unitTextData, 0, unitTextLength);
                         unitText = Utils.GetTextFromByteArray(unitTextData);
 						isStorageText = false;
                         break;

@@ -24,9 +24,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             if (objectTable[2] == 26) // init version
             {
                 var stringLength = objectData[3];
-                var bw = new byte[objectData.Length - 4 - 10 - stringLength];
-                Array.Copy(objectData, 16 + stringLength, bw, 2, bw.Length - 2);
-                objectData = bw;
+                var newObjectData = new byte[objectData.Length - 4 - 10 - stringLength];
+                Array.Copy(objectData, 16 + stringLength, newObjectData, 2, newObjectData.Length - 2);
+                objectData = newObjectData;
             }
             redraw(objectTable, objectData);
         }

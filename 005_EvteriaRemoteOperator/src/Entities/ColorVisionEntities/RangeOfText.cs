@@ -94,7 +94,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             string[] text = new string[] { };
             int[] textX_AfterPlsTranslation = null;
             int[] textY_AfterPlsTranslation = null;
-            FontDrawer.en_TextAlignment horizontalAlignment = FontDrawer.en_TextAlignment.None;
+            FontDrawer.en_TextAlignment textAlignment = FontDrawer.en_TextAlignment.None;
 
             int plsOsVersion = ParentPageEntity.GetPlsOsVersion();
             // checking which in-range we are in
@@ -112,25 +112,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 Range range = new Range();
                 var badOperand = false;
 
-                var bf = new byte[8];
-                Array.Copy(objectData, offset, bf, 0, bf.Length);
+                var operandStruct = new byte[8];
+                Array.Copy(objectData, offset, operandStruct, 0, operandStruct.Length);
                 // A zero first byte marks an empty operand slot. The record is still consumed so
                 // later offsets stay aligned, but the range is dropped.
-                if (bf[0] != 0)
+                if (operandStruct[0] != 0)
                 {
-                    var op = Utils.GetOperandStructValue(bf, 1, ParentPageEntity.Plc);
+                    var operand = Utils.GetOperandStructValue(operandStruct, 1, ParentPageEntity.Plc);
                     // Bounds come from live controller values. A value outside Int32 range makes
                     // Int32.Parse throw.
-                    range.FromValue = Int32.Parse(op.Values[0].ToString());
+                    range.FromValue = Int32.Parse(operand.Values[0].ToString());
                 }
                 else badOperand = true;
                 offset += 8;
 
-                Array.Copy(objectData, offset, bf, 0, bf.Length);
-                if (bf[0] != 0)
+                Array.Copy(objectData, offset, operandStruct, 0, operandStruct.Length);
+                if (operandStruct[0] != 0)
                 {
-                    var op = Utils.GetOperandStructValue(bf, 1, ParentPageEntity.Plc);
-                    range.ToValue = Int32.Parse(op.Values[0].ToString());
+                    var operand = Utils.GetOperandStructValue(operandStruct, 1, ParentPageEntity.Plc);
+                    range.ToValue = Int32.Parse(operand.Values[0].ToString());
                 }
                 else badOperand = true;
                 offset += 8;
@@ -175,11 +175,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         break;
                     case DrawingUtils.en_TextType.StorageIdToTextDirect:
                         Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                       out text, out horizontalAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                       out text, out textAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                         break;
                     case DrawingUtils.en_TextType.StorageIdToTextIndirect:
                         Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                        out text, out horizontalAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                        out text, out textAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                         // For indirect storage text, the struct's own display address at byte 6
                         // replaces the first computed text position.
                         DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(textStruct, 6), out textX_AfterPlsTranslation[0],
@@ -258,7 +258,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                                 FontDrawer.en_TextAlignment.None, -1, hide);
                         else ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
                                 textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
-                                horizontalAlignment, -1, hide);
+                                textAlignment, -1, hide);
                         break;
                 }
             }

@@ -84,31 +84,31 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             var textType = (DrawingUtils.en_TextType)(objectData[18]);
             // The text struct starts at byte 20 of the truncated data, and the text type is at
             // byte 18.
-            var bitVar = new byte[objectData.Length - 20];
-            Array.Copy(objectData, 20, bitVar, 0, bitVar.Length);
+            var textStruct = new byte[objectData.Length - 20];
+            Array.Copy(objectData, 20, textStruct, 0, textStruct.Length);
 
             int[] textX_AfterPlsTranslation = null;
             int[] textY_AfterPlsTranslation = null;
             string[] text = new string[] { };
-            FontDrawer.en_TextAlignment horizontalAlignment = FontDrawer.en_TextAlignment.None;
+            FontDrawer.en_TextAlignment textAlignment = FontDrawer.en_TextAlignment.None;
             int plsOsVersion = ParentPageEntity.GetPlsOsVersion();
             switch (textType)
             {
                 case DrawingUtils.en_TextType.False:
                 case DrawingUtils.en_TextType.FixedText:
-                    Utils.GetTextStructParameters(bitVar, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                    Utils.GetTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                         out text, ParentPageEntity.Width);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextDirect:
-                    Utils.GetStorageTextStructParameters(bitVar, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                   out text, out horizontalAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                    Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                   out text, out textAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-                    Utils.GetStorageTextStructParameters(bitVar, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                    out text, out horizontalAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                    Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                    out text, out textAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                     // For indirect storage text, the struct's own display address at byte 6
                     // replaces the first text position.
-                    DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(bitVar, 6), out textX_AfterPlsTranslation[0],
+                    DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(textStruct, 6), out textX_AfterPlsTranslation[0],
                         out textY_AfterPlsTranslation[0], ParentPageEntity.Width);
                     break;
             }
@@ -201,7 +201,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             FontDrawer.en_TextAlignment.None, -1, drawImageFromSdCard);
                     else ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
                             textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
-                            horizontalAlignment, -1, drawImageFromSdCard);
+                            textAlignment, -1, drawImageFromSdCard);
                     break;
             }
         }

@@ -58,8 +58,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			DrawingUtils.en_TextType staticTextType = (DrawingUtils.en_TextType)objectData[2];
 			// Skips the first four bytes of the object data; the text type byte at index 2 sits
 			// inside that skipped header.
-			byte[] staticcData = new byte[objectData.Length - 4];
-			Array.Copy(objectData, 4, staticcData, 0, staticcData.Length);
+			byte[] textStruct = new byte[objectData.Length - 4];
+			Array.Copy(objectData, 4, textStruct, 0, textStruct.Length);
 
 			int[] xPositions = null;
 			int[] yPositions = null;
@@ -71,16 +71,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			{
 				case DrawingUtils.en_TextType.False:
 				case DrawingUtils.en_TextType.FixedText:
-					Utils.GetTextStructParameters(staticcData, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, this.ParentPageEntity.Width);
+					Utils.GetTextStructParameters(textStruct, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, this.ParentPageEntity.Width);
 					break;
 				case DrawingUtils.en_TextType.StorageIdToTextDirect:
-					Utils.GetStorageTextStructParameters(staticcData, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment,  false, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
+					Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment,  false, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
 					break;
 				case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-					Utils.GetStorageTextStructParameters(staticcData, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment, true, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
+					Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref textColorIndex, out xPositions, out yPositions, out texts, out textAlignment, true, (int)linkOperandValue, this.ParentPageEntity.Width, plcOsVersion, this.ParentPageEntity.Plc);
 					// For indirect stored text the first line's position is taken from the data at
 					// offset 6, overriding the position the helper returned.
-					DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(staticcData, 6), out xPositions[0], out yPositions[0], this.ParentPageEntity.Width);
+					DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(textStruct, 6), out xPositions[0], out yPositions[0], this.ParentPageEntity.Width);
 					break;
 			}
 

@@ -66,11 +66,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			Array.Copy(objectData, 32, linkedDataoperands, 0, linkedDataoperands.Length);
 			// The minimum and maximum come from 8-byte operand structures at offsets 32 and 40,
 			// resolved against the controller each draw.
-			OperandRequest operandRequest = Utils.GetOperandStructValue(linkedDataoperands, 1, base.ParentPageEntity.Plc);
-			long minValue = Convert.ToInt64(operandRequest.Values[0].ToString());
+			OperandRequest minOperand = Utils.GetOperandStructValue(linkedDataoperands, 1, base.ParentPageEntity.Plc);
+			long minValue = Convert.ToInt64(minOperand.Values[0].ToString());
 			Array.Copy(objectData, 40, linkedDataoperands, 0, linkedDataoperands.Length);
-			OperandRequest operandRequest2 = Utils.GetOperandStructValue(linkedDataoperands, 1, base.ParentPageEntity.Plc);
-			long maxValue = Convert.ToInt64(operandRequest2.Values[0].ToString());
+			OperandRequest maxOperand = Utils.GetOperandStructValue(linkedDataoperands, 1, base.ParentPageEntity.Plc);
+			long maxValue = Convert.ToInt64(maxOperand.Values[0].ToString());
 			if (linkOperand == (byte)Utils.en_OperandTypes.DW || linkOperand == (byte)Utils.en_OperandTypes.SystemDW || linkOperand == (byte)Utils.en_OperandTypes.FastDW)
 			{
 				linkOperandValue = BitConverter.ToUInt32(objectTable, 58);

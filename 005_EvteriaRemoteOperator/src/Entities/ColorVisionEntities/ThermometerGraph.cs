@@ -148,27 +148,27 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 				DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 50 + 4 * i), out left, out top, this.ParentPageEntity.Width);
 				// Label i is interpolated from max (i = 0) to min (last); e.g. max 100, min 0, 5
 				// labels give 100, 75, 50, 25, 0. A single label shows the max.
-				decimal intToPrint = (decimal)maxValue + (decimal)(minValue - maxValue) * i / Math.Max(pointerCount - 1, 1);
-				string strOut = Convert.ToDecimal(Math.Abs(intToPrint)).ToString("0");
+				decimal labelValue = (decimal)maxValue + (decimal)(minValue - maxValue) * i / Math.Max(pointerCount - 1, 1);
+				string strOut = Convert.ToDecimal(Math.Abs(labelValue)).ToString("0");
 				
 				// Pads so a decimal point can always be inserted; e.g. value 5 with 2 decimals
 				// becomes "05" then "0.05".
 				strOut = strOut.PadLeft(decimalPointLength, '0');
-				string strOut1 = "";
-				string strOut2 = "";
+				string strDecimalPlaces = "";
+				string strMajorPlace = "";
 				if(decimalPointLength > 0)
 				{
-					strOut1 = strOut.Substring(strOut.Length - decimalPointLength, decimalPointLength);
-					strOut2 = strOut.Substring(0, strOut.Length - decimalPointLength);
-					if(strOut2 == "")
-						strOut2 = "0";
-					strOut = strOut2 + "." + strOut1;
+					strDecimalPlaces = strOut.Substring(strOut.Length - decimalPointLength, decimalPointLength);
+					strMajorPlace = strOut.Substring(0, strOut.Length - decimalPointLength);
+					if(strMajorPlace == "")
+						strMajorPlace = "0";
+					strOut = strMajorPlace + "." + strDecimalPlaces;
 				}
 				
 
 				// Zero gets a plus sign; the sign is added after formatting because the magnitude
 				// was printed from the absolute value.
-				if (intToPrint < 0)
+				if (labelValue < 0)
 					strOut = "-" + strOut;
 				else
 					strOut = "+" + strOut;

@@ -22,9 +22,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			if (objectTable[2] == 27)
 			{
 				byte[] newobjData;
-				int controlId = objectData[3];
-				newobjData = new byte[objectData.Length - 12 - 2 - controlId];
-				Array.Copy(objectData, 16 + controlId, newobjData, 2, newobjData.Length - 2);
+				int blockLength = objectData[3];
+				newobjData = new byte[objectData.Length - 12 - 2 - blockLength];
+				Array.Copy(objectData, 16 + blockLength, newobjData, 2, newobjData.Length - 2);
 				objectData = newobjData;
 			}
 			
@@ -91,28 +91,28 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			int font = objectData[2];
 			int Posx, Posy;
 			int HeaderAndFunctionsOffset = 26;
-			int width1 = 0;
-			int height1 = 0;
-			int strStartPosX1 = 0;
-			int strStartPosY1 = 0;
+			int cellWidth = 0;
+			int cellHeight = 0;
+			int cellsLeft = 0;
+			int cellsTop = 0;
 			int textSize = 0;
 			string sout = "";
 			int recordCount = 0;
 			int xStep = 0;
 			int yStep = 0;
-			int redoButton = 0;
-			int redoButtonBorder = 0;
+			int cellColor = 0;
+			int cellBorderColor = 0;
 			
 			// When no state overrides it, the text colour comes from the element's own data.
 			if (textColorIndex == -1)
 				textColorIndex = objectData[4];
 			
 			DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 6), out Posx, out Posy, this.ParentPageEntity.Width);
-			byte visibilityAddress = objectData[10];
+			byte selectorKind = objectData[10];
 
 			// Selector kinds: 1 gives 7 cells in rows of 3, 2 gives 31 cells in rows of 7, 3 gives
 			// 12 cells in rows of 3; 0 and 4 draw text only.
-			switch (visibilityAddress)
+			switch (selectorKind)
 			{
 				case 1:
 					recordCount = 7;
@@ -128,18 +128,18 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 					break;
 			}
 
-			if ((visibilityAddress >= 1 & visibilityAddress <= 3) == true)
+			if ((selectorKind >= 1 & selectorKind <= 3) == true)
 			{
-				width1 = BitConverter.ToUInt16(objectData, 12);
-				height1 = BitConverter.ToUInt16(objectData, 14);
-				DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 16), out strStartPosX1, out strStartPosY1, this.ParentPageEntity.Width);
-				redoButton = objectData[20];
-				redoButtonBorder = objectData[21];
+				cellWidth = BitConverter.ToUInt16(objectData, 12);
+				cellHeight = BitConverter.ToUInt16(objectData, 14);
+				DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 16), out cellsLeft, out cellsTop, this.ParentPageEntity.Width);
+				cellColor = objectData[20];
+				cellBorderColor = objectData[21];
 				textSize = objectData[24];
 				
 			}
 			
-			switch (visibilityAddress)
+			switch (selectorKind)
 			{
 				case 0:
 					
@@ -175,21 +175,21 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 						if (IntegerToBits[index] == 1)
 						{
 							if (rectAppearance == DrawingUtils.en_RectAppearance.Gradient)
-								DrawingUtils.DrawRectangleWithGradientEdges(strStartPosX1 + (width1 * rowMod), (strStartPosY1 + (height1 * column)) + 1, width1, height1, (DrawingUtils.en_GradientPivotColors)this.ParentPageEntity.FocusColorAsIndex, DrawingUtils.en_ButtonState.Pressed);//Gradient
+								DrawingUtils.DrawRectangleWithGradientEdges(cellsLeft + (cellWidth * rowMod), (cellsTop + (cellHeight * column)) + 1, cellWidth, cellHeight, (DrawingUtils.en_GradientPivotColors)this.ParentPageEntity.FocusColorAsIndex, DrawingUtils.en_ButtonState.Pressed);//Gradient
 							else
 							{
-								DrawingUtils.DrawFlatRectangle(strStartPosX1 + (width1 * rowMod), strStartPosY1 + (height1 * column), width1, height1, this.ParentPageEntity.FocusColorAsIndex);
-								DrawingUtils.DrawHollowRectangle(strStartPosX1 + (width1 * rowMod), strStartPosY1 + (height1 * column), width1 - 1, height1 - 1, redoButtonBorder, 1);
+								DrawingUtils.DrawFlatRectangle(cellsLeft + (cellWidth * rowMod), cellsTop + (cellHeight * column), cellWidth, cellHeight, this.ParentPageEntity.FocusColorAsIndex);
+								DrawingUtils.DrawHollowRectangle(cellsLeft + (cellWidth * rowMod), cellsTop + (cellHeight * column), cellWidth - 1, cellHeight - 1, cellBorderColor, 1);
 							}
 						}
 						else
 						{
 							if (rectAppearance == DrawingUtils.en_RectAppearance.Gradient)
-								DrawingUtils.DrawRectangleWithGradientEdges(strStartPosX1 + (width1 * rowMod), (strStartPosY1 + (height1 * column)) + 1, width1, height1, (DrawingUtils.en_GradientPivotColors)redoButton, DrawingUtils.en_ButtonState.Unpressed);//Gradient
+								DrawingUtils.DrawRectangleWithGradientEdges(cellsLeft + (cellWidth * rowMod), (cellsTop + (cellHeight * column)) + 1, cellWidth, cellHeight, (DrawingUtils.en_GradientPivotColors)cellColor, DrawingUtils.en_ButtonState.Unpressed);//Gradient
 							else
 							{
-								DrawingUtils.DrawFlatRectangle(strStartPosX1 + (width1 * rowMod), strStartPosY1 + (height1 * column), width1, height1, redoButton);
-								DrawingUtils.DrawHollowRectangle(strStartPosX1 + (width1 * rowMod), strStartPosY1 + (height1 * column), width1 - 1, height1 - 1, redoButtonBorder, 1);
+								DrawingUtils.DrawFlatRectangle(cellsLeft + (cellWidth * rowMod), cellsTop + (cellHeight * column), cellWidth, cellHeight, cellColor);
+								DrawingUtils.DrawHollowRectangle(cellsLeft + (cellWidth * rowMod), cellsTop + (cellHeight * column), cellWidth - 1, cellHeight - 1, cellBorderColor, 1);
 							}
 						}
 						
@@ -210,7 +210,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 						}
 						else
 						{
-							this.ParentPageEntity.FontDrawer.DrawText(Posx, Posy, sout, font, textColorIndex, redoButton, FontDrawer.en_TextAlignment.None, -1, false);
+							this.ParentPageEntity.FontDrawer.DrawText(Posx, Posy, sout, font, textColorIndex, cellColor, FontDrawer.en_TextAlignment.None, -1, false);
 						}
 					}
 					break;

@@ -36,10 +36,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             int nTextColorHigh = objectTable[74];
             // The operand type decides whether the time value at offset 58 is read as unsigned or
             // signed.
-            var nMarkingTouchOperand = (Utils.en_OperandTypes)objectTable[54];
+            var nOperandType = (Utils.en_OperandTypes)objectTable[54];
             short nMarkingByte = BitConverter.ToInt16(objectTable, 16);
             long nTimeSpan;
-            switch (nMarkingTouchOperand)
+            switch (nOperandType)
             {
                 case Utils.en_OperandTypes.DW:
                 case Utils.en_OperandTypes.SystemDW:
@@ -53,7 +53,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // -1 means no state colour chosen yet; the element's own text colour from
             // objectData[4] is used later.
             int nTextColor = -1;
-            int nFocusedColorMode4 = objectTable[4];
+            int nObjectSubType = objectTable[4];
             int nLeft, nTop;
             int nWidth = BitConverter.ToUInt16(objectTable, 40);
             int nHeight = BitConverter.ToUInt16(objectTable, 42);
@@ -64,7 +64,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             // This sets ActiveElementOperands itself, so the touch colour stays in effect after
             // this draw.
-            if ((TouchStatus == 1) && (nFocusedColorMode4 == 8))
+            if ((TouchStatus == 1) && (nObjectSubType == 8))
             {
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
             }
