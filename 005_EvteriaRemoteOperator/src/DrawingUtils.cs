@@ -808,16 +808,16 @@ namespace Evteria.RemoteOperator
                 Array.Copy(incomingBuffer, blockIndex, data, 0, width);
                 for (k = 0; k <= width - 1; k++)
                 {
-                    ByteBits m2 = new ByteBits(data[k]);
+                    ByteBits columnBits = new ByteBits(data[k]);
 
                     for (l = 0; l <= 7; l++)  //bits
                     {
-                        int r = (m2[l] << k % 8);
+                        int shiftedBit = (columnBits[l] << k % 8);
 
                         // Output is filled from the end of the buffer backwards: row l of the band
                         // and the byte k / 8 are counted from the last byte. Bits are ORed in, so
                         // the buffer starts zeroed.
-                        bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] = Convert.ToByte(bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] | Convert.ToByte(r));
+                        bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] = Convert.ToByte(bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] | Convert.ToByte(shiftedBit));
                     }
                 }
                 blockIndex += width;

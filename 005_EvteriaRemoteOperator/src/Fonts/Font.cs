@@ -49,7 +49,7 @@ namespace Evteria.RemoteOperator.Fonts {
         /// </summary>
         public CharProperties GetCharProperties(char singleChar)
         {
-            int charOffset;
+            int charSizeInWords;
             int charWidth;
 
             CharProperties charProperties = new CharProperties();
@@ -62,14 +62,14 @@ namespace Evteria.RemoteOperator.Fonts {
 
             charWidth = BitConverter.ToUInt16(FontHeader, headerCharIndex + 6);
 
-            charOffset = BitConverter.ToUInt16(FontHeader, headerCharIndex + 4);
+            charSizeInWords = BitConverter.ToUInt16(FontHeader, headerCharIndex + 4);
 
             // A zero size means the glyph is missing, so the '*' glyph is drawn in its place.
-            if (charOffset > 0)
+            if (charSizeInWords > 0)
             {
                 int charIndexOffsetInFontFile = BitConverter.ToInt32(FontHeader, headerCharIndex);
 
-                charProperties.CharImageBytes = new byte[charOffset * 2];
+                charProperties.CharImageBytes = new byte[charSizeInWords * 2];
                 // File offsets are made relative to FontBitmaps by subtracting the start of the
                 // bitmap data, which is stored at header byte 12.
                 Array.Copy(this.FontBitmaps,
@@ -87,10 +87,10 @@ namespace Evteria.RemoteOperator.Fonts {
                 headerCharIndex = 4 + (8 * 42);
 
                 charWidth = BitConverter.ToUInt16(FontHeader, headerCharIndex + 6);
-                charOffset = BitConverter.ToUInt16(FontHeader, headerCharIndex + 4);
+                charSizeInWords = BitConverter.ToUInt16(FontHeader, headerCharIndex + 4);
                 int charIndexOffsetInFontFile = BitConverter.ToInt32(FontHeader, headerCharIndex);
 
-                charProperties.CharImageBytes = new byte[charOffset * 2];
+                charProperties.CharImageBytes = new byte[charSizeInWords * 2];
                 Array.Copy(this.FontBitmaps,
                           charIndexOffsetInFontFile - bitmapDataStart,
                           charProperties.CharImageBytes, 0, charProperties.CharImageBytes.Length);

@@ -140,7 +140,7 @@ namespace Evteria.RemoteOperator.Fonts
 
             int row = top;
             int col = left;
-            bool isTransparentDrawn = false;
+            bool isCursorDrawn = false;
             Color backColor = DrawingUtils.GetRgbFromColorTable(backColorIndex);
             Color textColor = DrawingUtils.GetRgbFromColorTable(textColorIndex);
 
@@ -214,7 +214,7 @@ namespace Evteria.RemoteOperator.Fonts
                     {
                         backColor = secondColor;
                         textColor = firstColor;
-                        isTransparentDrawn = true;
+                        isCursorDrawn = true;
                     }
 
                     int charCrc = getFontCharCrc(font.CRC, (byte)textChar, font.FontHeight, charProperties.CharWidth, backColor, textColor);
@@ -237,7 +237,7 @@ namespace Evteria.RemoteOperator.Fonts
 
             // No cursor was drawn inside the text, so a one-character cell is drawn after the last
             // character.
-            if ((keypadCursorIndex > -1) && !isTransparent && !isTransparentDrawn)
+            if ((keypadCursorIndex > -1) && !isTransparent && !isCursorDrawn)
             {
                 var charProperties = font.GetCharProperties((char)1);
                 // The image is char 1 with back and text colours swapped, and so is its cache key.

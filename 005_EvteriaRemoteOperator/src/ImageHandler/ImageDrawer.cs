@@ -51,8 +51,8 @@ namespace Evteria.RemoteOperator.ImageHandler {
                 DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out left, out top, m_DisplayWidth);
             }
 
-            byte statusByte = imageStructure[ 4 ];
-            bool hasAction = statusByte != 0;
+            byte actionByte = imageStructure[ 4 ];
+            bool hasAction = actionByte != 0;
             byte status = imageStructure[ 6 ];
 
             int addFrame = imageStructure[ 7 ];
