@@ -29,32 +29,32 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
         private void redraw(byte[] objectTable, byte[] objectData)
         {
             int drawingColor;       // Color
-            long timeDateStamp;
+            long linkOperandValue;
 
             int Left, Top, Width, Height;
             int fillColor = objectTable[48];
             int textColor = objectTable[70];
             int borderColor = objectTable[74];
-            byte tempOperatingOperandType = objectTable[54];
+            byte linkOperandType = objectTable[54];
             // For the DW operand types, the four bytes at offset 58 are read as unsigned. For
             // every other type they are read as signed, so any value with the high bit set comes
             // out negative.
-            switch ((Utils.en_OperandTypes)tempOperatingOperandType)
+            switch ((Utils.en_OperandTypes)linkOperandType)
             {
                 case Utils.en_OperandTypes.DW:
                 case Utils.en_OperandTypes.SystemDW:
                 case Utils.en_OperandTypes.FastDW:
                     {
-                        timeDateStamp = BitConverter.ToUInt32(objectTable, 58);
+                        linkOperandValue = BitConverter.ToUInt32(objectTable, 58);
                         break;
                     }
                 default:
                     {
-                        timeDateStamp = BitConverter.ToInt32(objectTable, 58);
+                        linkOperandValue = BitConverter.ToInt32(objectTable, 58);
                         break;
                     }
             }
-            int HmiElementType = objectTable[4];
+            int objectSubType = objectTable[4];
             var tempWidth = BitConverter.ToUInt16(objectTable, 40);
             var tempHeight = BitConverter.ToUInt16(objectTable, 42);
 
@@ -66,9 +66,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Width = tempWidth;
             Height = tempHeight;
 
-            // Only element type 8 reacts to touch. While it is touched, it is drawn in its text
+            // Only subtype 8 reacts to touch. While it is touched, it is drawn in its text
             // color instead of its fill color.
-            if (TouchStatus == 1 && HmiElementType == 8)
+            if (TouchStatus == 1 && objectSubType == 8)
             {
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
             }
@@ -128,7 +128,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             drawLinesBetweenPoints = false;
             var originalWidth = 0;
             string fontString = "";
-            int DynamicValueTemp;
+            int buttonColor;
 
 
             byte NumberOfCurves;
@@ -146,13 +146,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             drawingColor = fillColor;
             byte[] TempCommandData = new byte[8];
-            byte[] NumberedGuid = BitConverter.GetBytes(HmiElementGuid);
+            byte[] guidBytes = BitConverter.GetBytes(HmiElementGuid);
 
 
             // The element's GUID is sent with command 29. The reply supplies the run flags, a bit
             // word for hiding curves, the sample counters, the buffer time stamp and each curve's
             // min and max. Each curve's limits take 4 bytes starting at offset 14 of the reply.
-            var binaryRequest = new BinaryRequest { CommandCode = 29, OutgoingBuffer = NumberedGuid };
+            var binaryRequest = new BinaryRequest { CommandCode = 29, OutgoingBuffer = guidBytes };
             var messages = new ReadWriteRequest[] { binaryRequest };
             ParentPageEntity.Plc.ReadWrite(ref messages);
 
@@ -229,12 +229,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     (int)UpperLeftCorner.X + (colorCounter * squareWidth), (int)UpperLeftCorner.Y + 4, gridColor, 1);
             }
 
-            // Finds the curve whose id matches the low byte of the time stamp read from the object
+            // Finds the curve whose id matches the low byte of the linked value read from the object
             // table. That curve supplies the axis color, and its limits and label are shown. If no
             // curve matches, curve 0 is used.
             for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
             {
-                if (objectData[222 + (colorCounter * 54)] == (byte)timeDateStamp)
+                if (objectData[222 + (colorCounter * 54)] == (byte)linkOperandValue)
                 {
                     gridColor = objectData[232 + (colorCounter * 54)];
                     gridColorInList = colorCounter;
@@ -265,22 +265,22 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 Width = System.BitConverter.ToUInt16(objectData, 62);
                 Height = System.BitConverter.ToUInt16(objectData, 64);
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 66), out Left, out Top, ParentPageEntity.Width);
-                DynamicValueTemp = objectData[70];
+                buttonColor = objectData[70];
 
                 if (ActiveElementOperands == en_ActiveElementOperands.Disable)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
                 }
 
                 // Once the first counter reaches the second, the ">>" button is drawn in the
                 // disabled color.
                 if (maxLeft >= maxTop)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
                 }
                 DrawingUtils.DrawRectangleWithGradientEdges(
                         Left, Top, Width, Height,
-                        (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                        (DrawingUtils.en_GradientPivotColors)buttonColor,
                         DrawingUtils.en_ButtonState.Unpressed);
 
                 fontIndex = System.BitConverter.ToUInt16(objectData, 74);
@@ -288,20 +288,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 80), out Left, out Top, ParentPageEntity.Width);
 
-                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
 
                 // Draw Max Button
                 Width = System.BitConverter.ToUInt16(objectData, 90);
                 Height = System.BitConverter.ToUInt16(objectData, 92);
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 94), out Left, out Top, ParentPageEntity.Width);
-                DynamicValueTemp = objectData[98];
+                buttonColor = objectData[98];
 
                 fontIndex = System.BitConverter.ToUInt16(objectData, 102);
                 gridColor = objectData[104];
                 DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 108), out Left, out Top, ParentPageEntity.Width);
                 if (ActiveElementOperands == en_ActiveElementOperands.Disable)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
                 }
 
                 // When the history holds no more samples than one screen, "<<" is drawn in the
@@ -309,16 +309,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 // samples.
                 if ((maxLeft - gridExponent) <= 0)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
                     gridExponent = maxLeft;
                 }
 
                 DrawingUtils.DrawRectangleWithGradientEdges(
                         Left, Top, Width, Height,
-                        (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                        (DrawingUtils.en_GradientPivotColors)buttonColor,
                         DrawingUtils.en_ButtonState.Unpressed);
 
-                ParentPageEntity.FontDrawer.DrawText(Left, Top, "<<", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(Left, Top, "<<", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
             }
             else
             {
@@ -359,9 +359,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DateTime epochDateTime = new DateTime(1900, 1, 1);
             while (epochTime > 0)
             {
-                int daysTillRestart = (int)Math.Min(2147483647, epochTime);
-                epochTime -= daysTillRestart;
-                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, daysTillRestart));
+                int secondsToAdd = (int)Math.Min(2147483647, epochTime);
+                epochTime -= secondsToAdd;
+                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, secondsToAdd));
             }
             // Only the last two digits of the year are shown.
             string Year = epochDateTime.Year.ToString().PadLeft(4, '0').Substring(2, 2);
@@ -431,9 +431,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             epochDateTime = new DateTime(1900, 1, 1);
             while (epochTime > 0)
             {
-                int daysTillRestart = (int)Math.Min(2147483647, epochTime);
-                epochTime -= daysTillRestart;
-                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, daysTillRestart));
+                int secondsToAdd = (int)Math.Min(2147483647, epochTime);
+                epochTime -= secondsToAdd;
+                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, secondsToAdd));
             }
             Year = epochDateTime.Year.ToString().PadLeft(4, '0').Substring(2, 2);
             Month = epochDateTime.Month.ToString().PadLeft(2, '0');
@@ -471,20 +471,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Width = System.BitConverter.ToUInt16(objectData, 118);
             Height = System.BitConverter.ToUInt16(objectData, 120);
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 122), out Left, out Top, ParentPageEntity.Width);
-            DynamicValueTemp = objectData[126];
+            buttonColor = objectData[126];
             if (ActiveElementOperands == en_ActiveElementOperands.Disable)
             {
-                DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                buttonColor = ParentPageEntity.DisableModeColorAsIndex;
             }
             DrawingUtils.DrawRectangleWithGradientEdges(
                     Left, Top, Width, Height,
-                    (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                    (DrawingUtils.en_GradientPivotColors)buttonColor,
                     DrawingUtils.en_ButtonState.Unpressed);
             fontIndex = System.BitConverter.ToUInt16(objectData, 130);
             gridColor = objectData[132];
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 136), out Left, out Top, ParentPageEntity.Width);
 
-            ParentPageEntity.FontDrawer.DrawText(Left, Top, "M", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(Left, Top, "M", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
 
 
 
@@ -493,20 +493,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Width = System.BitConverter.ToUInt16(objectData, 144);
             Height = System.BitConverter.ToUInt16(objectData, 146);
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 148), out Left, out Top, ParentPageEntity.Width);
-            DynamicValueTemp = objectData[152];
+            buttonColor = objectData[152];
             if (ActiveElementOperands == en_ActiveElementOperands.Disable)
             {
-                DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                buttonColor = ParentPageEntity.DisableModeColorAsIndex;
             }
             DrawingUtils.DrawRectangleWithGradientEdges(
                     Left, Top, Width, Height,
-                    (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                    (DrawingUtils.en_GradientPivotColors)buttonColor,
                     DrawingUtils.en_ButtonState.Unpressed);
             fontIndex = System.BitConverter.ToUInt16(objectData, 156);
             gridColor = objectData[158];
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 162), out Left, out Top, ParentPageEntity.Width);
 
-            ParentPageEntity.FontDrawer.DrawText(Left, Top, "G", fontIndex, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(Left, Top, "G", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
 
 
 
@@ -610,12 +610,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 
 
-            byte TempDataTrend235 = objectData[254 + (gridColorInList * 54)];
+            byte labelSource = objectData[254 + (gridColorInList * 54)];
             // Label source: 0 is an inline string of up to 18 bytes cut at the first NUL. 1 is a
             // storage string at a fixed address. 2 is a storage string whose address is read from
             // an operand. Sources 1 and 2 are cut to 18 characters and centered within the
             // original chart width.
-            switch (TempDataTrend235)//what type of display
+            switch (labelSource)//what type of display
             {
                 case 0://string
                     byte[] stringBytes = new byte[18];
