@@ -108,7 +108,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             bool clickEnabled;
             bool stopRun;
             ByteBits Word0Bits;
-            int inputOperand;
+            int samplesToRead;
             long trendBufferDateTime;
             int trendNumber,
                 trendIndexInList;
@@ -117,7 +117,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Xamarin.Forms.Point UpperLeftCorner;
             int maxLeft,
                     maxTop,
-                    gridExponent;
+                    samplesOnScreen;
             int colorCounter;
             int gridColorInList = 0;
             int fontIndex;
@@ -253,10 +253,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             // The chart width divided by the point spacing at offset 195 gives the number of
             // samples that fit on screen. Example: 300 pixels at 3 pixels per point gives 100
-            // samples. A spacing of zero throws. epochRestartInterval keeps this full-screen
-            // count, because the gridExponent value itself may be reduced later.
-            gridExponent = Width / objectData[195];
-            var epochRestartInterval = gridExponent;
+            // samples. A spacing of zero throws. samplesPerScreen keeps this full-screen
+            // count, because the samplesOnScreen value itself may be reduced later.
+            samplesOnScreen = Width / objectData[195];
+            var samplesPerScreen = samplesOnScreen;
 
             // Draw Min & Max Values
             if (stopRunOperandExists)
@@ -307,10 +307,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 // When the history holds no more samples than one screen, "<<" is drawn in the
                 // disabled color. The window is then also shrunk to the number of available
                 // samples.
-                if ((maxLeft - gridExponent) <= 0)
+                if ((maxLeft - samplesOnScreen) <= 0)
                 {
                     buttonColor = ParentPageEntity.DisableModeColorAsIndex;
-                    gridExponent = maxLeft;
+                    samplesOnScreen = maxLeft;
                 }
 
                 DrawingUtils.DrawRectangleWithGradientEdges(
@@ -405,11 +405,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // counted in tenths of a second. Example: an interval of 10, which is one second, with
             // 100 samples on screen gives 99 seconds before the buffer time. If the counters fall
             // into no branch, epochTime stays zero and the 1900 floor is shown.
-            if (maxLeft < gridExponent)
+            if (maxLeft < samplesOnScreen)
             {
                 if (maxLeft < maxTop)
                 {
-                    epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)gridExponent - 1.0));
+                    epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)samplesOnScreen - 1.0));
                 }
                 else if (maxLeft <= maxTop)
                 {
@@ -419,7 +419,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             else
             {
-                epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)gridExponent - 1.0));
+                epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)samplesOnScreen - 1.0));
             }
 
 
@@ -673,7 +673,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 TrendHmiData newTrendHmiData = new TrendHmiData();
                 newTrendHmiData.FifoOutIndex = -1;
                 newTrendHmiData.Guid = HmiElementGuid;
-                newTrendHmiData.ResetCurveData(NumberOfCurves, gridExponent);
+                newTrendHmiData.ResetCurveData(NumberOfCurves, samplesOnScreen);
                 ParentPageEntity.TrendsData[trendIndexInList].TrendHmiDataList.Add(HmiElementGuid, newTrendHmiData);
             }
 
@@ -735,7 +735,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // cycle has just turned into run, so the curve starts fresh.
             if (!stopRunOperandExists && trendHmiData.StopOnPreviousCycle && !stopRun)
             {
-                trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                trendHmiData.SoftResetCurvesData(samplesPerScreen);
             }
 
 
@@ -749,31 +749,31 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // call. Each sample is two bytes.
             if (!stopRunOperandExists)
             {
-                if (maxLeft < gridExponent)
+                if (maxLeft < samplesOnScreen)
                 {
                     if (maxLeft < maxTop)
                     {
                         if (trendHmiData.HistoryOnPreviousCycle == true)
                         {
                             trendHmiData.FifoOutIndex = -1;
-                            trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                            trendHmiData.SoftResetCurvesData(samplesPerScreen);
                             trendHmiData.HistoryOnPreviousCycle = false;
                         }
 
                         // Example: with maxLeft 120, FifoOutIndex 110 and a 100-sample window, 10
                         // new samples are read, starting at buffer offset (120 - 10) * 2.
-                        inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                        if (inputOperand > gridExponent)
+                        samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                        if (samplesToRead > samplesOnScreen)
                         {
-                            inputOperand = gridExponent;
+                            samplesToRead = samplesOnScreen;
                         }
                         if (trendHmiData.FifoOutIndex == -1)
                         {
-                            inputOperand = epochRestartInterval;
+                            samplesToRead = samplesPerScreen;
                         }
 
                         // draw curves +
-                        if (inputOperand > 0)
+                        if (samplesToRead > 0)
                         {
                             if (trendHmiData.FifoOutIndex > -1)
                             {
@@ -782,9 +782,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                                 for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
                                 {
                                     Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - inputOperand) * 2);
+                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesToRead) * 2);
 
-                                    structure.Length = Convert.ToUInt16(inputOperand * 2);
+                                    structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                                     structs.Add(structure);
                                 }
@@ -800,8 +800,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                                 {
                                     Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                     structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] +
-                                                                 (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (inputOperand - maxLeft)) * 2;
-                                    structure.Length = (ushort)((inputOperand - maxLeft) * 2);
+                                                                 (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (samplesToRead - maxLeft)) * 2;
+                                    structure.Length = (ushort)((samplesToRead - maxLeft) * 2);
                                     structs.Add(structure);
 
                                     structure = new Utils.MultiReadStruct();
@@ -822,25 +822,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             }
 
 
-                            if ((gridExponent < epochRestartInterval))
+                            if ((samplesOnScreen < samplesPerScreen))
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                             }
 
                         }
-                        else if (inputOperand < 0)
+                        else if (samplesToRead < 0)
                         {
                             structs.Clear();
                             for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                 structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] +
-                                                             (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (gridExponent - maxLeft)) * 2;
-                                structure.Length = (ushort)((gridExponent - maxLeft) * 2);
+                                                             (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (samplesOnScreen - maxLeft)) * 2;
+                                structure.Length = (ushort)((samplesOnScreen - maxLeft) * 2);
                                 structs.Add(structure);
 
                                 structure = new Utils.MultiReadStruct();
@@ -854,47 +854,47 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             {
                                 curveData.AddRange(structs[colorCounter].ResultBuffer);
                             }
-                            if ((gridExponent < epochRestartInterval))
+                            if ((samplesOnScreen < samplesPerScreen))
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                             }
                         }
                     }
 
                     else if (maxLeft <= maxTop)
                     {
-                        gridExponent = maxLeft;
+                        samplesOnScreen = maxLeft;
                         if (trendHmiData.HistoryOnPreviousCycle == true)
                         {
                             trendHmiData.FifoOutIndex = -1;
-                            trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                            trendHmiData.SoftResetCurvesData(samplesPerScreen);
                             trendHmiData.HistoryOnPreviousCycle = false;
                         }
 
-                        inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                        if (inputOperand > gridExponent)
+                        samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                        if (samplesToRead > samplesOnScreen)
                         {
-                            inputOperand = gridExponent;
+                            samplesToRead = samplesOnScreen;
                         }
                         if (trendHmiData.FifoOutIndex == -1)
                         {
-                            inputOperand = gridExponent;
+                            samplesToRead = samplesOnScreen;
                         }
 
                         // draw curves +
-                        if (inputOperand > 0)
+                        if (samplesToRead > 0)
                         {
                             structs.Clear();
                             for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                 structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[
-                                                colorCounter] + ((maxLeft - inputOperand) * 2);
-                                structure.Length = Convert.ToUInt16(inputOperand * 2);
+                                                colorCounter] + ((maxLeft - samplesToRead) * 2);
+                                structure.Length = Convert.ToUInt16(samplesToRead * 2);
                                 structs.Add(structure);
 
                             }
@@ -904,17 +904,17 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             {
                                 curveData.AddRange(structs[colorCounter].ResultBuffer);
                             }
-                            if ((gridExponent < epochRestartInterval) && (gridExponent < maxTop))
+                            if ((samplesOnScreen < samplesPerScreen) && (samplesOnScreen < maxTop))
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                             }
 
                         }
-                        else if (inputOperand < 0)
+                        else if (samplesToRead < 0)
                         {
                             //this shouldn't happen
                             structs.Clear();
@@ -922,8 +922,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                 structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[
-                    colorCounter] + ((maxLeft - gridExponent) * 2);
-                                structure.Length = Convert.ToUInt16(gridExponent * 2);
+                    colorCounter] + ((maxLeft - samplesOnScreen) * 2);
+                                structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                                 structs.Add(structure);
                             }
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
@@ -932,47 +932,47 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             {
                                 curveData.AddRange(structs[colorCounter].ResultBuffer);
                             }
-                            if (gridExponent < maxTop && gridExponent < epochRestartInterval)
+                            if (samplesOnScreen < maxTop && samplesOnScreen < samplesPerScreen)
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                             }
                         }
                     }
                 }
-                else // (maxLeft >= gridExponent)
+                else // (maxLeft >= samplesOnScreen)
                 {
                     // set mode of trends presentation to FIFO
                     if (trendHmiData.HistoryOnPreviousCycle == true)
                     {
                         trendHmiData.FifoOutIndex = -1;
-                        trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                        trendHmiData.SoftResetCurvesData(samplesPerScreen);
                         trendHmiData.HistoryOnPreviousCycle = false;
                     }
 
-                    inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                    if (inputOperand > gridExponent)
+                    samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                    if (samplesToRead > samplesOnScreen)
                     {
-                        inputOperand = gridExponent;
+                        samplesToRead = samplesOnScreen;
                     }
                     if (trendHmiData.FifoOutIndex == -1)
                     {
-                        inputOperand = epochRestartInterval;
+                        samplesToRead = samplesPerScreen;
                     }
 
                     // draw curves +
-                    if (inputOperand > 0)
+                    if (samplesToRead > 0)
                     {
                         structs.Clear();
                         for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
 
-                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - inputOperand) * 2);
-                            structure.Length = Convert.ToUInt16(inputOperand * 2);
+                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesToRead) * 2);
+                            structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                             structs.Add(structure);
                         }
@@ -982,24 +982,24 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         {
                             curveData.AddRange(structs[colorCounter].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                         }
 
                     }
-                    else if (inputOperand < 0)
+                    else if (samplesToRead < 0)
                     {
                         structs.Clear();
                         for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - gridExponent) * 2);
-                            structure.Length = Convert.ToUInt16(gridExponent * 2);
+                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesOnScreen) * 2);
+                            structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
@@ -1008,13 +1008,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         {
                             curveData.AddRange(structs[colorCounter].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                         }
                     }
                 }
@@ -1034,33 +1034,33 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 if (trendHmiData.HistoryOnPreviousCycle == false)
                 {
                     trendHmiData.FifoOutIndex = -1;
-                    trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                    trendHmiData.SoftResetCurvesData(samplesPerScreen);
                     trendHmiData.HistoryOnPreviousCycle = true;
                 }
 
                 // draw curves after FifoOutIndex & before maxLeft
-                if (maxLeft >= gridExponent)
+                if (maxLeft >= samplesOnScreen)
                 {
                     if (trendHmiData.FifoOutIndex == -1)
                     {
-                        inputOperand = epochRestartInterval;
+                        samplesToRead = samplesPerScreen;
                     }
                     // This overwrites the window chosen just above when FifoOutIndex is -1, so the
                     // new-sample count is always maxLeft minus FifoOutIndex.
-                    inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                    if (inputOperand > gridExponent)
+                    samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                    if (samplesToRead > samplesOnScreen)
                     {
-                        inputOperand = gridExponent;
+                        samplesToRead = samplesOnScreen;
                     }
-                    if (inputOperand > 0)
+                    if (samplesToRead > 0)
                     {
                         structs.Clear();
                         for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
 
-                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - inputOperand) * 2) - ParentPageEntity.TrendsBufferAddress;
-                            structure.Length = Convert.ToUInt16(inputOperand * 2);
+                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesToRead) * 2) - ParentPageEntity.TrendsBufferAddress;
+                            structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                             structs.Add(structure);
                         }
@@ -1070,23 +1070,23 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         {
                             curveData.AddRange(structs[colorCounter].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                         }
                     }
-                    else if (inputOperand < 0)
+                    else if (samplesToRead < 0)
                     {
                         structs.Clear();
                         for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - gridExponent) * 2) - ParentPageEntity.TrendsBufferAddress;
-                            structure.Length = Convert.ToUInt16(gridExponent * 2);
+                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesOnScreen) * 2) - ParentPageEntity.TrendsBufferAddress;
+                            structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
@@ -1095,13 +1095,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         {
                             curveData.AddRange(structs[colorCounter].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                         }
                     }
                 }
