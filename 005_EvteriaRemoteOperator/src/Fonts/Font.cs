@@ -84,7 +84,7 @@ namespace Evteria.RemoteOperator.Fonts {
             else
             {
                 // index of '*' character (0x2A)
-                headerCharIndex = 4 + (8 * 42);
+                headerCharIndex = HEADER_PREFIX_SIZE + (CHAR_HEADER_LENGTH * 42);
 
                 charWidth = BitConverter.ToUInt16(FontHeader, headerCharIndex + 6);
                 charSizeInWords = BitConverter.ToUInt16(FontHeader, headerCharIndex + 4);

@@ -378,12 +378,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // drawn. The "\r\n" puts the time on a second line.
             switch (DateDisplayFormat)
             {
-                case 6:
+                case (int)en_DateFormats.fDD_MM_YY:
                     {
                         stringFromTime = day + "/" + Month + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;
                     }
-                case 7:
+                case (int)en_DateFormats.fMM_DD_YY:
                     {
                         stringFromTime = Month + "/" + day + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;
@@ -448,12 +448,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             switch (DateDisplayFormat)
             {
-                case 6:
+                case (int)en_DateFormats.fDD_MM_YY:
                     {
                         stringFromTime = day + "/" + Month + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;
                     }
-                case 7:
+                case (int)en_DateFormats.fMM_DD_YY:
                     {
                         stringFromTime = Month + "/" + day + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;

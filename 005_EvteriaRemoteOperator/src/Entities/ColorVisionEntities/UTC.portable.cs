@@ -156,25 +156,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Any other date style adds no date, and the time then starts with a space.
             switch (nSelectDateFormatStyle)
             {
-                case 0x04:
+                case (int)en_DateFormats.fDD_MM:
                     {
                         sTextToDraw = nDay + "/" + nMonth;
                         break;
                     }
 
-                case 0x05:
+                case (int)en_DateFormats.fMM_DD:
                     {
                         sTextToDraw = nMonth + "/" + nDay;
                         break;
                     }
 
-                case 0x06:
+                case (int)en_DateFormats.fDD_MM_YY:
                     {
                         sTextToDraw = nDay + "/" + nMonth + "/" + nYear;
                         break;
                     }
 
-                case 0x07:
+                case (int)en_DateFormats.fMM_DD_YY:
                     {
                         sTextToDraw = nMonth + "/" + nDay + "/" + nYear;
                         break;
@@ -183,7 +183,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             // 12-hour styles: hour 12 stays "12" with PM, hour 0 stays "00" with AM, and 13 to 23
             // become "01" to "11".
-            if ((nSelectTimeFormatStyle == 0x08) || (nSelectTimeFormatStyle == 0x09))
+            if ((nSelectTimeFormatStyle == (int)en_DateFormats.fAP_TIME_BR_HH_MM) || (nSelectTimeFormatStyle == (int)en_DateFormats.fAP_TIME_BR_HH_MM_SS))
             {
                 if (nHour >= 12)
                 {
@@ -202,25 +202,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Any other time style draws only the date part.
             switch (nSelectTimeFormatStyle)
             {
-                case 0x00:  // "3:14";
+                case (int)en_DateFormats.fHH_MM:  // "3:14";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute;
                         break;
                     }
 
-                case 0x01:  // "3:14:15";
+                case (int)en_DateFormats.fHH_MM_SS:  // "3:14:15";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute + ":" + nSeconds;
                         break;
                     }
 
-                case 0x08:  // "3:14 PM";
+                case (int)en_DateFormats.fAP_TIME_BR_HH_MM:  // "3:14 PM";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute + " " + nAMPM;
                         break;
                     }
 
-                case 0x09:  // "3:14:15 PM";
+                case (int)en_DateFormats.fAP_TIME_BR_HH_MM_SS:  // "3:14:15 PM";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute + ":" + nSeconds + " " + nAMPM;
                         break;
