@@ -118,8 +118,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             int maxLeft,
                     maxTop,
                     samplesOnScreen;
-            int colorCounter;
-            int gridColorInList = 0;
+            int i;
+            int selectedCurve = 0;
             int fontIndex;
 
             stopRunOperandExists = false;
@@ -180,10 +180,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             maxTop = System.BitConverter.ToUInt16(binaryRequest.IncomingBuffer, 6);
             trendBufferDateTime = System.BitConverter.ToUInt32(binaryRequest.IncomingBuffer, 10);
 
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                curveMin[colorCounter] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 14 + (4 * colorCounter));
-                curveMax[colorCounter] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 16 + (4 * colorCounter));
+                curveMin[i] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 14 + (4 * i));
+                curveMax[i] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 16 + (4 * i));
             }
 
             trendNumber = objectData[22];
@@ -223,21 +223,21 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Example: width 203 with 10 divisions gives 20-pixel squares, and the ticks end at
             // 200. A division count of zero throws.
             int squareWidth = Width / gridHorizontalWidth;
-            for (colorCounter = 1; colorCounter <= gridHorizontalWidth; colorCounter++)
+            for (i = 1; i <= gridHorizontalWidth; i++)
             {
-                DrawingUtils.DrawLine((int)UpperLeftCorner.X + (colorCounter * squareWidth), (int)UpperLeftCorner.Y,
-                    (int)UpperLeftCorner.X + (colorCounter * squareWidth), (int)UpperLeftCorner.Y + 4, gridColor, 1);
+                DrawingUtils.DrawLine((int)UpperLeftCorner.X + (i * squareWidth), (int)UpperLeftCorner.Y,
+                    (int)UpperLeftCorner.X + (i * squareWidth), (int)UpperLeftCorner.Y + 4, gridColor, 1);
             }
 
             // Finds the curve whose id matches the low byte of the linked value read from the object
             // table. That curve supplies the axis color, and its limits and label are shown. If no
             // curve matches, curve 0 is used.
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                if (objectData[222 + (colorCounter * 54)] == (byte)linkOperandValue)
+                if (objectData[222 + (i * 54)] == (byte)linkOperandValue)
                 {
-                    gridColor = objectData[232 + (colorCounter * 54)];
-                    gridColorInList = colorCounter;
+                    gridColor = objectData[232 + (i * 54)];
+                    selectedCurve = i;
                 }
             }
 
@@ -245,10 +245,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y, (int)UpperLeftCorner.X,
                 (int)UpperLeftCorner.Y - Height, gridColor, 1);
             int squareHeight = Height / gridVerticalHeight;
-            for (colorCounter = 1; colorCounter <= gridVerticalHeight; colorCounter++)
+            for (i = 1; i <= gridVerticalHeight; i++)
             {
-                DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - colorCounter * squareHeight,
-                    (int)UpperLeftCorner.X - 4, (int)UpperLeftCorner.Y - colorCounter * squareHeight, gridColor, 1);
+                DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - i * squareHeight,
+                    (int)UpperLeftCorner.X - 4, (int)UpperLeftCorner.Y - i * squareHeight, gridColor, 1);
             }
 
             // The chart width divided by the point spacing at offset 195 gives the number of
@@ -516,13 +516,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Both limit values use the selected curve's decimal count and color. An operand whose
             // first byte is 37 is read live from the controller; otherwise the value comes from
             // the min and max in the reply.
-            int numberOfDecimalDigits = objectData[223 + gridColorInList * 54];
-            gridColor = objectData[232 + gridColorInList * 54];
+            int numberOfDecimalDigits = objectData[223 + selectedCurve * 54];
+            gridColor = objectData[232 + selectedCurve * 54];
 
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 200), out Left, out Top, ParentPageEntity.Width);
 
-            Array.Copy(objectData, 234 + gridColorInList * 54, TempCommandData, 0, TempCommandData.Length);
+            Array.Copy(objectData, 234 + selectedCurve * 54, TempCommandData, 0, TempCommandData.Length);
             if (TempCommandData[0] == 37)
             {
                 tempValue = Convert.ToInt16(
@@ -530,7 +530,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
             else
             {
-                tempValue = curveMin[gridColorInList];
+                tempValue = curveMin[selectedCurve];
             }
 
             fontString = Math.Abs((int)tempValue).ToString();
@@ -564,7 +564,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 212), out Left, out Top, ParentPageEntity.Width);
 
-            Array.Copy(objectData, 244 + gridColorInList * 54, TempCommandData, 0, TempCommandData.Length);
+            Array.Copy(objectData, 244 + selectedCurve * 54, TempCommandData, 0, TempCommandData.Length);
             if (TempCommandData[0] == 37)
             {
                 tempValue = Convert.ToInt16(
@@ -572,7 +572,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
             else
             {
-                tempValue = curveMax[gridColorInList];
+                tempValue = curveMax[selectedCurve];
             }
 
             fontString = Math.Abs((int)tempValue).ToString();
@@ -606,11 +606,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 54), out Left, out Top, ParentPageEntity.Width);
             // The label's horizontal offset comes from the selected curve's descriptor.
-            Left = Left + objectData[275 + (gridColorInList * 54)];
+            Left = Left + objectData[275 + (selectedCurve * 54)];
 
 
 
-            byte labelSource = objectData[254 + (gridColorInList * 54)];
+            byte labelSource = objectData[254 + (selectedCurve * 54)];
             // Label source: 0 is an inline string of up to 18 bytes cut at the first NUL. 1 is a
             // storage string at a fixed address. 2 is a storage string whose address is read from
             // an operand. Sources 1 and 2 are cut to 18 characters and centered within the
@@ -619,7 +619,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             {
                 case 0://string
                     byte[] stringBytes = new byte[18];
-                    Array.Copy(objectData, 256 + (gridColorInList * 54), stringBytes, 0, stringBytes.Length);
+                    Array.Copy(objectData, 256 + (selectedCurve * 54), stringBytes, 0, stringBytes.Length);
                     fontString = FontDrawer.GetStringFromBytes(stringBytes);
                     int nullTerminator = fontString.IndexOf('\0');
                     if (nullTerminator >= 0)
@@ -627,7 +627,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     ParentPageEntity.FontDrawer.DrawText(Left, Top, fontString, 0, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
                 case 1://string storage
-                    ushort addr = System.BitConverter.ToUInt16(objectData, 256 + (gridColorInList * 54));
+                    ushort addr = System.BitConverter.ToUInt16(objectData, 256 + (selectedCurve * 54));
                     Utils.ReadStorageStringParamsFromPlc(addr, out fontString, out fontIndex, ParentPageEntity.Plc);
                     if (fontString.Length > 18)
                         fontString = fontString.Substring(0, 18);
@@ -636,7 +636,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, fontIndex, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
                 case 2://indirect
-                    Array.Copy(objectData, 258 + (gridColorInList * 54), TempCommandData, 0, TempCommandData.Length);
+                    Array.Copy(objectData, 258 + (selectedCurve * 54), TempCommandData, 0, TempCommandData.Length);
                     Utils.ReadStorageStringParamsFromPlc(Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]), out fontString, out fontIndex, ParentPageEntity.Plc);
                     if (fontString.Length > 18)
                         fontString = fontString.Substring(0, 18);
@@ -684,11 +684,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // SetMaximum receives the upper-limit operand or curveMax, and SetMinimum receives the
             // lower one or curveMin. drawCurves scales using these stored values as given. In the
             // non-37 branch, the operand is still read but its result is not used.
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                trendHmiData.SetColor(colorCounter, objectData[232 + colorCounter * 54]);
+                trendHmiData.SetColor(i, objectData[232 + i * 54]);
 
-                Array.Copy(objectData, 244 + (colorCounter * 54), TempCommandData, 0, TempCommandData.Length);
+                Array.Copy(objectData, 244 + (i * 54), TempCommandData, 0, TempCommandData.Length);
                 if (TempCommandData[0] == 37)
                 {
                     tempValue = Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
@@ -696,11 +696,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 else
                 {
                     Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
-                    tempValue = curveMax[colorCounter];
+                    tempValue = curveMax[i];
                 }
-                trendHmiData.SetMaximum(colorCounter, tempValue);
+                trendHmiData.SetMaximum(i, tempValue);
 
-                Array.Copy(objectData, 234 + colorCounter * 54, TempCommandData, 0, TempCommandData.Length);
+                Array.Copy(objectData, 234 + i * 54, TempCommandData, 0, TempCommandData.Length);
                 if (TempCommandData[0] == 37)
                 {
                     tempValue = Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
@@ -708,26 +708,26 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 else
                 {
                     Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
-                    tempValue = curveMin[colorCounter];
+                    tempValue = curveMin[i];
                 }
-                trendHmiData.SetMinimum(colorCounter, tempValue);
+                trendHmiData.SetMinimum(i, tempValue);
             }
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                byte validationByte = objectData[222 + colorCounter * 54];
+                byte validationByte = objectData[222 + i * 54];
                 // A zero in the hide flag means the curve is always drawn. Otherwise the curve's
                 // id selects a bit of word 0, and a set bit hides the curve. The id must be
                 // between 1 and 8, or the bit lookup is out of range.
-                if (objectData[224 + colorCounter * 54] == 0)
+                if (objectData[224 + i * 54] == 0)
                 {
-                    trendHmiData.SetDraw(colorCounter, true);
+                    trendHmiData.SetDraw(i, true);
                 }
                 else
                 {
                     if (Word0Bits[validationByte - 1] == 0)
-                        trendHmiData.SetDraw(colorCounter, true);
+                        trendHmiData.SetDraw(i, true);
                     else
-                        trendHmiData.SetDraw(colorCounter, false);
+                        trendHmiData.SetDraw(i, false);
                 }
             }
 
@@ -779,10 +779,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             {
                                 structs.Clear();
 
-                                for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                                for (i = 0; i < NumberOfCurves; i++)
                                 {
                                     Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesToRead) * 2);
+                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesToRead) * 2);
 
                                     structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
@@ -796,16 +796,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                                 // history buffer is read first and then its start. The two reads
                                 // per curve are joined in that order.
                                 structs.Clear();
-                                for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                                for (i = 0; i < NumberOfCurves; i++)
                                 {
                                     Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] +
+                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] +
                                                                  (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (samplesToRead - maxLeft)) * 2;
                                     structure.Length = (ushort)((samplesToRead - maxLeft) * 2);
                                     structs.Add(structure);
 
                                     structure = new Utils.MultiReadStruct();
-                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter];
+                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i];
                                     structure.Length = (ushort)(maxLeft * 2);
                                     structs.Add(structure);
 
@@ -816,9 +816,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
 
 
@@ -835,24 +835,24 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         else if (samplesToRead < 0)
                         {
                             structs.Clear();
-                            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                            for (i = 0; i < NumberOfCurves; i++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] +
+                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] +
                                                              (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (samplesOnScreen - maxLeft)) * 2;
                                 structure.Length = (ushort)((samplesOnScreen - maxLeft) * 2);
                                 structs.Add(structure);
 
                                 structure = new Utils.MultiReadStruct();
-                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter];
+                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i];
                                 structure.Length = (ushort)(maxLeft * 2);
                                 structs.Add(structure);
                             }
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
                             if ((samplesOnScreen < samplesPerScreen))
                             {
@@ -889,20 +889,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         if (samplesToRead > 0)
                         {
                             structs.Clear();
-                            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                            for (i = 0; i < NumberOfCurves; i++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                 structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[
-                                                colorCounter] + ((maxLeft - samplesToRead) * 2);
+                                                i] + ((maxLeft - samplesToRead) * 2);
                                 structure.Length = Convert.ToUInt16(samplesToRead * 2);
                                 structs.Add(structure);
 
                             }
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
                             if ((samplesOnScreen < samplesPerScreen) && (samplesOnScreen < maxTop))
                             {
@@ -918,19 +918,19 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         {
                             //this shouldn't happen
                             structs.Clear();
-                            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                            for (i = 0; i < NumberOfCurves; i++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                 structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[
-                    colorCounter] + ((maxLeft - samplesOnScreen) * 2);
+                    i] + ((maxLeft - samplesOnScreen) * 2);
                                 structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                                 structs.Add(structure);
                             }
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
                             if (samplesOnScreen < maxTop && samplesOnScreen < samplesPerScreen)
                             {
@@ -967,20 +967,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     if (samplesToRead > 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
 
-                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesToRead) * 2);
+                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesToRead) * 2);
                             structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
                         if ((samplesOnScreen < samplesPerScreen))
                         {
@@ -995,18 +995,18 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     else if (samplesToRead < 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesOnScreen) * 2);
+                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesOnScreen) * 2);
                             structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
                         if ((samplesOnScreen < samplesPerScreen))
                         {
@@ -1055,20 +1055,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     if (samplesToRead > 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
 
-                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesToRead) * 2) - ParentPageEntity.TrendsBufferAddress;
+                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesToRead) * 2) - ParentPageEntity.TrendsBufferAddress;
                             structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
                         if ((samplesOnScreen < samplesPerScreen))
                         {
@@ -1082,18 +1082,18 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     else if (samplesToRead < 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - samplesOnScreen) * 2) - ParentPageEntity.TrendsBufferAddress;
+                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesOnScreen) * 2) - ParentPageEntity.TrendsBufferAddress;
                             structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
                         if ((samplesOnScreen < samplesPerScreen))
                         {
@@ -1116,10 +1116,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             if (clickEnabled)
             {
                 squareHeight = chartHeight / gridVerticalHeight;
-                for (colorCounter = 0; colorCounter <= gridVerticalHeight; colorCounter++)
+                for (i = 0; i <= gridVerticalHeight; i++)
                 {
-                    DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - colorCounter * squareHeight,
-                        (int)UpperLeftCorner.X + chartWidth, (int)UpperLeftCorner.Y - colorCounter * squareHeight, gridColor, 1);
+                    DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - i * squareHeight,
+                        (int)UpperLeftCorner.X + chartWidth, (int)UpperLeftCorner.Y - i * squareHeight, gridColor, 1);
                 }
             }
 
