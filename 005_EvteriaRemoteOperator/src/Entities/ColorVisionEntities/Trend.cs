@@ -145,7 +145,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 
             drawingColor = fillColor;
-            byte[] TempCommandData = new byte[8];
+            byte[] operandStruct = new byte[8];
             byte[] guidBytes = BitConverter.GetBytes(HmiElementGuid);
 
 
@@ -522,11 +522,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 200), out Left, out Top, ParentPageEntity.Width);
 
-            Array.Copy(objectData, 234 + selectedCurve * 54, TempCommandData, 0, TempCommandData.Length);
-            if (TempCommandData[0] == 37)
+            Array.Copy(objectData, 234 + selectedCurve * 54, operandStruct, 0, operandStruct.Length);
+            if (operandStruct[0] == 37)
             {
                 tempValue = Convert.ToInt16(
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
             }
             else
             {
@@ -564,11 +564,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 212), out Left, out Top, ParentPageEntity.Width);
 
-            Array.Copy(objectData, 244 + selectedCurve * 54, TempCommandData, 0, TempCommandData.Length);
-            if (TempCommandData[0] == 37)
+            Array.Copy(objectData, 244 + selectedCurve * 54, operandStruct, 0, operandStruct.Length);
+            if (operandStruct[0] == 37)
             {
                 tempValue = Convert.ToInt16(
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
             }
             else
             {
@@ -636,8 +636,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, fontIndex, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
                 case 2://indirect
-                    Array.Copy(objectData, 258 + (selectedCurve * 54), TempCommandData, 0, TempCommandData.Length);
-                    Utils.ReadStorageStringParamsFromPlc(Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]), out fontString, out fontIndex, ParentPageEntity.Plc);
+                    Array.Copy(objectData, 258 + (selectedCurve * 54), operandStruct, 0, operandStruct.Length);
+                    Utils.ReadStorageStringParamsFromPlc(Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]), out fontString, out fontIndex, ParentPageEntity.Plc);
                     if (fontString.Length > 18)
                         fontString = fontString.Substring(0, 18);
                     length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, fontIndex);
@@ -688,26 +688,26 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             {
                 trendHmiData.SetColor(i, objectData[232 + i * 54]);
 
-                Array.Copy(objectData, 244 + (i * 54), TempCommandData, 0, TempCommandData.Length);
-                if (TempCommandData[0] == 37)
+                Array.Copy(objectData, 244 + (i * 54), operandStruct, 0, operandStruct.Length);
+                if (operandStruct[0] == 37)
                 {
-                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
                 }
                 else
                 {
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc);
                     tempValue = curveMax[i];
                 }
                 trendHmiData.SetMaximum(i, tempValue);
 
-                Array.Copy(objectData, 234 + i * 54, TempCommandData, 0, TempCommandData.Length);
-                if (TempCommandData[0] == 37)
+                Array.Copy(objectData, 234 + i * 54, operandStruct, 0, operandStruct.Length);
+                if (operandStruct[0] == 37)
                 {
-                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
                 }
                 else
                 {
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc);
                     tempValue = curveMin[i];
                 }
                 trendHmiData.SetMinimum(i, tempValue);
