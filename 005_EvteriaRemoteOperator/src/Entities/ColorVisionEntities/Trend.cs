@@ -141,7 +141,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             var curveMin = new short[NumberOfCurves];
             var curveMax = new short[NumberOfCurves];
-            short tempValue;
+            short limitValue;
 
 
             drawingColor = fillColor;
@@ -525,15 +525,15 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Array.Copy(objectData, 234 + selectedCurve * 54, operandStruct, 0, operandStruct.Length);
             if (operandStruct[0] == 37)
             {
-                tempValue = Convert.ToInt16(
+                limitValue = Convert.ToInt16(
                     Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
             }
             else
             {
-                tempValue = curveMin[selectedCurve];
+                limitValue = curveMin[selectedCurve];
             }
 
-            fontString = Math.Abs((int)tempValue).ToString();
+            fontString = Math.Abs((int)limitValue).ToString();
             // The magnitude is padded with zeros to at least the number of decimals, and the
             // decimal point is placed before the last numberOfDecimalDigits characters. Example: 5
             // with 2 decimals becomes "0.05". The sign is put in front afterwards.
@@ -549,7 +549,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 numberOfDecimalDigits);
             fontString = tempFontString;
 
-            if (tempValue >= 0)
+            if (limitValue >= 0)
                 fontString = ("+" + fontString);
             else
                 fontString = ("-" + fontString);
@@ -567,15 +567,15 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Array.Copy(objectData, 244 + selectedCurve * 54, operandStruct, 0, operandStruct.Length);
             if (operandStruct[0] == 37)
             {
-                tempValue = Convert.ToInt16(
+                limitValue = Convert.ToInt16(
                     Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
             }
             else
             {
-                tempValue = curveMax[selectedCurve];
+                limitValue = curveMax[selectedCurve];
             }
 
-            fontString = Math.Abs((int)tempValue).ToString();
+            fontString = Math.Abs((int)limitValue).ToString();
             fontString = fontString.PadLeft(numberOfDecimalDigits, '0');
             tempFontString =
                 fontString.Substring(0, fontString.Length - numberOfDecimalDigits);
@@ -589,7 +589,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             fontString = tempFontString;
 
             // As for the lower limit, the sign is put in front of the magnitude.
-            if (tempValue >= 0)
+            if (limitValue >= 0)
                 fontString = ("+" + fontString);
             else
                 fontString = ("-" + fontString);
@@ -691,26 +691,26 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 Array.Copy(objectData, 244 + (i * 54), operandStruct, 0, operandStruct.Length);
                 if (operandStruct[0] == 37)
                 {
-                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
+                    limitValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
                 }
                 else
                 {
                     Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc);
-                    tempValue = curveMax[i];
+                    limitValue = curveMax[i];
                 }
-                trendHmiData.SetMaximum(i, tempValue);
+                trendHmiData.SetMaximum(i, limitValue);
 
                 Array.Copy(objectData, 234 + i * 54, operandStruct, 0, operandStruct.Length);
                 if (operandStruct[0] == 37)
                 {
-                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
+                    limitValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
                 }
                 else
                 {
                     Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc);
-                    tempValue = curveMin[i];
+                    limitValue = curveMin[i];
                 }
-                trendHmiData.SetMinimum(i, tempValue);
+                trendHmiData.SetMinimum(i, limitValue);
             }
             for (i = 0; i < NumberOfCurves; i++)
             {
