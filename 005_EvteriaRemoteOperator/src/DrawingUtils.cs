@@ -808,17 +808,16 @@ namespace Evteria.RemoteOperator
                 Array.Copy(incomingBuffer, blockIndex, data, 0, width);
                 for (k = 0; k <= width - 1; k++)
                 {
-                    byte m1 = data[k];
-                    ByteBits m2 = new ByteBits(m1);
+                    ByteBits columnBits = new ByteBits(data[k]);
 
                     for (l = 0; l <= 7; l++)  //bits
                     {
-                        int r = (m2[l] << k % 8);
+                        int shiftedBit = (columnBits[l] << k % 8);
 
                         // Output is filled from the end of the buffer backwards: row l of the band
                         // and the byte k / 8 are counted from the last byte. Bits are ORed in, so
                         // the buffer starts zeroed.
-                        bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] = Convert.ToByte(bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] | Convert.ToByte(r));
+                        bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] = Convert.ToByte(bytes[resultIndex - 1 - blockIndex - (k / 8) - l * blockWidth] | Convert.ToByte(shiftedBit));
                     }
                 }
                 blockIndex += width;
@@ -832,7 +831,7 @@ namespace Evteria.RemoteOperator
             // Width 10 gives 2 bytes, padded to 4.
             int LineByteLength = (width + 7) / 8;
             // line length must be aligned to 4 bytes
-            LineByteLength = ((int)((LineByteLength + 3) / 4)) * 4;
+            LineByteLength = ((LineByteLength + 3) / 4) * 4;
 
             // Color channels are 0..1 and are scaled to bytes in R, G, B, A order.
             byte[] backgroundColorBytes = new byte[] { (byte)(background.R * 255), (byte)(background.G * 255), (byte)(background.B * 255), (byte)(background.A * 255) };

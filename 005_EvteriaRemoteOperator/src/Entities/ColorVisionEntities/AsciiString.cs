@@ -55,12 +55,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             #region Retrieve common parmas
 
-            width = (int)BitConverter.ToUInt16(objectTable, 40);
-            height = (int)BitConverter.ToUInt16(objectTable, 42);
-            displayAddress = (int)BitConverter.ToInt32(objectTable, 44);
+            width = BitConverter.ToUInt16(objectTable, 40);
+            height = BitConverter.ToUInt16(objectTable, 42);
+            displayAddress = BitConverter.ToInt32(objectTable, 44);
             borderStyle = (DrawingUtils.en_RectAppearance)objectTable[50];
             buttonState = (DrawingUtils.en_ButtonState)objectTable[51];
-            DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out dispX, out dispY, (int)this.ParentPageEntity.Width);
+            DrawingUtils.GetPositionFromDisplayAddress(displayAddress, out dispX, out dispY, this.ParentPageEntity.Width);
 
             #endregion
 
@@ -103,7 +103,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 DrawingUtils.DrawFlatRectangle(dispX, dispY, width, height, brushIndex);
 
             //Pressed or unpressed, we now draw the text
-            int guid = BitConverter.ToUInt16(objectData, 2);
+            int fontIndex = BitConverter.ToUInt16(objectData, 2);
 
             string txtString = "";
 
@@ -115,13 +115,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             bool asterisk = objectData[5] == 1;
 
-            DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 6), out dispX, out dispY, (int)this.ParentPageEntity.Width);
+            DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 6), out dispX, out dispY, this.ParentPageEntity.Width);
             // Byte 10 is the maximum number of characters. It is converted below into the number
             // of operand words to read: a 16-bit int holds 2 characters and a long or DW holds 4.
             // For example, 7 characters need (7 - 1) / 2 + 1 = 4 ints or (7 - 1) / 4 + 1 = 2
             // longs.
-            byte operandAddressType = objectData[10];
-            int mainVirtualLimit = operandAddressType;
+            byte operandCount = objectData[10];
+            int maxCharacters = operandCount;
 
             byte[] addressStruct = new byte[8];
             // The 8-byte operand address block starts at parameter offset 12; its first byte is
@@ -135,7 +135,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 case Utils.en_OperandTypes.FastInt:
                 case Utils.en_OperandTypes.MemoryInt:
                     {
-                        operandAddressType = (byte)((operandAddressType - 1) / 2 + 1);
+                        operandCount = (byte)((operandCount - 1) / 2 + 1);
                         break;
                     }
                 case Utils.en_OperandTypes.SystemLong:
@@ -144,14 +144,14 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 case Utils.en_OperandTypes.FastDW:
                 case Utils.en_OperandTypes.MemoryLong:
                 case Utils.en_OperandTypes.DW:
-                    operandAddressType = (byte)((operandAddressType - 1) / 4 + 1);
+                    operandCount = (byte)((operandCount - 1) / 4 + 1);
                     break;
             }
 
             // All the words that make up the string are read in one request.
-            OperandRequest operandValueStruct = Utils.GetOperandStructValue(addressStruct, operandAddressType, this.ParentPageEntity.Plc);
+            OperandRequest operandValueStruct = Utils.GetOperandStructValue(addressStruct, operandCount, this.ParentPageEntity.Plc);
 
-            for (int iter = 0; iter < operandAddressType; iter++)
+            for (int iter = 0; iter < operandCount; iter++)
             {
                 byte[] stringBytes;
 
@@ -166,7 +166,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToInt16(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 1; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= maxCharacters)
                                 {
                                     shouldBreak = true;//break from external loop as well
                                     break;
@@ -184,7 +184,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToInt32(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 3; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= maxCharacters)
                                 {
                                     shouldBreak = true;//break from external loop as well
                                     break;
@@ -201,7 +201,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                             stringBytes = BitConverter.GetBytes(Convert.ToUInt32(operandValueStruct.Values[iter]));
                             for (int i = 0; i <= 3; i++)
                             {
-                                if (stringBytes[i] == 0 || symbolIter >= mainVirtualLimit)
+                                if (stringBytes[i] == 0 || symbolIter >= maxCharacters)
                                 {
                                     shouldBreak = true; //break from external loop as well
                                     break;
@@ -220,7 +220,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Masking keeps the string length but shows only asterisks.
             if (asterisk)
                 txtString = new string('*', txtString.Length);
-            this.ParentPageEntity.FontDrawer.DrawText(dispX, dispY, txtString, guid, fontColorIndex, brushIndex, Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+            this.ParentPageEntity.FontDrawer.DrawText(dispX, dispY, txtString, fontIndex, fontColorIndex, brushIndex, Fonts.FontDrawer.en_TextAlignment.None, -1, false);
         }
     }
 }

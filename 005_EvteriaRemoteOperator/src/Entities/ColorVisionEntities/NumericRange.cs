@@ -159,7 +159,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			}
 
 			// Entity's data header objects
-            int entityTextColor = objectData[2];
+            int entityFontIndex = objectData[2];
             int unitTextType = objectData[10];
             int unitTextLength = objectData[66];
             string unitText = "";
@@ -210,7 +210,6 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // As in the numeric element, any unit text length above 0 is shown.
             if (unitTextLength > 0)
 			{
-                int sizeOf = unitTextLength;
                 var txtType = DrawingUtils.en_TextType.FixedText;
 
                 txtType = (DrawingUtils.en_TextType)objectData[69];
@@ -221,16 +220,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 					// Storage text
 					case DrawingUtils.en_TextType.StorageIdToTextDirect:
 						{
-							byte[] storageTextData = new byte[sizeOf];
+							byte[] storageTextData = new byte[unitTextLength];
                             int length = Math.Min(storageTextData.Length, objectData.Length - 70);
                             Array.Copy(objectData, 70, storageTextData, 0, length);
 
 							int[] storageTextXPos, storageTextYPos;
 							string[] textArr;
-							int currentMode = 0;
+							int storageTextColor = 0;
 							Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment textAlignment;
 
-							Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+							Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, false, (int)entityValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
 							unitText = textArr[0];
 							isStorageText = true;
@@ -248,16 +247,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 								idValue = Convert.ToInt64(req.Values[0]);
 							}
 
-							byte[] storageTextData = new byte[sizeOf - 8];
+							byte[] storageTextData = new byte[unitTextLength - 8];
 							int length = Math.Min(storageTextData.Length, objectData.Length - 78);
 							Array.Copy(objectData, 78, storageTextData, 0, length);
 
 							int[] storageTextXPos, storageTextYPos;
 							string[] textArr;
-							int currentMode = 0;
+							int storageTextColor = 0;
 							Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment textAlignment;
 
-							Utils.GetStorageTextStructParameters(storageTextData, ref entityTextColor, ref currentMode, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
+							Utils.GetStorageTextStructParameters(storageTextData, ref entityFontIndex, ref storageTextColor, out storageTextXPos, out storageTextYPos, out textArr, out textAlignment, true, (int)idValue, ParentPageEntity.Width, plcOsVersion, ParentPageEntity.Plc);
 
 							unitText = textArr[0];
 							isStorageText = true;
@@ -266,8 +265,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 					default:
 						{
-                            var unitTextData = new byte[sizeOf];
-                            Array.Copy(objectData, 67, unitTextData, 0, sizeOf);
+                            var unitTextData = new byte[unitTextLength];
+                            Array.Copy(objectData, 67, unitTextData, 0, unitTextLength);
                             unitText = Utils.GetTextFromByteArray(unitTextData);
 							isStorageText = false;
 							break;
@@ -286,7 +285,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 {
                     strHexBin = unitText;
                 }
-                ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityTextColor, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityFontIndex, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
 
                 return;
             }
@@ -428,7 +427,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 			}
 
 			// display entity
-			ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityTextColor, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
+			ParentPageEntity.FontDrawer.DrawText(entityX, entityY, strHexBin, entityFontIndex, entityNewTextColor, entityBackColor, Evteria.RemoteOperator.Fonts.FontDrawer.en_TextAlignment.None, -1, false);
 		}
 	}
 }

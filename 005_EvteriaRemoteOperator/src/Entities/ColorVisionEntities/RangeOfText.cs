@@ -84,7 +84,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
             }
 
-            int language = 0;
+            int fontIndex = 0;
 
 
             var textType = (DrawingUtils.en_TextType)(objectData[2]);
@@ -94,7 +94,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             string[] text = new string[] { };
             int[] textX_AfterPlsTranslation = null;
             int[] textY_AfterPlsTranslation = null;
-            FontDrawer.en_TextAlignment horizontalAlignment = FontDrawer.en_TextAlignment.None;
+            FontDrawer.en_TextAlignment textAlignment = FontDrawer.en_TextAlignment.None;
 
             int plsOsVersion = ParentPageEntity.GetPlsOsVersion();
             // checking which in-range we are in
@@ -112,25 +112,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 Range range = new Range();
                 var badOperand = false;
 
-                var bf = new byte[8];
-                Array.Copy(objectData, offset, bf, 0, bf.Length);
+                var operandStruct = new byte[8];
+                Array.Copy(objectData, offset, operandStruct, 0, operandStruct.Length);
                 // A zero first byte marks an empty operand slot. The record is still consumed so
                 // later offsets stay aligned, but the range is dropped.
-                if (bf[0] != 0)
+                if (operandStruct[0] != 0)
                 {
-                    var op = Utils.GetOperandStructValue(bf, 1, ParentPageEntity.Plc);
+                    var operand = Utils.GetOperandStructValue(operandStruct, 1, ParentPageEntity.Plc);
                     // Bounds come from live controller values. A value outside Int32 range makes
                     // Int32.Parse throw.
-                    range.FromValue = Int32.Parse(op.Values[0].ToString());
+                    range.FromValue = Int32.Parse(operand.Values[0].ToString());
                 }
                 else badOperand = true;
                 offset += 8;
 
-                Array.Copy(objectData, offset, bf, 0, bf.Length);
-                if (bf[0] != 0)
+                Array.Copy(objectData, offset, operandStruct, 0, operandStruct.Length);
+                if (operandStruct[0] != 0)
                 {
-                    var op = Utils.GetOperandStructValue(bf, 1, ParentPageEntity.Plc);
-                    range.ToValue = Int32.Parse(op.Values[0].ToString());
+                    var operand = Utils.GetOperandStructValue(operandStruct, 1, ParentPageEntity.Plc);
+                    range.ToValue = Int32.Parse(operand.Values[0].ToString());
                 }
                 else badOperand = true;
                 offset += 8;
@@ -170,16 +170,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 {
                     case DrawingUtils.en_TextType.False:
                     case DrawingUtils.en_TextType.FixedText:
-                        Utils.GetTextStructParameters(textStruct, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                        Utils.GetTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                             out text, ParentPageEntity.Width);
                         break;
                     case DrawingUtils.en_TextType.StorageIdToTextDirect:
-                        Utils.GetStorageTextStructParameters(textStruct, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                       out text, out horizontalAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                        Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                       out text, out textAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                         break;
                     case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-                        Utils.GetStorageTextStructParameters(textStruct, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                        out text, out horizontalAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                        Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                        out text, out textAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                         // For indirect storage text, the struct's own display address at byte 6
                         // replaces the first computed text position.
                         DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(textStruct, 6), out textX_AfterPlsTranslation[0],
@@ -245,7 +245,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         {
 
                             ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[i],
-                                textY_AfterPlsTranslation[i], text[i], language, objTextColor, backColor,
+                                textY_AfterPlsTranslation[i], text[i], fontIndex, objTextColor, backColor,
                                 FontDrawer.en_TextAlignment.None, -1, hide);
                         }
                         break;
@@ -254,11 +254,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                         // return string with the needed alignment
                         if (plsOsVersion < 200200) // alignment-ignored version
                             ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                                textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
+                                textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
                                 FontDrawer.en_TextAlignment.None, -1, hide);
                         else ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                                textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
-                                horizontalAlignment, -1, hide);
+                                textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
+                                textAlignment, -1, hide);
                         break;
                 }
             }

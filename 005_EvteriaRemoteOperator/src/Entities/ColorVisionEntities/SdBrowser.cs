@@ -80,35 +80,35 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             var newObjDataArray = new byte[objectSize];
             Array.Copy(objectData, 0, newObjDataArray, 0, objectSize);
             objectData = newObjDataArray;
-            var language = 0;
+            var fontIndex = 0;
             var textType = (DrawingUtils.en_TextType)(objectData[18]);
             // The text struct starts at byte 20 of the truncated data, and the text type is at
             // byte 18.
-            var bitVar = new byte[objectData.Length - 20];
-            Array.Copy(objectData, 20, bitVar, 0, bitVar.Length);
+            var textStruct = new byte[objectData.Length - 20];
+            Array.Copy(objectData, 20, textStruct, 0, textStruct.Length);
 
             int[] textX_AfterPlsTranslation = null;
             int[] textY_AfterPlsTranslation = null;
             string[] text = new string[] { };
-            FontDrawer.en_TextAlignment horizontalAlignment = FontDrawer.en_TextAlignment.None;
+            FontDrawer.en_TextAlignment textAlignment = FontDrawer.en_TextAlignment.None;
             int plsOsVersion = ParentPageEntity.GetPlsOsVersion();
             switch (textType)
             {
                 case DrawingUtils.en_TextType.False:
                 case DrawingUtils.en_TextType.FixedText:
-                    Utils.GetTextStructParameters(bitVar, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                    Utils.GetTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
                         out text, ParentPageEntity.Width);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextDirect:
-                    Utils.GetStorageTextStructParameters(bitVar, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                   out text, out horizontalAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                    Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                   out text, out textAlignment, false, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                     break;
                 case DrawingUtils.en_TextType.StorageIdToTextIndirect:
-                    Utils.GetStorageTextStructParameters(bitVar, ref language, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
-                    out text, out horizontalAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
+                    Utils.GetStorageTextStructParameters(textStruct, ref fontIndex, ref objTextColor, out textX_AfterPlsTranslation, out textY_AfterPlsTranslation,
+                    out text, out textAlignment, true, (int)linkOperandValue, ParentPageEntity.Width, plsOsVersion, ParentPageEntity.Plc);
                     // For indirect storage text, the struct's own display address at byte 6
                     // replaces the first text position.
-                    DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(bitVar, 6), out textX_AfterPlsTranslation[0],
+                    DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(textStruct, 6), out textX_AfterPlsTranslation[0],
                         out textY_AfterPlsTranslation[0], ParentPageEntity.Width);
                     break;
             }
@@ -188,7 +188,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     {
 
                         ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[i],
-                            textY_AfterPlsTranslation[i], text[i], language, objTextColor, backColor,
+                            textY_AfterPlsTranslation[i], text[i], fontIndex, objTextColor, backColor,
                             FontDrawer.en_TextAlignment.None, -1, drawImageFromSdCard);
                     }
                     break;
@@ -197,11 +197,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     // return string with the needed alignment
                     if (plsOsVersion < 200200) // alignment-ignored version
                         ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                            textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
+                            textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
                             FontDrawer.en_TextAlignment.None, -1, drawImageFromSdCard);
                     else ParentPageEntity.FontDrawer.DrawText(textX_AfterPlsTranslation[0],
-                            textY_AfterPlsTranslation[0], text[0], language, objTextColor, backColor,
-                            horizontalAlignment, -1, drawImageFromSdCard);
+                            textY_AfterPlsTranslation[0], text[0], fontIndex, objTextColor, backColor,
+                            textAlignment, -1, drawImageFromSdCard);
                     break;
             }
         }

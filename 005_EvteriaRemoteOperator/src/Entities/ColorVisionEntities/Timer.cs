@@ -22,7 +22,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 if (bytArr_Data.Length < 4)
                     return;
 
-                int nTextLength = (int)bytArr_Data[3];
+                int nTextLength = bytArr_Data[3];
 
                 // The header plus the text must fit, or the copy below would read past the data.
                 if (bytArr_Data.Length < (12 + 4) + nTextLength)
@@ -113,7 +113,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             if (objectData == null || objectData.Length < 12)
                 return;
 
-            int nFontSize = objectData[2];
+            int nFontIndex = objectData[2];
 
             string strValue = "";
 
@@ -200,7 +200,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     break;
             }
 
-            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, strValue, nFontSize, nTextColorIndex, nColorIndex, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, strValue, nFontIndex, nTextColorIndex, nColorIndex, FontDrawer.en_TextAlignment.None, -1, false);
 
         }
     }

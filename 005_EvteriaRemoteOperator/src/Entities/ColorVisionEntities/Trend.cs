@@ -29,32 +29,32 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
         private void redraw(byte[] objectTable, byte[] objectData)
         {
             int drawingColor;       // Color
-            long timeDateStamp;
+            long linkOperandValue;
 
             int Left, Top, Width, Height;
             int fillColor = objectTable[48];
             int textColor = objectTable[70];
             int borderColor = objectTable[74];
-            byte tempOperatingOperandType = objectTable[54];
+            byte linkOperandType = objectTable[54];
             // For the DW operand types, the four bytes at offset 58 are read as unsigned. For
             // every other type they are read as signed, so any value with the high bit set comes
             // out negative.
-            switch ((Utils.en_OperandTypes)tempOperatingOperandType)
+            switch ((Utils.en_OperandTypes)linkOperandType)
             {
                 case Utils.en_OperandTypes.DW:
                 case Utils.en_OperandTypes.SystemDW:
                 case Utils.en_OperandTypes.FastDW:
                     {
-                        timeDateStamp = BitConverter.ToUInt32(objectTable, 58);
+                        linkOperandValue = BitConverter.ToUInt32(objectTable, 58);
                         break;
                     }
                 default:
                     {
-                        timeDateStamp = BitConverter.ToInt32(objectTable, 58);
+                        linkOperandValue = BitConverter.ToInt32(objectTable, 58);
                         break;
                     }
             }
-            int HmiElementType = objectTable[4];
+            int objectSubType = objectTable[4];
             var tempWidth = BitConverter.ToUInt16(objectTable, 40);
             var tempHeight = BitConverter.ToUInt16(objectTable, 42);
 
@@ -66,9 +66,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Width = tempWidth;
             Height = tempHeight;
 
-            // Only element type 8 reacts to touch. While it is touched, it is drawn in its text
+            // Only subtype 8 reacts to touch. While it is touched, it is drawn in its text
             // color instead of its fill color.
-            if (TouchStatus == 1 && HmiElementType == 8)
+            if (TouchStatus == 1 && objectSubType == 8)
             {
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
             }
@@ -77,15 +77,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             {
                 case en_ActiveElementOperands.Disable:
                     fillColor = ParentPageEntity.DisableModeColorAsIndex;
-                    var tempVar1 = ParentPageEntity.DisableModeTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.Marking:
                     fillColor = ParentPageEntity.MarkingViewColorAsIndex;
-                    var tempVar2 = ParentPageEntity.MarkingViewTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.Focus:
                     fillColor = ParentPageEntity.FocusColorAsIndex;
-                    var tempVar3 = ParentPageEntity.FocusTextColorAsIndex;
                     break;
                 case en_ActiveElementOperands.TouchColor:
                     fillColor = textColor;
@@ -111,7 +108,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             bool clickEnabled;
             bool stopRun;
             ByteBits Word0Bits;
-            int inputOperand;
+            int samplesToRead;
             long trendBufferDateTime;
             int trendNumber,
                 trendIndexInList;
@@ -120,10 +117,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Xamarin.Forms.Point UpperLeftCorner;
             int maxLeft,
                     maxTop,
-                    gridExponent;
-            int colorCounter;
-            int gridColorInList = 0;
-            int letterSize;
+                    samplesOnScreen;
+            int i;
+            int selectedCurve = 0;
+            int fontIndex;
 
             stopRunOperandExists = false;
             clickEnabled = false;
@@ -131,34 +128,31 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             drawLinesBetweenPoints = false;
             var originalWidth = 0;
             string fontString = "";
-            int DynamicValueTemp;
+            int buttonColor;
 
 
-            byte[] TempDataTrend;
             byte NumberOfCurves;
 
 
 
-            TempDataTrend = objectData;
-
             // The curve count comes from the layout data and sizes every per-curve array and loop
             // below. Curve descriptors are 54 bytes apart, and the first one starts at offset 222.
-            NumberOfCurves = TempDataTrend[220];
+            NumberOfCurves = objectData[220];
 
             var curveMin = new short[NumberOfCurves];
             var curveMax = new short[NumberOfCurves];
-            short tempValue;
+            short limitValue;
 
 
             drawingColor = fillColor;
-            byte[] TempCommandData = new byte[8];
-            byte[] NumberedGuid = BitConverter.GetBytes(HmiElementGuid);
+            byte[] operandStruct = new byte[8];
+            byte[] guidBytes = BitConverter.GetBytes(HmiElementGuid);
 
 
             // The element's GUID is sent with command 29. The reply supplies the run flags, a bit
             // word for hiding curves, the sample counters, the buffer time stamp and each curve's
             // min and max. Each curve's limits take 4 bytes starting at offset 14 of the reply.
-            var binaryRequest = new BinaryRequest { CommandCode = 29, OutgoingBuffer = NumberedGuid };
+            var binaryRequest = new BinaryRequest { CommandCode = 29, OutgoingBuffer = guidBytes };
             var messages = new ReadWriteRequest[] { binaryRequest };
             ParentPageEntity.Plc.ReadWrite(ref messages);
 
@@ -186,17 +180,17 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             maxTop = System.BitConverter.ToUInt16(binaryRequest.IncomingBuffer, 6);
             trendBufferDateTime = System.BitConverter.ToUInt32(binaryRequest.IncomingBuffer, 10);
 
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                curveMin[colorCounter] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 14 + (4 * colorCounter));
-                curveMax[colorCounter] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 16 + (4 * colorCounter));
+                curveMin[i] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 14 + (4 * i));
+                curveMax[i] = System.BitConverter.ToInt16(binaryRequest.IncomingBuffer, 16 + (4 * i));
             }
 
-            trendNumber = TempDataTrend[22];
+            trendNumber = objectData[22];
             // The trend index lookup is assumed to succeed. TrendsData is indexed with the result
             // without any check.
             trendIndexInList = ParentPageEntity.GetTrendIndexByTrendNumber(trendNumber);
-            if (TempDataTrend[23] != 0)
+            if (objectData[23] != 0)
             {
                 drawLinesBetweenPoints = true;
             }
@@ -206,20 +200,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             stopRun = stopRun && ParentPageEntity.TrendsData[trendIndexInList].StopRunOperandExists;
 
             DrawingUtils.GetPositionFromDisplayAddress(
-                System.BitConverter.ToInt32(TempDataTrend, 24), out Left, out Top, ParentPageEntity.Width);
+                System.BitConverter.ToInt32(objectData, 24), out Left, out Top, ParentPageEntity.Width);
             UpperLeftCorner = new Xamarin.Forms.Point(Left, Top);
 
-            Width = System.BitConverter.ToUInt16(TempDataTrend, 28);
-            Height = System.BitConverter.ToUInt16(TempDataTrend, 30);
+            Width = System.BitConverter.ToUInt16(objectData, 28);
+            Height = System.BitConverter.ToUInt16(objectData, 30);
             var chartWidth = Width;
             var chartHeight = Height;
             // Width is read a second time from offset 28. The later button code overwrites Width,
             // so originalWidth keeps the chart width and is used for centering the curve label.
-            Width = System.BitConverter.ToUInt16(TempDataTrend, 28);
+            Width = System.BitConverter.ToUInt16(objectData, 28);
             originalWidth = Width;
-            var gridHorizontalWidth = System.BitConverter.ToUInt16(TempDataTrend, 34);
-            var gridVerticalHeight = System.BitConverter.ToUInt16(TempDataTrend, 36);
-            var gridColor = TempDataTrend[38];
+            var gridHorizontalWidth = System.BitConverter.ToUInt16(objectData, 34);
+            var gridVerticalHeight = System.BitConverter.ToUInt16(objectData, 36);
+            var gridColor = objectData[38];
 
             DrawingUtils.DrawLine(
                 UpperLeftCorner.X, UpperLeftCorner.Y, UpperLeftCorner.X + Width, UpperLeftCorner.Y, gridColor, 1);
@@ -229,21 +223,21 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Example: width 203 with 10 divisions gives 20-pixel squares, and the ticks end at
             // 200. A division count of zero throws.
             int squareWidth = Width / gridHorizontalWidth;
-            for (colorCounter = 1; colorCounter <= gridHorizontalWidth; colorCounter++)
+            for (i = 1; i <= gridHorizontalWidth; i++)
             {
-                DrawingUtils.DrawLine((int)UpperLeftCorner.X + (colorCounter * squareWidth), (int)UpperLeftCorner.Y,
-                    (int)UpperLeftCorner.X + (colorCounter * squareWidth), (int)UpperLeftCorner.Y + 4, gridColor, 1);
+                DrawingUtils.DrawLine((int)UpperLeftCorner.X + (i * squareWidth), (int)UpperLeftCorner.Y,
+                    (int)UpperLeftCorner.X + (i * squareWidth), (int)UpperLeftCorner.Y + 4, gridColor, 1);
             }
 
-            // Finds the curve whose id matches the low byte of the time stamp read from the object
+            // Finds the curve whose id matches the low byte of the linked value read from the object
             // table. That curve supplies the axis color, and its limits and label are shown. If no
             // curve matches, curve 0 is used.
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                if (objectData[222 + (colorCounter * 54)] == (byte)timeDateStamp)
+                if (objectData[222 + (i * 54)] == (byte)linkOperandValue)
                 {
-                    gridColor = objectData[232 + (colorCounter * 54)];
-                    gridColorInList = colorCounter;
+                    gridColor = objectData[232 + (i * 54)];
+                    selectedCurve = i;
                 }
             }
 
@@ -251,86 +245,86 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y, (int)UpperLeftCorner.X,
                 (int)UpperLeftCorner.Y - Height, gridColor, 1);
             int squareHeight = Height / gridVerticalHeight;
-            for (colorCounter = 1; colorCounter <= gridVerticalHeight; colorCounter++)
+            for (i = 1; i <= gridVerticalHeight; i++)
             {
-                DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - colorCounter * squareHeight,
-                    (int)UpperLeftCorner.X - 4, (int)UpperLeftCorner.Y - colorCounter * squareHeight, gridColor, 1);
+                DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - i * squareHeight,
+                    (int)UpperLeftCorner.X - 4, (int)UpperLeftCorner.Y - i * squareHeight, gridColor, 1);
             }
 
             // The chart width divided by the point spacing at offset 195 gives the number of
             // samples that fit on screen. Example: 300 pixels at 3 pixels per point gives 100
-            // samples. A spacing of zero throws. epochRestartInterval keeps this full-screen
-            // count, because the gridExponent value itself may be reduced later.
-            gridExponent = Width / TempDataTrend[195];
-            var epochRestartInterval = gridExponent;
+            // samples. A spacing of zero throws. samplesPerScreen keeps this full-screen
+            // count, because the samplesOnScreen value itself may be reduced later.
+            samplesOnScreen = Width / objectData[195];
+            var samplesPerScreen = samplesOnScreen;
 
             // Draw Min & Max Values
             if (stopRunOperandExists)
             {
                 // Draw Min Button
-                Width = System.BitConverter.ToUInt16(TempDataTrend, 62);
-                Height = System.BitConverter.ToUInt16(TempDataTrend, 64);
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 66), out Left, out Top, ParentPageEntity.Width);
-                DynamicValueTemp = TempDataTrend[70];
+                Width = System.BitConverter.ToUInt16(objectData, 62);
+                Height = System.BitConverter.ToUInt16(objectData, 64);
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 66), out Left, out Top, ParentPageEntity.Width);
+                buttonColor = objectData[70];
 
                 if (ActiveElementOperands == en_ActiveElementOperands.Disable)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
                 }
 
                 // Once the first counter reaches the second, the ">>" button is drawn in the
                 // disabled color.
                 if (maxLeft >= maxTop)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
                 }
                 DrawingUtils.DrawRectangleWithGradientEdges(
                         Left, Top, Width, Height,
-                        (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                        (DrawingUtils.en_GradientPivotColors)buttonColor,
                         DrawingUtils.en_ButtonState.Unpressed);
 
-                letterSize = System.BitConverter.ToUInt16(TempDataTrend, 74);
-                gridColor = TempDataTrend[76];
+                fontIndex = System.BitConverter.ToUInt16(objectData, 74);
+                gridColor = objectData[76];
 
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 80), out Left, out Top, ParentPageEntity.Width);
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 80), out Left, out Top, ParentPageEntity.Width);
 
-                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(Left, Top, ">>", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
 
                 // Draw Max Button
-                Width = System.BitConverter.ToUInt16(TempDataTrend, 90);
-                Height = System.BitConverter.ToUInt16(TempDataTrend, 92);
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 94), out Left, out Top, ParentPageEntity.Width);
-                DynamicValueTemp = TempDataTrend[98];
+                Width = System.BitConverter.ToUInt16(objectData, 90);
+                Height = System.BitConverter.ToUInt16(objectData, 92);
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 94), out Left, out Top, ParentPageEntity.Width);
+                buttonColor = objectData[98];
 
-                letterSize = System.BitConverter.ToUInt16(TempDataTrend, 102);
-                gridColor = TempDataTrend[104];
-                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(TempDataTrend, 108), out Left, out Top, ParentPageEntity.Width);
+                fontIndex = System.BitConverter.ToUInt16(objectData, 102);
+                gridColor = objectData[104];
+                DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 108), out Left, out Top, ParentPageEntity.Width);
                 if (ActiveElementOperands == en_ActiveElementOperands.Disable)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
                 }
 
                 // When the history holds no more samples than one screen, "<<" is drawn in the
                 // disabled color. The window is then also shrunk to the number of available
                 // samples.
-                if ((maxLeft - gridExponent) <= 0)
+                if ((maxLeft - samplesOnScreen) <= 0)
                 {
-                    DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
-                    gridExponent = maxLeft;
+                    buttonColor = ParentPageEntity.DisableModeColorAsIndex;
+                    samplesOnScreen = maxLeft;
                 }
 
                 DrawingUtils.DrawRectangleWithGradientEdges(
                         Left, Top, Width, Height,
-                        (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                        (DrawingUtils.en_GradientPivotColors)buttonColor,
                         DrawingUtils.en_ButtonState.Unpressed);
 
-                ParentPageEntity.FontDrawer.DrawText(Left, Top, "<<", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+                ParentPageEntity.FontDrawer.DrawText(Left, Top, "<<", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
             }
             else
             {
                 DrawingUtils.GetPositionFromDisplayAddress(
-                    System.BitConverter.ToInt32(TempDataTrend, 108), out Left, out Top, ParentPageEntity.Width);
-                gridColor = TempDataTrend[104];
+                    System.BitConverter.ToInt32(objectData, 108), out Left, out Top, ParentPageEntity.Width);
+                gridColor = objectData[104];
 
                 if (stopRun)
                 {
@@ -349,8 +343,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 
             long epochTime = trendBufferDateTime;
-            int DisplayAddress = System.BitConverter.ToInt32(TempDataTrend, 186); ;
-            gridColor = TempDataTrend[38];
+            int DisplayAddress = System.BitConverter.ToInt32(objectData, 186); ;
+            gridColor = objectData[38];
 
             DrawingUtils.GetPositionFromDisplayAddress(DisplayAddress, out Left, out Top, ParentPageEntity.Width);
 
@@ -365,9 +359,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DateTime epochDateTime = new DateTime(1900, 1, 1);
             while (epochTime > 0)
             {
-                int daysTillRestart = (int)Math.Min(2147483647, epochTime);
-                epochTime -= daysTillRestart;
-                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, daysTillRestart));
+                int secondsToAdd = (int)Math.Min(2147483647, epochTime);
+                epochTime -= secondsToAdd;
+                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, secondsToAdd));
             }
             // Only the last two digits of the year are shown.
             string Year = epochDateTime.Year.ToString().PadLeft(4, '0').Substring(2, 2);
@@ -384,12 +378,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // drawn. The "\r\n" puts the time on a second line.
             switch (DateDisplayFormat)
             {
-                case 6:
+                case (int)en_DateFormats.fDD_MM_YY:
                     {
                         stringFromTime = day + "/" + Month + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;
                     }
-                case 7:
+                case (int)en_DateFormats.fMM_DD_YY:
                     {
                         stringFromTime = Month + "/" + day + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;
@@ -402,8 +396,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
 
 
-            DisplayAddress = System.BitConverter.ToInt32(TempDataTrend, 174); ;
-            gridColor = TempDataTrend[38];
+            DisplayAddress = System.BitConverter.ToInt32(objectData, 174); ;
+            gridColor = objectData[38];
 
             DrawingUtils.GetPositionFromDisplayAddress(DisplayAddress, out Left, out Top, ParentPageEntity.Width);
             epochTime = 0;
@@ -411,11 +405,11 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // counted in tenths of a second. Example: an interval of 10, which is one second, with
             // 100 samples on screen gives 99 seconds before the buffer time. If the counters fall
             // into no branch, epochTime stays zero and the 1900 floor is shown.
-            if (maxLeft < gridExponent)
+            if (maxLeft < samplesOnScreen)
             {
                 if (maxLeft < maxTop)
                 {
-                    epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)gridExponent - 1.0));
+                    epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)samplesOnScreen - 1.0));
                 }
                 else if (maxLeft <= maxTop)
                 {
@@ -425,7 +419,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             else
             {
-                epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)gridExponent - 1.0));
+                epochTime = trendBufferDateTime - (long)Math.Round((float)samplingInterval * 0.1 * ((float)samplesOnScreen - 1.0));
             }
 
 
@@ -437,9 +431,9 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             epochDateTime = new DateTime(1900, 1, 1);
             while (epochTime > 0)
             {
-                int daysTillRestart = (int)Math.Min(2147483647, epochTime);
-                epochTime -= daysTillRestart;
-                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, daysTillRestart));
+                int secondsToAdd = (int)Math.Min(2147483647, epochTime);
+                epochTime -= secondsToAdd;
+                epochDateTime = epochDateTime.Add(new TimeSpan(0, 0, secondsToAdd));
             }
             Year = epochDateTime.Year.ToString().PadLeft(4, '0').Substring(2, 2);
             Month = epochDateTime.Month.ToString().PadLeft(2, '0');
@@ -454,12 +448,12 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             switch (DateDisplayFormat)
             {
-                case 6:
+                case (int)en_DateFormats.fDD_MM_YY:
                     {
                         stringFromTime = day + "/" + Month + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;
                     }
-                case 7:
+                case (int)en_DateFormats.fMM_DD_YY:
                     {
                         stringFromTime = Month + "/" + day + "/" + Year + "\r\n" + timeHours + ":" + timeMinutes + ":" + timeSeconds;
                         break;
@@ -477,20 +471,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Width = System.BitConverter.ToUInt16(objectData, 118);
             Height = System.BitConverter.ToUInt16(objectData, 120);
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 122), out Left, out Top, ParentPageEntity.Width);
-            DynamicValueTemp = objectData[126];
+            buttonColor = objectData[126];
             if (ActiveElementOperands == en_ActiveElementOperands.Disable)
             {
-                DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                buttonColor = ParentPageEntity.DisableModeColorAsIndex;
             }
             DrawingUtils.DrawRectangleWithGradientEdges(
                     Left, Top, Width, Height,
-                    (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                    (DrawingUtils.en_GradientPivotColors)buttonColor,
                     DrawingUtils.en_ButtonState.Unpressed);
-            letterSize = System.BitConverter.ToUInt16(objectData, 130);
+            fontIndex = System.BitConverter.ToUInt16(objectData, 130);
             gridColor = objectData[132];
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 136), out Left, out Top, ParentPageEntity.Width);
 
-            ParentPageEntity.FontDrawer.DrawText(Left, Top, "M", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(Left, Top, "M", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
 
 
 
@@ -499,20 +493,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             Width = System.BitConverter.ToUInt16(objectData, 144);
             Height = System.BitConverter.ToUInt16(objectData, 146);
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 148), out Left, out Top, ParentPageEntity.Width);
-            DynamicValueTemp = objectData[152];
+            buttonColor = objectData[152];
             if (ActiveElementOperands == en_ActiveElementOperands.Disable)
             {
-                DynamicValueTemp = ParentPageEntity.DisableModeColorAsIndex;
+                buttonColor = ParentPageEntity.DisableModeColorAsIndex;
             }
             DrawingUtils.DrawRectangleWithGradientEdges(
                     Left, Top, Width, Height,
-                    (DrawingUtils.en_GradientPivotColors)DynamicValueTemp,
+                    (DrawingUtils.en_GradientPivotColors)buttonColor,
                     DrawingUtils.en_ButtonState.Unpressed);
-            letterSize = System.BitConverter.ToUInt16(objectData, 156);
+            fontIndex = System.BitConverter.ToUInt16(objectData, 156);
             gridColor = objectData[158];
             DrawingUtils.GetPositionFromDisplayAddress(System.BitConverter.ToInt32(objectData, 162), out Left, out Top, ParentPageEntity.Width);
 
-            ParentPageEntity.FontDrawer.DrawText(Left, Top, "G", letterSize, gridColor, DynamicValueTemp, FontDrawer.en_TextAlignment.None, -1, false);
+            ParentPageEntity.FontDrawer.DrawText(Left, Top, "G", fontIndex, gridColor, buttonColor, FontDrawer.en_TextAlignment.None, -1, false);
 
 
 
@@ -522,24 +516,24 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Both limit values use the selected curve's decimal count and color. An operand whose
             // first byte is 37 is read live from the controller; otherwise the value comes from
             // the min and max in the reply.
-            int numberOfDecimalDigits = objectData[223 + gridColorInList * 54];
-            gridColor = objectData[232 + gridColorInList * 54];
+            int numberOfDecimalDigits = objectData[223 + selectedCurve * 54];
+            gridColor = objectData[232 + selectedCurve * 54];
 
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 200), out Left, out Top, ParentPageEntity.Width);
 
-            Array.Copy(objectData, 234 + gridColorInList * 54, TempCommandData, 0, TempCommandData.Length);
-            if (TempCommandData[0] == 37)
+            Array.Copy(objectData, 234 + selectedCurve * 54, operandStruct, 0, operandStruct.Length);
+            if (operandStruct[0] == 37)
             {
-                tempValue = Convert.ToInt16(
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                limitValue = Convert.ToInt16(
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
             }
             else
             {
-                tempValue = curveMin[gridColorInList];
+                limitValue = curveMin[selectedCurve];
             }
 
-            fontString = Math.Abs((int)tempValue).ToString();
+            fontString = Math.Abs((int)limitValue).ToString();
             // The magnitude is padded with zeros to at least the number of decimals, and the
             // decimal point is placed before the last numberOfDecimalDigits characters. Example: 5
             // with 2 decimals becomes "0.05". The sign is put in front afterwards.
@@ -555,7 +549,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 numberOfDecimalDigits);
             fontString = tempFontString;
 
-            if (tempValue >= 0)
+            if (limitValue >= 0)
                 fontString = ("+" + fontString);
             else
                 fontString = ("-" + fontString);
@@ -570,18 +564,18 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 212), out Left, out Top, ParentPageEntity.Width);
 
-            Array.Copy(objectData, 244 + gridColorInList * 54, TempCommandData, 0, TempCommandData.Length);
-            if (TempCommandData[0] == 37)
+            Array.Copy(objectData, 244 + selectedCurve * 54, operandStruct, 0, operandStruct.Length);
+            if (operandStruct[0] == 37)
             {
-                tempValue = Convert.ToInt16(
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                limitValue = Convert.ToInt16(
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
             }
             else
             {
-                tempValue = curveMax[gridColorInList];
+                limitValue = curveMax[selectedCurve];
             }
 
-            fontString = Math.Abs((int)tempValue).ToString();
+            fontString = Math.Abs((int)limitValue).ToString();
             fontString = fontString.PadLeft(numberOfDecimalDigits, '0');
             tempFontString =
                 fontString.Substring(0, fontString.Length - numberOfDecimalDigits);
@@ -595,7 +589,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             fontString = tempFontString;
 
             // As for the lower limit, the sign is put in front of the magnitude.
-            if (tempValue >= 0)
+            if (limitValue >= 0)
                 fontString = ("+" + fontString);
             else
                 fontString = ("-" + fontString);
@@ -612,20 +606,20 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             DrawingUtils.GetPositionFromDisplayAddress(
                 System.BitConverter.ToInt32(objectData, 54), out Left, out Top, ParentPageEntity.Width);
             // The label's horizontal offset comes from the selected curve's descriptor.
-            Left = Left + objectData[275 + (gridColorInList * 54)];
+            Left = Left + objectData[275 + (selectedCurve * 54)];
 
 
 
-            byte TempDataTrend235 = objectData[254 + (gridColorInList * 54)];
+            byte labelSource = objectData[254 + (selectedCurve * 54)];
             // Label source: 0 is an inline string of up to 18 bytes cut at the first NUL. 1 is a
             // storage string at a fixed address. 2 is a storage string whose address is read from
             // an operand. Sources 1 and 2 are cut to 18 characters and centered within the
             // original chart width.
-            switch (TempDataTrend235)//what type of display
+            switch (labelSource)//what type of display
             {
                 case 0://string
                     byte[] stringBytes = new byte[18];
-                    Array.Copy(objectData, 256 + (gridColorInList * 54), stringBytes, 0, stringBytes.Length);
+                    Array.Copy(objectData, 256 + (selectedCurve * 54), stringBytes, 0, stringBytes.Length);
                     fontString = FontDrawer.GetStringFromBytes(stringBytes);
                     int nullTerminator = fontString.IndexOf('\0');
                     if (nullTerminator >= 0)
@@ -633,22 +627,22 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                     ParentPageEntity.FontDrawer.DrawText(Left, Top, fontString, 0, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
                 case 1://string storage
-                    ushort addr = System.BitConverter.ToUInt16(objectData, 256 + (gridColorInList * 54));
-                    Utils.ReadStorageStringParamsFromPlc(addr, out fontString, out letterSize, ParentPageEntity.Plc);
+                    ushort addr = System.BitConverter.ToUInt16(objectData, 256 + (selectedCurve * 54));
+                    Utils.ReadStorageStringParamsFromPlc(addr, out fontString, out fontIndex, ParentPageEntity.Plc);
                     if (fontString.Length > 18)
                         fontString = fontString.Substring(0, 18);
-                    var length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, letterSize);
+                    var length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, fontIndex);
                     var buttonX = Left + length / 2;
-                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, letterSize, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
+                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, fontIndex, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
                 case 2://indirect
-                    Array.Copy(objectData, 258 + (gridColorInList * 54), TempCommandData, 0, TempCommandData.Length);
-                    Utils.ReadStorageStringParamsFromPlc(Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]), out fontString, out letterSize, ParentPageEntity.Plc);
+                    Array.Copy(objectData, 258 + (selectedCurve * 54), operandStruct, 0, operandStruct.Length);
+                    Utils.ReadStorageStringParamsFromPlc(Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]), out fontString, out fontIndex, ParentPageEntity.Plc);
                     if (fontString.Length > 18)
                         fontString = fontString.Substring(0, 18);
-                    length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, letterSize);
+                    length = originalWidth - ParentPageEntity.FontDrawer.CalculateLineLength(fontString, fontIndex);
                      buttonX = Left + length / 2;
-                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, letterSize, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
+                    ParentPageEntity.FontDrawer.DrawText(buttonX, Top, fontString, fontIndex, gridColor, drawingColor, FontDrawer.en_TextAlignment.None, -1, false);
                     break;
 
 
@@ -679,7 +673,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 TrendHmiData newTrendHmiData = new TrendHmiData();
                 newTrendHmiData.FifoOutIndex = -1;
                 newTrendHmiData.Guid = HmiElementGuid;
-                newTrendHmiData.ResetCurveData(NumberOfCurves, gridExponent);
+                newTrendHmiData.ResetCurveData(NumberOfCurves, samplesOnScreen);
                 ParentPageEntity.TrendsData[trendIndexInList].TrendHmiDataList.Add(HmiElementGuid, newTrendHmiData);
             }
 
@@ -690,50 +684,50 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // SetMaximum receives the upper-limit operand or curveMax, and SetMinimum receives the
             // lower one or curveMin. drawCurves scales using these stored values as given. In the
             // non-37 branch, the operand is still read but its result is not used.
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                trendHmiData.SetColor(colorCounter, objectData[232 + colorCounter * 54]);
+                trendHmiData.SetColor(i, objectData[232 + i * 54]);
 
-                Array.Copy(objectData, 244 + (colorCounter * 54), TempCommandData, 0, TempCommandData.Length);
-                if (TempCommandData[0] == 37)
+                Array.Copy(objectData, 244 + (i * 54), operandStruct, 0, operandStruct.Length);
+                if (operandStruct[0] == 37)
                 {
-                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                    limitValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
                 }
                 else
                 {
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
-                    tempValue = curveMax[colorCounter];
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc);
+                    limitValue = curveMax[i];
                 }
-                trendHmiData.SetMaximum(colorCounter, tempValue);
+                trendHmiData.SetMaximum(i, limitValue);
 
-                Array.Copy(objectData, 234 + colorCounter * 54, TempCommandData, 0, TempCommandData.Length);
-                if (TempCommandData[0] == 37)
+                Array.Copy(objectData, 234 + i * 54, operandStruct, 0, operandStruct.Length);
+                if (operandStruct[0] == 37)
                 {
-                    tempValue = Convert.ToInt16(Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc).Values[0]);
+                    limitValue = Convert.ToInt16(Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc).Values[0]);
                 }
                 else
                 {
-                    Utils.GetOperandStructValue(TempCommandData, ParentPageEntity.Plc);
-                    tempValue = curveMin[colorCounter];
+                    Utils.GetOperandStructValue(operandStruct, ParentPageEntity.Plc);
+                    limitValue = curveMin[i];
                 }
-                trendHmiData.SetMinimum(colorCounter, tempValue);
+                trendHmiData.SetMinimum(i, limitValue);
             }
-            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+            for (i = 0; i < NumberOfCurves; i++)
             {
-                byte validationByte = objectData[222 + colorCounter * 54];
+                byte validationByte = objectData[222 + i * 54];
                 // A zero in the hide flag means the curve is always drawn. Otherwise the curve's
                 // id selects a bit of word 0, and a set bit hides the curve. The id must be
                 // between 1 and 8, or the bit lookup is out of range.
-                if (objectData[224 + colorCounter * 54] == 0)
+                if (objectData[224 + i * 54] == 0)
                 {
-                    trendHmiData.SetDraw(colorCounter, true);
+                    trendHmiData.SetDraw(i, true);
                 }
                 else
                 {
                     if (Word0Bits[validationByte - 1] == 0)
-                        trendHmiData.SetDraw(colorCounter, true);
+                        trendHmiData.SetDraw(i, true);
                     else
-                        trendHmiData.SetDraw(colorCounter, false);
+                        trendHmiData.SetDraw(i, false);
                 }
             }
 
@@ -741,7 +735,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // cycle has just turned into run, so the curve starts fresh.
             if (!stopRunOperandExists && trendHmiData.StopOnPreviousCycle && !stopRun)
             {
-                trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                trendHmiData.SoftResetCurvesData(samplesPerScreen);
             }
 
 
@@ -755,42 +749,42 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // call. Each sample is two bytes.
             if (!stopRunOperandExists)
             {
-                if (maxLeft < gridExponent)
+                if (maxLeft < samplesOnScreen)
                 {
                     if (maxLeft < maxTop)
                     {
                         if (trendHmiData.HistoryOnPreviousCycle == true)
                         {
                             trendHmiData.FifoOutIndex = -1;
-                            trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                            trendHmiData.SoftResetCurvesData(samplesPerScreen);
                             trendHmiData.HistoryOnPreviousCycle = false;
                         }
 
                         // Example: with maxLeft 120, FifoOutIndex 110 and a 100-sample window, 10
                         // new samples are read, starting at buffer offset (120 - 10) * 2.
-                        inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                        if (inputOperand > gridExponent)
+                        samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                        if (samplesToRead > samplesOnScreen)
                         {
-                            inputOperand = gridExponent;
+                            samplesToRead = samplesOnScreen;
                         }
                         if (trendHmiData.FifoOutIndex == -1)
                         {
-                            inputOperand = epochRestartInterval;
+                            samplesToRead = samplesPerScreen;
                         }
 
                         // draw curves +
-                        if (inputOperand > 0)
+                        if (samplesToRead > 0)
                         {
                             if (trendHmiData.FifoOutIndex > -1)
                             {
                                 structs.Clear();
 
-                                for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                                for (i = 0; i < NumberOfCurves; i++)
                                 {
                                     Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - inputOperand) * 2);
+                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesToRead) * 2);
 
-                                    structure.Length = Convert.ToUInt16(inputOperand * 2);
+                                    structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                                     structs.Add(structure);
                                 }
@@ -802,16 +796,16 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                                 // history buffer is read first and then its start. The two reads
                                 // per curve are joined in that order.
                                 structs.Clear();
-                                for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                                for (i = 0; i < NumberOfCurves; i++)
                                 {
                                     Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] +
-                                                                 (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (inputOperand - maxLeft)) * 2;
-                                    structure.Length = (ushort)((inputOperand - maxLeft) * 2);
+                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] +
+                                                                 (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (samplesToRead - maxLeft)) * 2;
+                                    structure.Length = (ushort)((samplesToRead - maxLeft) * 2);
                                     structs.Add(structure);
 
                                     structure = new Utils.MultiReadStruct();
-                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter];
+                                    structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i];
                                     structure.Length = (ushort)(maxLeft * 2);
                                     structs.Add(structure);
 
@@ -822,205 +816,205 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
 
 
-                            if ((gridExponent < epochRestartInterval))
+                            if ((samplesOnScreen < samplesPerScreen))
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                             }
 
                         }
-                        else if (inputOperand < 0)
+                        else if (samplesToRead < 0)
                         {
                             structs.Clear();
-                            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                            for (i = 0; i < NumberOfCurves; i++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] +
-                                                             (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (gridExponent - maxLeft)) * 2;
-                                structure.Length = (ushort)((gridExponent - maxLeft) * 2);
+                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] +
+                                                             (ParentPageEntity.TrendsData[trendIndexInList].NumberOfHistorySamples - (samplesOnScreen - maxLeft)) * 2;
+                                structure.Length = (ushort)((samplesOnScreen - maxLeft) * 2);
                                 structs.Add(structure);
 
                                 structure = new Utils.MultiReadStruct();
-                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter];
+                                structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i];
                                 structure.Length = (ushort)(maxLeft * 2);
                                 structs.Add(structure);
                             }
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
-                            if ((gridExponent < epochRestartInterval))
+                            if ((samplesOnScreen < samplesPerScreen))
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                             }
                         }
                     }
 
                     else if (maxLeft <= maxTop)
                     {
-                        gridExponent = maxLeft;
+                        samplesOnScreen = maxLeft;
                         if (trendHmiData.HistoryOnPreviousCycle == true)
                         {
                             trendHmiData.FifoOutIndex = -1;
-                            trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                            trendHmiData.SoftResetCurvesData(samplesPerScreen);
                             trendHmiData.HistoryOnPreviousCycle = false;
                         }
 
-                        inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                        if (inputOperand > gridExponent)
+                        samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                        if (samplesToRead > samplesOnScreen)
                         {
-                            inputOperand = gridExponent;
+                            samplesToRead = samplesOnScreen;
                         }
                         if (trendHmiData.FifoOutIndex == -1)
                         {
-                            inputOperand = gridExponent;
+                            samplesToRead = samplesOnScreen;
                         }
 
                         // draw curves +
-                        if (inputOperand > 0)
+                        if (samplesToRead > 0)
                         {
                             structs.Clear();
-                            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                            for (i = 0; i < NumberOfCurves; i++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                 structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[
-                                                colorCounter] + ((maxLeft - inputOperand) * 2);
-                                structure.Length = Convert.ToUInt16(inputOperand * 2);
+                                                i] + ((maxLeft - samplesToRead) * 2);
+                                structure.Length = Convert.ToUInt16(samplesToRead * 2);
                                 structs.Add(structure);
 
                             }
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
-                            if ((gridExponent < epochRestartInterval) && (gridExponent < maxTop))
+                            if ((samplesOnScreen < samplesPerScreen) && (samplesOnScreen < maxTop))
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                             }
 
                         }
-                        else if (inputOperand < 0)
+                        else if (samplesToRead < 0)
                         {
                             //this shouldn't happen
                             structs.Clear();
-                            for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                            for (i = 0; i < NumberOfCurves; i++)
                             {
                                 Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
                                 structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[
-                    colorCounter] + ((maxLeft - gridExponent) * 2);
-                                structure.Length = Convert.ToUInt16(gridExponent * 2);
+                    i] + ((maxLeft - samplesOnScreen) * 2);
+                                structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                                 structs.Add(structure);
                             }
                             Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                             var curveData = new List<byte>();
-                            for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                            for (i = 0; i < structs.Count; i++)
                             {
-                                curveData.AddRange(structs[colorCounter].ResultBuffer);
+                                curveData.AddRange(structs[i].ResultBuffer);
                             }
-                            if (gridExponent < maxTop && gridExponent < epochRestartInterval)
+                            if (samplesOnScreen < maxTop && samplesOnScreen < samplesPerScreen)
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                             }
                             else
                             {
-                                trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                                trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                             }
                         }
                     }
                 }
-                else // (maxLeft >= gridExponent)
+                else // (maxLeft >= samplesOnScreen)
                 {
                     // set mode of trends presentation to FIFO
                     if (trendHmiData.HistoryOnPreviousCycle == true)
                     {
                         trendHmiData.FifoOutIndex = -1;
-                        trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                        trendHmiData.SoftResetCurvesData(samplesPerScreen);
                         trendHmiData.HistoryOnPreviousCycle = false;
                     }
 
-                    inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                    if (inputOperand > gridExponent)
+                    samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                    if (samplesToRead > samplesOnScreen)
                     {
-                        inputOperand = gridExponent;
+                        samplesToRead = samplesOnScreen;
                     }
                     if (trendHmiData.FifoOutIndex == -1)
                     {
-                        inputOperand = epochRestartInterval;
+                        samplesToRead = samplesPerScreen;
                     }
 
                     // draw curves +
-                    if (inputOperand > 0)
+                    if (samplesToRead > 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
 
-                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - inputOperand) * 2);
-                            structure.Length = Convert.ToUInt16(inputOperand * 2);
+                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesToRead) * 2);
+                            structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                         }
 
                     }
-                    else if (inputOperand < 0)
+                    else if (samplesToRead < 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - gridExponent) * 2);
-                            structure.Length = Convert.ToUInt16(gridExponent * 2);
+                            structure.Address = ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesOnScreen) * 2);
+                            structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                         }
                     }
                 }
@@ -1040,74 +1034,74 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 if (trendHmiData.HistoryOnPreviousCycle == false)
                 {
                     trendHmiData.FifoOutIndex = -1;
-                    trendHmiData.SoftResetCurvesData(epochRestartInterval);
+                    trendHmiData.SoftResetCurvesData(samplesPerScreen);
                     trendHmiData.HistoryOnPreviousCycle = true;
                 }
 
                 // draw curves after FifoOutIndex & before maxLeft
-                if (maxLeft >= gridExponent)
+                if (maxLeft >= samplesOnScreen)
                 {
                     if (trendHmiData.FifoOutIndex == -1)
                     {
-                        inputOperand = epochRestartInterval;
+                        samplesToRead = samplesPerScreen;
                     }
                     // This overwrites the window chosen just above when FifoOutIndex is -1, so the
                     // new-sample count is always maxLeft minus FifoOutIndex.
-                    inputOperand = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
-                    if (inputOperand > gridExponent)
+                    samplesToRead = maxLeft - trendHmiData.FifoOutIndex; // number of samples to draw from history table
+                    if (samplesToRead > samplesOnScreen)
                     {
-                        inputOperand = gridExponent;
+                        samplesToRead = samplesOnScreen;
                     }
-                    if (inputOperand > 0)
+                    if (samplesToRead > 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
 
-                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - inputOperand) * 2) - ParentPageEntity.TrendsBufferAddress;
-                            structure.Length = Convert.ToUInt16(inputOperand * 2);
+                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesToRead) * 2) - ParentPageEntity.TrendsBufferAddress;
+                            structure.Length = Convert.ToUInt16(samplesToRead * 2);
 
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), inputOperand, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesToRead, false);
                         }
                     }
-                    else if (inputOperand < 0)
+                    else if (samplesToRead < 0)
                     {
                         structs.Clear();
-                        for (colorCounter = 0; colorCounter < NumberOfCurves; colorCounter++)
+                        for (i = 0; i < NumberOfCurves; i++)
                         {
                             Utils.MultiReadStruct structure = new Utils.MultiReadStruct();
-                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[colorCounter] + ((maxLeft - gridExponent) * 2) - ParentPageEntity.TrendsBufferAddress;
-                            structure.Length = Convert.ToUInt16(gridExponent * 2);
+                            structure.Address = ParentPageEntity.TrendsHistoryAddress + ParentPageEntity.TrendsData[trendIndexInList].BufferAddresses[i] + ((maxLeft - samplesOnScreen) * 2) - ParentPageEntity.TrendsBufferAddress;
+                            structure.Length = Convert.ToUInt16(samplesOnScreen * 2);
                             structs.Add(structure);
                         }
                         Utils.MultiMemoryRead(ref structs, ParentPageEntity.PlcBufferSize, ParentPageEntity.Plc);
                         var curveData = new List<byte>();
-                        for (colorCounter = 0; colorCounter < structs.Count; colorCounter++)
+                        for (i = 0; i < structs.Count; i++)
                         {
-                            curveData.AddRange(structs[colorCounter].ResultBuffer);
+                            curveData.AddRange(structs[i].ResultBuffer);
                         }
-                        if ((gridExponent < epochRestartInterval))
+                        if ((samplesOnScreen < samplesPerScreen))
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, true);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, true);
                         }
                         else
                         {
-                            trendHmiData.SetCurveData(curveData.ToArray(), gridExponent, false);
+                            trendHmiData.SetCurveData(curveData.ToArray(), samplesOnScreen, false);
                         }
                     }
                 }
@@ -1122,10 +1116,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             if (clickEnabled)
             {
                 squareHeight = chartHeight / gridVerticalHeight;
-                for (colorCounter = 0; colorCounter <= gridVerticalHeight; colorCounter++)
+                for (i = 0; i <= gridVerticalHeight; i++)
                 {
-                    DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - colorCounter * squareHeight,
-                        (int)UpperLeftCorner.X + chartWidth, (int)UpperLeftCorner.Y - colorCounter * squareHeight, gridColor, 1);
+                    DrawingUtils.DrawLine((int)UpperLeftCorner.X, (int)UpperLeftCorner.Y - i * squareHeight,
+                        (int)UpperLeftCorner.X + chartWidth, (int)UpperLeftCorner.Y - i * squareHeight, gridColor, 1);
                 }
             }
 

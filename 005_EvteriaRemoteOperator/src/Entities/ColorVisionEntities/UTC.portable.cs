@@ -36,10 +36,10 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             int nTextColorHigh = objectTable[74];
             // The operand type decides whether the time value at offset 58 is read as unsigned or
             // signed.
-            var nMarkingTouchOperand = (Utils.en_OperandTypes)objectTable[54];
+            var nOperandType = (Utils.en_OperandTypes)objectTable[54];
             short nMarkingByte = BitConverter.ToInt16(objectTable, 16);
             long nTimeSpan;
-            switch (nMarkingTouchOperand)
+            switch (nOperandType)
             {
                 case Utils.en_OperandTypes.DW:
                 case Utils.en_OperandTypes.SystemDW:
@@ -52,8 +52,8 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
             // -1 means no state colour chosen yet; the element's own text colour from
             // objectData[4] is used later.
-            int nTransparent = -1;
-            int nFocusedColorMode4 = objectTable[4];
+            int nTextColor = -1;
+            int nObjectSubType = objectTable[4];
             int nLeft, nTop;
             int nWidth = BitConverter.ToUInt16(objectTable, 40);
             int nHeight = BitConverter.ToUInt16(objectTable, 42);
@@ -64,7 +64,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             // This sets ActiveElementOperands itself, so the touch colour stays in effect after
             // this draw.
-            if ((TouchStatus == 1) && (nFocusedColorMode4 == 8))
+            if ((TouchStatus == 1) && (nObjectSubType == 8))
             {
                 ActiveElementOperands = en_ActiveElementOperands.TouchColor;
             }
@@ -74,25 +74,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
                 case en_ActiveElementOperands.Disable:
                     {
                         nPenColor = ParentPageEntity.DisableModeColorAsIndex;
-                        nTransparent = ParentPageEntity.DisableModeTextColorAsIndex;
+                        nTextColor = ParentPageEntity.DisableModeTextColorAsIndex;
                         break;
                     }
                 case en_ActiveElementOperands.Marking:
                     {
                         nPenColor = ParentPageEntity.MarkingViewColorAsIndex;
-                        nTransparent = ParentPageEntity.MarkingViewTextColorAsIndex;
+                        nTextColor = ParentPageEntity.MarkingViewTextColorAsIndex;
                         break;
                     }
                 case en_ActiveElementOperands.Focus:
                     {
                         nPenColor = ParentPageEntity.FocusColorAsIndex;
-                        nTransparent = ParentPageEntity.FocusTextColorAsIndex;
+                        nTextColor = ParentPageEntity.FocusTextColorAsIndex;
                         break;
                     }
                 case en_ActiveElementOperands.TouchColor:
                     {
                         nPenColor = nPenColorHigh;
-                        nTransparent = nTextColorHigh;
+                        nTextColor = nTextColorHigh;
                         break;
                     }
                 // A hidden element only clears its area to the page background and draws no text.
@@ -113,13 +113,13 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             }
 
 
-            int nTextSizeMode = objectData[2];
+            int nFontIndex = objectData[2];
 
             string sTextToDraw = "";
 
             // Only replace the text colour when no highlight state has set one.
-            if (nTransparent == -1)
-                nTransparent = objectData[4];
+            if (nTextColor == -1)
+                nTextColor = objectData[4];
 
             DrawingUtils.GetPositionFromDisplayAddress(BitConverter.ToInt32(objectData, 6), out nLeft, out nTop, ParentPageEntity.Width);
 
@@ -156,25 +156,25 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Any other date style adds no date, and the time then starts with a space.
             switch (nSelectDateFormatStyle)
             {
-                case 0x04:
+                case (int)en_DateFormats.fDD_MM:
                     {
                         sTextToDraw = nDay + "/" + nMonth;
                         break;
                     }
 
-                case 0x05:
+                case (int)en_DateFormats.fMM_DD:
                     {
                         sTextToDraw = nMonth + "/" + nDay;
                         break;
                     }
 
-                case 0x06:
+                case (int)en_DateFormats.fDD_MM_YY:
                     {
                         sTextToDraw = nDay + "/" + nMonth + "/" + nYear;
                         break;
                     }
 
-                case 0x07:
+                case (int)en_DateFormats.fMM_DD_YY:
                     {
                         sTextToDraw = nMonth + "/" + nDay + "/" + nYear;
                         break;
@@ -183,7 +183,7 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
 
             // 12-hour styles: hour 12 stays "12" with PM, hour 0 stays "00" with AM, and 13 to 23
             // become "01" to "11".
-            if ((nSelectTimeFormatStyle == 0x08) || (nSelectTimeFormatStyle == 0x09))
+            if ((nSelectTimeFormatStyle == (int)en_DateFormats.fAP_TIME_BR_HH_MM) || (nSelectTimeFormatStyle == (int)en_DateFormats.fAP_TIME_BR_HH_MM_SS))
             {
                 if (nHour >= 12)
                 {
@@ -202,32 +202,32 @@ namespace Evteria.RemoteOperator.Entities.ColorVisionEntities
             // Any other time style draws only the date part.
             switch (nSelectTimeFormatStyle)
             {
-                case 0x00:  // "3:14";
+                case (int)en_DateFormats.fHH_MM:  // "3:14";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute;
                         break;
                     }
 
-                case 0x01:  // "3:14:15";
+                case (int)en_DateFormats.fHH_MM_SS:  // "3:14:15";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute + ":" + nSeconds;
                         break;
                     }
 
-                case 0x08:  // "3:14 PM";
+                case (int)en_DateFormats.fAP_TIME_BR_HH_MM:  // "3:14 PM";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute + " " + nAMPM;
                         break;
                     }
 
-                case 0x09:  // "3:14:15 PM";
+                case (int)en_DateFormats.fAP_TIME_BR_HH_MM_SS:  // "3:14:15 PM";
                     {
                         sTextToDraw += " " + nHourString + ":" + nMinute + ":" + nSeconds + " " + nAMPM;
                         break;
                     }
             }
 
-            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, sTextToDraw, nTextSizeMode, nTransparent, nPenColor,
+            ParentPageEntity.FontDrawer.DrawText(nLeft, nTop, sTextToDraw, nFontIndex, nTextColor, nPenColor,
                 FontDrawer.en_TextAlignment.None, -1, false);
 
         }
