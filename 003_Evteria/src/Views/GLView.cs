@@ -186,7 +186,7 @@ namespace Evteria.Views
         /// <summary>
         /// The controller's height.
         /// </summary>
-        private float dH = 2f;
+        private float controllerHeight = 2f;
 
         /// <summary>
         /// The stopwatch that tracks when a key has been pressed.
@@ -196,7 +196,7 @@ namespace Evteria.Views
         /// <summary>
         /// <see langword="true"/> if the first refresh; otherwise, <see langword="false"/>
         /// </summary>
-        private bool displayOnes = true;
+        private bool displayOnce = true;
 
         /// <summary>
         /// <see langword="true"/> if _screen should be saved; otherwise, <see langword="false"/>.
@@ -333,7 +333,7 @@ namespace Evteria.Views
         /// <summary>
         /// The ratio between view pixels and controller units.
         /// </summary>
-        private float i_d;
+        private float pixelsPerUnit;
         
         /// <summary>
         /// The loader's angle.
@@ -383,7 +383,7 @@ namespace Evteria.Views
                 Drawer.Delegator = this.Delegator;
 
                 controllerWidth = _presenter.RemotePLC.DisplayWidth;
-                dH = _presenter.RemotePLC.DisplayHeight;
+                controllerHeight = _presenter.RemotePLC.DisplayHeight;
             }
             catch (Exception)
             { }
@@ -416,7 +416,7 @@ namespace Evteria.Views
             // multiplied by zoom. For example, with viewWidth 800, controllerWidth 400 and zoom 2,
             // xT = (800 - 800) / 2 / 2 = 0.
             xT = (viewWidth - controllerWidth * zoom) / 2 / zoom;
-            yT = (viewHeight - dH * zoom) / 2 / zoom;
+            yT = (viewHeight - controllerHeight * zoom) / 2 / zoom;
 
             return true;
         }
@@ -427,10 +427,10 @@ namespace Evteria.Views
         private bool HandlePan(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY)
         {
             // Finger movement in pixels is converted to controller units by dividing by zoom and
-            // i_d. The distance is subtracted because the gesture detector reports it as the
-            // previous position minus the current one, so the content follows the finger.
-            xPan -= distanceX / zoom / i_d;
-            yPan -= distanceY / zoom / i_d;
+            // pixelsPerUnit. The distance is subtracted because the gesture detector reports it as
+            // the previous position minus the current one, so the content follows the finger.
+            xPan -= distanceX / zoom / pixelsPerUnit;
+            yPan -= distanceY / zoom / pixelsPerUnit;
 
             return true;
         }
@@ -525,16 +525,16 @@ namespace Evteria.Views
             }
 
             // This converts a touch in device pixels into controller units. viewWidth / this.Width
-            // is 1 / i_d, the division by zoom undoes the GL.Scale, and subtracting xT + xPan
-            // undoes the GL.Translate in OnRenderFrame. For example, with i_d = 2, zoom = 1 and xT
-            // + xPan = 10, a tap at pixel 100 maps to 100 / 2 - 10 = 40.
+            // is 1 / pixelsPerUnit, the division by zoom undoes the GL.Scale, and subtracting
+            // xT + xPan undoes the GL.Translate in OnRenderFrame. For example, with pixelsPerUnit = 2,
+            // zoom = 1 and xT + xPan = 10, a tap at pixel 100 maps to 100 / 2 - 10 = 40.
             float x = viewWidth * pX / (this.Width * zoom) - xT - xPan;
             float y = viewHeight * pY / (this.Height * zoom) - yT - yPan;
 
             // Touches that land outside the controller's rectangle, such as in the letterbox
             // margins, are dropped. In that case no sound plays, no touch mark is set and nothing
             // is sent.
-            if (x < 0 || y < 0 || x > controllerWidth || y > dH)
+            if (x < 0 || y < 0 || x > controllerWidth || y > controllerHeight)
             {
                 return;
             }
@@ -644,11 +644,11 @@ namespace Evteria.Views
 
                     while (IsRunBuildingListThread)
                     {
-                        if (ConnectData.RunPlayer || displayOnes)
+                        if (ConnectData.RunPlayer || displayOnce)
                         {
                             Int64 iStart = DateTime.Now.Ticks;
 
-                            displayOnes = false;
+                            displayOnce = false;
                             try
                             {
                                 // OnUnload disposes the presenter under the same lock, so a pass
@@ -783,12 +783,12 @@ namespace Evteria.Views
         private void CalcOrtho()
         {
             // Set the viewport
-            if ((float)this.Width / (float)this.Height > controllerWidth / dH)
+            if ((float)this.Width / (float)this.Height > controllerWidth / controllerHeight)
             {
-                viewHeight = dH;
+                viewHeight = controllerHeight;
 
-                i_d = (this.Height) / dH;
-                viewWidth = (this.Width) / i_d;
+                pixelsPerUnit = (this.Height) / controllerHeight;
+                viewWidth = (this.Width) / pixelsPerUnit;
 
                 // Unlike HandleScale, this does not divide by zoom, so the two formulas agree only
                 // while zoom is 1.
@@ -799,10 +799,10 @@ namespace Evteria.Views
             {
                 viewWidth = controllerWidth;
 
-                i_d = this.Width / controllerWidth;
-                viewHeight = this.Height / i_d;
+                pixelsPerUnit = this.Width / controllerWidth;
+                viewHeight = this.Height / pixelsPerUnit;
 
-                yT = (viewHeight - dH * zoom) / 2;
+                yT = (viewHeight - controllerHeight * zoom) / 2;
                 xangle = (-1 * yT) * (this.Width) * zoom / viewWidth;
             }
         }
@@ -815,7 +815,7 @@ namespace Evteria.Views
             // Panning is allowed only along an axis where the zoomed screen is larger than the
             // view. On any other axis the pan is reset to zero, so the screen stays centred there.
             bool isXMore = controllerWidth * zoom > viewWidth;
-            bool isYMore = dH * zoom > viewHeight;
+            bool isYMore = controllerHeight * zoom > viewHeight;
 
             if (!isXMore)
                 xPan = 0;
@@ -911,7 +911,7 @@ namespace Evteria.Views
             GL.LineWidth(1f);
             // This draws a red outline around the controller's area. The loop uses only the first
             // four of the five listed vertices.
-            GL.VertexPointer(2, All.Float, 0, new float[] { 0, dH, controllerWidth, dH, controllerWidth, 0, 0, 0, 0, dH });
+            GL.VertexPointer(2, All.Float, 0, new float[] { 0, controllerHeight, controllerWidth, controllerHeight, controllerWidth, 0, 0, 0, 0, controllerHeight });
             GL.Color4(255, 0, 0, 255);
             GL.DrawArrays(All.LineLoop, 0, 4);
 
@@ -1434,9 +1434,9 @@ namespace Evteria.Views
 
             // The spinning icon's side equals half of the shorter controller dimension, and it
             // rotates 2 degrees per frame around the screen centre.
-            float pRad = controllerWidth > dH ? dH / 2 : controllerWidth / 2;
+            float pRad = controllerWidth > controllerHeight ? controllerHeight / 2 : controllerWidth / 2;
 
-            GL.Translate(controllerWidth / 2, dH / 2, 0);
+            GL.Translate(controllerWidth / 2, controllerHeight / 2, 0);
             GL.Rotate(-loaderAlfa, 0, 0, 1);
 
             GL.VertexPointer(2, All.Float, 0, new float[] { -pRad / 2, pRad / 2, pRad / 2, pRad / 2, pRad / 2, -pRad / 2, -pRad / 2, -pRad / 2 });
@@ -1484,8 +1484,8 @@ namespace Evteria.Views
             // The mark starts at size zero at full opacity and grows as the opacity falls. Its
             // half-size is converted from pixels to controller units, where 0.5905512 times dpi is
             // 15 mm. Opacity drops by 7 each frame, so the mark lasts about 37 frames.
-            int pHighOffset = (int)(((pXRad - (pXRad * (_showTouchOpacity / 255f))) / zoom) / i_d);
-            int pWidthOffset = (int)(((pYRad - (pYRad * (_showTouchOpacity / 255f))) / zoom) / i_d);
+            int pHighOffset = (int)(((pXRad - (pXRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
+            int pWidthOffset = (int)(((pYRad - (pYRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
 
             GL.VertexPointer(2, All.Float, 0, new float[] { _showTouchX - pHighOffset, _showTouchY + pWidthOffset,
                                                             _showTouchX + pHighOffset, _showTouchY + pWidthOffset,
