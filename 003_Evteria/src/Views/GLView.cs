@@ -1241,26 +1241,26 @@ namespace Evteria.Views
 
                 bmp.EraseColor(0);
 
-                float tempQDDD = 0;
+                float baseline = 0;
 
                 paint.TextSize = pTextSize;
                 for (int i = 0; i < pText.Split('\n').Length; i++)
                 {
                     // The baseline moves down one font size per line, plus that line's descent
                     // measured earlier. This matches the heights added up in the measuring loop.
-                    tempQDDD += pTextSize;
+                    baseline += pTextSize;
 
-                    tempCanvas.DrawText(pText.Split('\n')[i], 0, tempQDDD, paint);
+                    tempCanvas.DrawText(pText.Split('\n')[i], 0, baseline, paint);
 
-                    tempQDDD += ((bounds[i].Bottom > 0) ? bounds[i].Bottom : 0);
+                    baseline += ((bounds[i].Bottom > 0) ? bounds[i].Bottom : 0);
                 }
 
 
-                int[] tempTextureFontId2 = new int[1];
+                int[] fontTextureIds = new int[1];
 
-                GL.GenTextures(1, tempTextureFontId2);
+                GL.GenTextures(1, fontTextureIds);
 
-                GL.BindTexture(All.Texture2D, tempTextureFontId2[0]);
+                GL.BindTexture(All.Texture2D, fontTextureIds[0]);
                 GL.TexParameter(All.Texture2D, All.TextureMinFilter, (int)All.Nearest);
                 GL.TexParameter(All.Texture2D, All.TextureMagFilter, (int)All.Nearest);
                 GL.TexParameter(All.Texture2D, All.TextureWrapS, (int)All.ClampToEdge);
@@ -1277,7 +1277,7 @@ namespace Evteria.Views
                     Crashes.TrackError(ex);
                 }
 
-                font.FontTextureId = tempTextureFontId2[0];
+                font.FontTextureId = fontTextureIds[0];
 
                 // Height and Width set the size of the drawn quad and include the padding added
                 // above. HeightL and WidthL are the measured size that is returned to callers.
@@ -1484,13 +1484,13 @@ namespace Evteria.Views
             // The mark starts at size zero at full opacity and grows as the opacity falls. Its
             // half-size is converted from pixels to controller units, where 0.5905512 times dpi is
             // 15 mm. Opacity drops by 7 each frame, so the mark lasts about 37 frames.
-            int pHighOffset = (int)(((pXRad - (pXRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
-            int pWidthOffset = (int)(((pYRad - (pYRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
+            int pXOffset = (int)(((pXRad - (pXRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
+            int pYOffset = (int)(((pYRad - (pYRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
 
-            GL.VertexPointer(2, All.Float, 0, new float[] { _showTouchX - pHighOffset, _showTouchY + pWidthOffset,
-                                                            _showTouchX + pHighOffset, _showTouchY + pWidthOffset,
-                                                            _showTouchX + pHighOffset, _showTouchY - pWidthOffset,
-                                                            _showTouchX - pHighOffset, _showTouchY - pWidthOffset });
+            GL.VertexPointer(2, All.Float, 0, new float[] { _showTouchX - pXOffset, _showTouchY + pYOffset,
+                                                            _showTouchX + pXOffset, _showTouchY + pYOffset,
+                                                            _showTouchX + pXOffset, _showTouchY - pYOffset,
+                                                            _showTouchX - pXOffset, _showTouchY - pYOffset });
 
             GL.TexCoordPointer(2, All.Float, 0, new float[] { 0, 1, 1, 1, 1, 0, 0, 0 });
 
@@ -1581,35 +1581,35 @@ namespace Evteria.Views
         /// </summary>
         public void CreateScreenShot()
         {
-            int num = this.Width * this.Height;
+            int pixelCount = this.Width * this.Height;
             // ReadPixels writes four bytes per pixel into this unmanaged block. The block is freed
             // right after Marshal.Copy, so no pointer to it may be kept beyond this step.
-            IntPtr ptr = Marshal.AllocHGlobal(num * 4);
+            IntPtr ptr = Marshal.AllocHGlobal(pixelCount * 4);
             GL.ReadPixels(0, 0, this.Width, this.Height, All.Rgba, All.UnsignedByte, ptr);
-            int[] pixels = new int[num];
+            int[] pixels = new int[pixelCount];
             Marshal.Copy(ptr, pixels, 0, pixels.Length);
             Marshal.FreeHGlobal(ptr);
 
             Android.Graphics.Bitmap bitmap = Android.Graphics.Bitmap.CreateBitmap(Width, Height, Android.Graphics.Bitmap.Config.Argb8888);
-            // GL.ReadPixels returns rows bottom-up, so the offset starts at the last row (num -
-            // Width) and the stride is -Width, which flips the image vertically while copying. For
-            // a 4x3 view, num is 12, the first row read lands at index 8 and each following row
-            // steps back by 4.
-            bitmap.SetPixels(pixels, num - Width, -Width, 0, 0, Width, Height);
+            // GL.ReadPixels returns rows bottom-up, so the offset starts at the last row
+            // (pixelCount - Width) and the stride is -Width, which flips the image vertically while
+            // copying. For a 4x3 view, pixelCount is 12, the first row read lands at index 8 and
+            // each following row steps back by 4.
+            bitmap.SetPixels(pixels, pixelCount - Width, -Width, 0, 0, Width, Height);
 
             pixels = null;
 
             // CopyPixelsToBuffer and CopyPixelsFromBuffer further down both take this same
             // ShortBuffer. Rewind returns its position to zero before the copy back, otherwise the
             // write would start where the read ended.
-            short[] sourceData = new short[num * 4];
+            short[] sourceData = new short[pixelCount * 4];
             ShortBuffer sb = ShortBuffer.Wrap(sourceData);
             bitmap.CopyPixelsToBuffer(sb);
             // ReadPixels gave R, G, B, A bytes, which SetPixels took as ints in A, R, G, B order, so
-            // red and blue traded places. An Argb8888 bitmap of Width x Height fills num * 2 of the
-            // num * 4 shorts, two a pixel: R and G, then B and A, low byte first. The loop trades
-            // the low bytes of each pair back, so 0x2211, 0x4433 becomes 0x2233, 0x4411.
-            for (int i = 0; i < num * 2; i += 2)
+            // red and blue traded places. An Argb8888 bitmap of Width x Height fills pixelCount * 2
+            // of the pixelCount * 4 shorts, two a pixel: R and G, then B and A, low byte first. The
+            // loop trades the low bytes of each pair back, so 0x2211, 0x4433 becomes 0x2233, 0x4411.
+            for (int i = 0; i < pixelCount * 2; i += 2)
             {
                 short color = sourceData[i];
                 sourceData[i] = (short)((color & 0xFF00) | (sourceData[i + 1] & 0xFF));
