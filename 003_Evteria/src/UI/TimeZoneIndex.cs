@@ -641,7 +641,7 @@ namespace Evteria.UI
             // catalogue is rebuilt, starts with no cached text.
             if (DisplayString == null)
             {
-                string nameT = "";
+                string offsetText = "";
                 // A zero offset skips the sign and the digits entirely, so both GMT entries
                 // (indexes 85 and 90) show "(GMT) " followed by their locations, not
                 // "(GMT+00:00)".
@@ -651,19 +651,19 @@ namespace Evteria.UI
                     // offset. For -3.5 this is (-3.5 - (-3)) * 60 = -30, and for 5.75 it is 0.75 *
                     // 60 = 45. The sign is printed once, from ShiftTime, so Math.Abs is applied to
                     // this value below.
-                    double tmNumb = (ShiftTime - (int)ShiftTime) * 60;
+                    double minutes = (ShiftTime - (int)ShiftTime) * 60;
                     // Builds the sign, a two-digit hour and a two-digit minute. -3.5 gives
                     // "-03:30", 5.75 gives "+05:45", -12 gives "-12:00" and 10 gives "+10:00".
                     // Minutes are padded with "0" when below 10, so whole hours print "00". The
                     // minute value is printed as a double, so a fraction that is not a whole
                     // number of minutes would show decimals.
-                    nameT = $"{(ShiftTime < 0 ? "-" : "+")}{(ShiftTime > -10 && ShiftTime < 10 ? "0" : "")}{Math.Abs((int)ShiftTime)}:{(tmNumb> -10 && tmNumb < 10 ? "0" : "")}{Math.Abs(tmNumb)}";
+                    offsetText = $"{(ShiftTime < 0 ? "-" : "+")}{(ShiftTime > -10 && ShiftTime < 10 ? "0" : "")}{Math.Abs((int)ShiftTime)}:{(minutes> -10 && minutes < 10 ? "0" : "")}{Math.Abs(minutes)}";
                 }
 
                 // For example, Newfoundland yields "(GMT-03:30) Newfoundland and Labrador", and
                 // India yields "(GMT+05:30) Chennai, Kolkata, Mumbai, New Delhi". The location
                 // text is used exactly as stored, including any leading spaces.
-                DisplayString = $"(GMT{nameT}) {TimeLocation}";
+                DisplayString = $"(GMT{offsetText}) {TimeLocation}";
             }
 
             return DisplayString;
