@@ -38,7 +38,7 @@ namespace Evteria
                 StartActivity(intent);
             };
 
-            var nGroup = FindViewById<Spinner>(Resource.Id.groupSpinner);
+            var groupSpinner = FindViewById<Spinner>(Resource.Id.groupSpinner);
 
             // Groups are loaded before the spinner is filled, so spinner index i matches
             // groupList[i].
@@ -46,7 +46,7 @@ namespace Evteria
             var adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem,
                                         groupList.Select(item => item.Name).ToList());
             adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
-            nGroup.Adapter = adapter;
+            groupSpinner.Adapter = adapter;
 
             // With no groups a PLC cannot be assigned, so the screen closes once the user
             // confirms or cancels the dialog.
@@ -67,7 +67,7 @@ namespace Evteria
             if (groupName != null)
             {
                 // A group passed in by name is preselected. An unknown name gives index -1.
-                nGroup.SetSelection(groupList.FindIndex(item => item.Name == groupName));
+                groupSpinner.SetSelection(groupList.FindIndex(item => item.Name == groupName));
             }
 
 
@@ -142,7 +142,7 @@ namespace Evteria
                     return;
                 }
                 var currentGroup = groupList.FirstOrDefault(model =>
-                                         model.Name == (string)nGroup.SelectedItem);
+                                         model.Name == (string)groupSpinner.SelectedItem);
                 var newPlc = new PlcModel
                 {
                     NickName = nickname,

@@ -136,16 +136,16 @@ namespace Evteria
             {
                 if (keys.MinKey != null && keys.MaxKey != null)
                 {
-                    int key1 = int.Parse(keys.MaxKey.Value.ToString());
-                    int key2 = int.Parse(keys.MinKey.Value.ToString());
+                    int maxKey = int.Parse(keys.MaxKey.Value.ToString());
+                    int minKey = int.Parse(keys.MinKey.Value.ToString());
 
-                    int retValue = key1 - key2;
+                    int keyRange = maxKey - minKey;
 
-                    for(int index = 1; index <= (retValue+1); index++)
+                    for(int index = 1; index <= (keyRange+1); index++)
                     {
-                        topViewLayout.AddView(CeateButtonView((key2 - 1) + index, "F" + index),
+                        topViewLayout.AddView(CeateButtonView((minKey - 1) + index, "F" + index),
                                               new ViewGroup.LayoutParams(touchKeyWidth, touchKeyHeight));
-                        verticalTopViewLayout.AddView(CeateButtonView((key2 - 1) + index, "F" + index),
+                        verticalTopViewLayout.AddView(CeateButtonView((minKey - 1) + index, "F" + index),
                                                       new Android.Views.ViewGroup.LayoutParams(touchKeyWidth, touchKeyHeight));
                         ++buttons;
                     }

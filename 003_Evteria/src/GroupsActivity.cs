@@ -55,8 +55,8 @@ namespace Evteria
 
             UpdateGroupList();
 
-            var imageView2 = FindViewById<ImageView>(Resource.Id.imageView1);
-            imageView2.Click += (d, e) =>
+            var addGroupImageView = FindViewById<ImageView>(Resource.Id.imageView1);
+            addGroupImageView.Click += (d, e) =>
             {
                 var intent = new Intent(this, typeof(AddGroupActivity));
 
@@ -197,15 +197,15 @@ namespace Evteria
         {
             GroupList = Connection.GetGroupModels().Select(pX => pX).ToList();
 
-            var system = FindViewById<ListView>(Resource.Id.groups_list_view);
+            var groupsListView = FindViewById<ListView>(Resource.Id.groups_list_view);
 
-            system.ItemClick -= groupItem_click;
-            system.ItemClick += groupItem_click;
+            groupsListView.ItemClick -= groupItem_click;
+            groupsListView.ItemClick += groupItem_click;
             _adapter = new GroupListAdapter(this, GroupList);
             
-            RegisterForContextMenu(system);
+            RegisterForContextMenu(groupsListView);
             
-            system.Adapter = _adapter;
+            groupsListView.Adapter = _adapter;
         }
 
         public override void OnCreateContextMenu(IContextMenu menu, View v,

@@ -25,9 +25,9 @@ namespace Evteria
 
             _promptBeforeQuit = true;
 
-            var okDialog = FindViewById<Button>(Resource.Id.ok_button_Login);
+            var okButton = FindViewById<Button>(Resource.Id.ok_button_Login);
 
-            okDialog.Click += PerformLogin;
+            okButton.Click += PerformLogin;
 
             var buttonCancel = FindViewById<Button>(Resource.Id.cancel_button_Login);
 
@@ -54,8 +54,8 @@ namespace Evteria
 
             if ((UserPreferences.AutoPassword) && (!string.IsNullOrEmpty(UserPreferences.Password)))
             {
-                var cbGroupPassword = FindViewById<EditText>(Resource.Id.txtPassword);
-                cbGroupPassword.Text = UserPreferences.Password;
+                var passwordText = FindViewById<EditText>(Resource.Id.txtPassword);
+                passwordText.Text = UserPreferences.Password;
             }
 
             FindViewById<CheckBox>(Resource.Id.checkBoxAutoPassword_Login).Checked = UserPreferences.AutoPassword;

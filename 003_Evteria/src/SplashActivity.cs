@@ -50,12 +50,12 @@ namespace Evteria
             // No stored password means no account yet, so registration is shown instead of login.
             string storePass = UserPreferences.Password;
             BaseActivity.isFinishing = false;
-            var i = new Intent(this, string.IsNullOrEmpty(storePass) ? typeof(RegisterActivity) : typeof(LoginActivity));
+            var intent = new Intent(this, string.IsNullOrEmpty(storePass) ? typeof(RegisterActivity) : typeof(LoginActivity));
             // ClearTask together with NewTask empties the task, so Back from the next screen
             // cannot return to the splash.
-            i.AddFlags(ActivityFlags.ClearTask);
-            i.AddFlags(ActivityFlags.NewTask);
-            StartActivity(i);
+            intent.AddFlags(ActivityFlags.ClearTask);
+            intent.AddFlags(ActivityFlags.NewTask);
+            StartActivity(intent);
             Finish();
         }
 

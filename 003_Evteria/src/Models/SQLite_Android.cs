@@ -26,13 +26,13 @@ namespace Evteria.Models
             // never replaced by the raw resource.
             if (!System.IO.File.Exists(dbFilePath))
             {
-                var s = Android.App.Application.Context.Resources.OpenRawResource(Resource.Raw.TodoSQLite);
+                var rawStream = Android.App.Application.Context.Resources.OpenRawResource(Resource.Raw.TodoSQLite);
 
                 // create a write stream
 
                 System.IO.FileStream writeStream = new System.IO.FileStream(dbFilePath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
                 // write to the stream
-                ReadWriteStream(s, writeStream);
+                ReadWriteStream(rawStream, writeStream);
             }
 
             // Passing true stores DateTime values as ticks, which must match how the shipped
