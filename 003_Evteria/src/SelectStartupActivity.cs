@@ -153,8 +153,8 @@ namespace Evteria
                 textView.SetBackgroundResource((_selectedIndex[(int)_items[position].pageType] == _items[position].id) ? Resource.Drawable.rowBackground : 0);
                 textView.SetTextColor((_selectedIndex[(int)_items[position].pageType] == _items[position].id) ? Android.Graphics.Color.White : Android.Graphics.Color.Black);
 
-                var verticalPadding = pixelsToDp(5);
-                view.SetPadding(pixelsToDp(10 + (50 * (int)_items[position].pageType)), verticalPadding, pixelsToDp(10), verticalPadding);
+                var verticalPadding = dpToPixels(5);
+                view.SetPadding(dpToPixels(10 + (50 * (int)_items[position].pageType)), verticalPadding, dpToPixels(10), verticalPadding);
                 return view;
             }
 
@@ -204,13 +204,13 @@ namespace Evteria
             }
 
             /// <summary>
-            /// padding in pixels to dp
+            /// padding in dp to pixels
             /// </summary>
-            /// <param name="pixels"></param>
-            /// <returns>dp</returns>
-            private int pixelsToDp(int pixels)
+            /// <param name="dp"></param>
+            /// <returns>pixels</returns>
+            private int dpToPixels(int dp)
             {
-                return (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, pixels, _context.Resources.DisplayMetrics);
+                return (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, dp, _context.Resources.DisplayMetrics);
             }
         }
     }
