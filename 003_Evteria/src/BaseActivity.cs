@@ -62,7 +62,7 @@ namespace Evteria
         /// </summary>
         protected void ShowProgressDialog(string message)
         {
-            if (_progressDialog != null && (_progressDialog).IsShowing)
+            if (_progressDialog != null && _progressDialog.IsShowing)
             {
                 DismissProgressDialog();
             }
@@ -80,7 +80,7 @@ namespace Evteria
         {
             if (_progressDialog != null)
             {
-                (_progressDialog).Dismiss();
+                _progressDialog.Dismiss();
             }
             _progressDialog = null;
         }

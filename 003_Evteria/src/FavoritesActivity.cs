@@ -127,7 +127,7 @@ namespace Evteria
                 .Click += (d, e) => //Add PLC Button
             {
                 var intent = new Intent(this, typeof(AddPlcActivity));
-                StartActivityForResult(intent, (int)ActivityResult.AddPlc);
+                StartActivityForResult(intent, ActivityResult.AddPlc);
             };
 
             FindViewById<ImageView>(Resource.Id.refreshButton)
@@ -155,7 +155,7 @@ namespace Evteria
             FindViewById<ImageView>(Resource.Id.groupsButton)
                 .Click += (d, e) => //Groups Button
             {
-                StartActivityForResult(typeof(GroupsActivity), (int)ActivityResult.Groups);
+                StartActivityForResult(typeof(GroupsActivity), ActivityResult.Groups);
                 OverridePendingTransition(Resource.Animation.fadein, Resource.Animation.fadeout);
             };
 
@@ -212,7 +212,7 @@ namespace Evteria
                 }
                 else
                 {
-                    StartActivityForResult(typeof(GroupsActivity), (int)ActivityResult.Groups);
+                    StartActivityForResult(typeof(GroupsActivity), ActivityResult.Groups);
                 }
             }
             else
@@ -276,7 +276,7 @@ namespace Evteria
                 return;
             _isActivityRunning = true;
             PlcInfoActivity.plcModel = PlcList[pos].PlcModel;
-            StartActivityForResult(typeof(PlcInfoActivity), (int)ActivityResult.PlcInfo);
+            StartActivityForResult(typeof(PlcInfoActivity), ActivityResult.PlcInfo);
         }
 
         private void plcItem_InfoClicked(object sender, EventArgs e)
@@ -336,16 +336,16 @@ namespace Evteria
             _isActivityRunning = false;
             switch (requestCode)
             {
-                case (int)ActivityResult.AddPlc:
+                case ActivityResult.AddPlc:
                     if (resultCode == Result.Ok)
                     {
                         UpdatePlcList();
                     }
                     break;
-                case (int)ActivityResult.Groups:
+                case ActivityResult.Groups:
                     UpdatePlcList();
                     break;
-                case (int)ActivityResult.PlcInfo:
+                case ActivityResult.PlcInfo:
                     if (resultCode == Result.Ok)
                     {
                         // Changes made in the info screen are saved back to the database before

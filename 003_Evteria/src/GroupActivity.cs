@@ -129,7 +129,7 @@ namespace Evteria
             // The model is handed over through a static field. OnActivityResult saves it again
             // from there when the result is Ok.
             PlcInfoActivity.plcModel = PlcList[id].PlcModel;
-            StartActivityForResult(typeof(PlcInfoActivity), (int)ActivityResult.PlcInfo);
+            StartActivityForResult(typeof(PlcInfoActivity), ActivityResult.PlcInfo);
         }
 
         void plcItem_Click(object sender, AdapterView.ItemClickEventArgs e)
@@ -187,11 +187,11 @@ namespace Evteria
             _isActivityRunning = false;
             switch (requestCode)
             {
-                case (int)ActivityResult.AddPlc:
+                case ActivityResult.AddPlc:
                     UpdatePlcList();
                     break;
-                case (int)ActivityResult.PlcInfo:
-                    if ((int)resultCode == (int)Result.Ok)
+                case ActivityResult.PlcInfo:
+                    if (resultCode == Result.Ok)
                     {
                         _adapter.NotifyDataSetChanged();
                         Database.Connection.SavePlcModel(PlcInfoActivity.plcModel);

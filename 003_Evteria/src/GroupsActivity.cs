@@ -39,7 +39,7 @@ namespace Evteria
                     intent.PutExtra("groupId", pageId);
                     intent.PutExtra("groupName", pageName);
 
-                    StartActivityForResult(intent, (int)ActivityResult.GroupInfo);
+                    StartActivityForResult(intent, ActivityResult.GroupInfo);
                 }
             }
             else
@@ -60,7 +60,7 @@ namespace Evteria
             {
                 var intent = new Intent(this, typeof(AddGroupActivity));
 
-                StartActivityForResult(intent, (int)ActivityResult.AddGroup);
+                StartActivityForResult(intent, ActivityResult.AddGroup);
             };
 
             ///////////
@@ -151,7 +151,7 @@ namespace Evteria
             intent.PutExtra("groupId", _adapter[position].ID);
             intent.PutExtra("groupName", _adapter[position].Name);
 
-            StartActivityForResult(intent, (int)ActivityResult.GroupInfo);
+            StartActivityForResult(intent, ActivityResult.GroupInfo);
             OverridePendingTransition(Resource.Animation.slide_from_right_in, Resource.Animation.slide_to_left_out);
         }
 
@@ -183,7 +183,7 @@ namespace Evteria
         {
             _isActivityRunning = false;
 
-            if (requestCode == (int)ActivityResult.AddGroup)
+            if (requestCode == ActivityResult.AddGroup)
                 UpdateGroupList();
         }
 
