@@ -164,7 +164,7 @@ namespace Evteria
                             // Used only when the factory has no channel for this address. A retry
                             // count or timeout of zero or less falls back to 3 tries and 3000 ms;
                             // the timeout is stored in seconds, so 5 becomes 5000 ms.
-                            channel = new Evteria.Models.EthernetDroid(plc.Ip, plc.Port, (EthProtocol)0,
+                            channel = new Evteria.Models.EthernetDroid(plc.Ip, plc.Port, EthProtocol.TCP,
                                                                 plc.Retries > 0 ? plc.Retries : 3,
                                                                 plc.TimeOut > 0 ? plc.TimeOut * 1000 : 3000);
                         }

@@ -115,7 +115,7 @@ namespace Evteria
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
-            if ((int)resultCode != -1)
+            if (resultCode != Result.Ok)
             {
                 return;
             }

@@ -670,7 +670,7 @@ namespace Evteria.Views
                                 // The sleep covers only what is left after the time already spent.
                                 // For example, with RefreshTime 1 and a 0.3 s build, it sleeps 0.7
                                 // s, and if the build took longer it does not sleep at all.
-                                Int64 idelay = (10000000L * ConnectData.RefreshTime) - ifinish;
+                                Int64 idelay = (TimeSpan.TicksPerSecond * ConnectData.RefreshTime) - ifinish;
 
                                 if (idelay > 0)
                                 {
