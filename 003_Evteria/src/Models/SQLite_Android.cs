@@ -37,10 +37,7 @@ namespace Evteria.Models
 
             // Passing true stores DateTime values as ticks, which must match how the shipped
             // database stored them.
-            var conn = new SQLiteConnection(dbFilePath, true);
-
-            // Return the database connection
-            return conn;
+            return new SQLiteConnection(dbFilePath, true);
         }
 
         /// <summary>
