@@ -117,10 +117,10 @@ namespace Evteria
         }
 
         /// <summary>
-        /// id is a position in PlcList, not a database ID. _isActivityRunning blocks a second
+        /// position is an index into PlcList, not a database ID. _isActivityRunning blocks a second
         /// screen from opening before the first returns.
         /// </summary>
-        void plcItem_InfoClicked(object sender, int id)  //returns the connection list index clicked
+        void plcItem_InfoClicked(object sender, int position)  //returns the connection list index clicked
         {
             if (_isActivityRunning)
                 return;
@@ -128,7 +128,7 @@ namespace Evteria
             _isActivityRunning = true;
             // The model is handed over through a static field. OnActivityResult saves it again
             // from there when the result is Ok.
-            PlcInfoActivity.plcModel = PlcList[id].PlcModel;
+            PlcInfoActivity.plcModel = PlcList[position].PlcModel;
             StartActivityForResult(typeof(PlcInfoActivity), ActivityResult.PlcInfo);
         }
 
