@@ -271,9 +271,9 @@ namespace Evteria
                                 });
                             }
                         }
-                        catch (Exception g)
+                        catch (Exception ex)
                         {
-                            Console.WriteLine("Unable to open wind: " + g.Message);
+                            Console.WriteLine("Unable to open wind: " + ex.Message);
                         }
                     }
                 }
