@@ -117,10 +117,10 @@ namespace Evteria
         }
 
         /// <summary>
-        /// id is a position in PlcList, not a database ID. _isActivityRunning blocks a second
+        /// position is an index into PlcList, not a database ID. _isActivityRunning blocks a second
         /// screen from opening before the first returns.
         /// </summary>
-        void plcItem_InfoClicked(object sender, int id)  //returns the connection list index clicked
+        void plcItem_InfoClicked(object sender, int position)  //returns the connection list index clicked
         {
             if (_isActivityRunning)
                 return;
@@ -128,8 +128,8 @@ namespace Evteria
             _isActivityRunning = true;
             // The model is handed over through a static field. OnActivityResult saves it again
             // from there when the result is Ok.
-            PlcInfoActivity.plcModel = PlcList[id].PlcModel;
-            StartActivityForResult(typeof(PlcInfoActivity), (int)ActivityResult.PlcInfo);
+            PlcInfoActivity.plcModel = PlcList[position].PlcModel;
+            StartActivityForResult(typeof(PlcInfoActivity), ActivityResult.PlcInfo);
         }
 
         void plcItem_Click(object sender, AdapterView.ItemClickEventArgs e)
@@ -187,11 +187,11 @@ namespace Evteria
             _isActivityRunning = false;
             switch (requestCode)
             {
-                case (int)ActivityResult.AddPlc:
+                case ActivityResult.AddPlc:
                     UpdatePlcList();
                     break;
-                case (int)ActivityResult.PlcInfo:
-                    if ((int)resultCode == (int)Result.Ok)
+                case ActivityResult.PlcInfo:
+                    if (resultCode == Result.Ok)
                     {
                         _adapter.NotifyDataSetChanged();
                         Database.Connection.SavePlcModel(PlcInfoActivity.plcModel);

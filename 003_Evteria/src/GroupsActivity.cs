@@ -39,7 +39,7 @@ namespace Evteria
                     intent.PutExtra("groupId", pageId);
                     intent.PutExtra("groupName", pageName);
 
-                    StartActivityForResult(intent, (int)ActivityResult.GroupInfo);
+                    StartActivityForResult(intent, ActivityResult.GroupInfo);
                 }
             }
             else
@@ -55,12 +55,12 @@ namespace Evteria
 
             UpdateGroupList();
 
-            var imageView2 = FindViewById<ImageView>(Resource.Id.imageView1);
-            imageView2.Click += (d, e) =>
+            var addGroupImageView = FindViewById<ImageView>(Resource.Id.imageView1);
+            addGroupImageView.Click += (d, e) =>
             {
                 var intent = new Intent(this, typeof(AddGroupActivity));
 
-                StartActivityForResult(intent, (int)ActivityResult.AddGroup);
+                StartActivityForResult(intent, ActivityResult.AddGroup);
             };
 
             ///////////
@@ -151,7 +151,7 @@ namespace Evteria
             intent.PutExtra("groupId", _adapter[position].ID);
             intent.PutExtra("groupName", _adapter[position].Name);
 
-            StartActivityForResult(intent, (int)ActivityResult.GroupInfo);
+            StartActivityForResult(intent, ActivityResult.GroupInfo);
             OverridePendingTransition(Resource.Animation.slide_from_right_in, Resource.Animation.slide_to_left_out);
         }
 
@@ -183,7 +183,7 @@ namespace Evteria
         {
             _isActivityRunning = false;
 
-            if (requestCode == (int)ActivityResult.AddGroup)
+            if (requestCode == ActivityResult.AddGroup)
                 UpdateGroupList();
         }
 
@@ -197,15 +197,15 @@ namespace Evteria
         {
             GroupList = Connection.GetGroupModels().Select(pX => pX).ToList();
 
-            var system = FindViewById<ListView>(Resource.Id.groups_list_view);
+            var groupsListView = FindViewById<ListView>(Resource.Id.groups_list_view);
 
-            system.ItemClick -= groupItem_click;
-            system.ItemClick += groupItem_click;
+            groupsListView.ItemClick -= groupItem_click;
+            groupsListView.ItemClick += groupItem_click;
             _adapter = new GroupListAdapter(this, GroupList);
             
-            RegisterForContextMenu(system);
+            RegisterForContextMenu(groupsListView);
             
-            system.Adapter = _adapter;
+            groupsListView.Adapter = _adapter;
         }
 
         public override void OnCreateContextMenu(IContextMenu menu, View v,

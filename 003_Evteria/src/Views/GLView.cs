@@ -186,7 +186,7 @@ namespace Evteria.Views
         /// <summary>
         /// The controller's height.
         /// </summary>
-        private float dH = 2f;
+        private float controllerHeight = 2f;
 
         /// <summary>
         /// The stopwatch that tracks when a key has been pressed.
@@ -196,7 +196,7 @@ namespace Evteria.Views
         /// <summary>
         /// <see langword="true"/> if the first refresh; otherwise, <see langword="false"/>
         /// </summary>
-        private bool displayOnes = true;
+        private bool displayOnce = true;
 
         /// <summary>
         /// <see langword="true"/> if _screen should be saved; otherwise, <see langword="false"/>.
@@ -333,7 +333,7 @@ namespace Evteria.Views
         /// <summary>
         /// The ratio between view pixels and controller units.
         /// </summary>
-        private float i_d;
+        private float pixelsPerUnit;
         
         /// <summary>
         /// The loader's angle.
@@ -383,7 +383,7 @@ namespace Evteria.Views
                 Drawer.Delegator = this.Delegator;
 
                 controllerWidth = _presenter.RemotePLC.DisplayWidth;
-                dH = _presenter.RemotePLC.DisplayHeight;
+                controllerHeight = _presenter.RemotePLC.DisplayHeight;
             }
             catch (Exception)
             { }
@@ -416,7 +416,7 @@ namespace Evteria.Views
             // multiplied by zoom. For example, with viewWidth 800, controllerWidth 400 and zoom 2,
             // xT = (800 - 800) / 2 / 2 = 0.
             xT = (viewWidth - controllerWidth * zoom) / 2 / zoom;
-            yT = (viewHeight - dH * zoom) / 2 / zoom;
+            yT = (viewHeight - controllerHeight * zoom) / 2 / zoom;
 
             return true;
         }
@@ -427,10 +427,10 @@ namespace Evteria.Views
         private bool HandlePan(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY)
         {
             // Finger movement in pixels is converted to controller units by dividing by zoom and
-            // i_d. The distance is subtracted because the gesture detector reports it as the
-            // previous position minus the current one, so the content follows the finger.
-            xPan -= distanceX / zoom / i_d;
-            yPan -= distanceY / zoom / i_d;
+            // pixelsPerUnit. The distance is subtracted because the gesture detector reports it as
+            // the previous position minus the current one, so the content follows the finger.
+            xPan -= distanceX / zoom / pixelsPerUnit;
+            yPan -= distanceY / zoom / pixelsPerUnit;
 
             return true;
         }
@@ -525,16 +525,16 @@ namespace Evteria.Views
             }
 
             // This converts a touch in device pixels into controller units. viewWidth / this.Width
-            // is 1 / i_d, the division by zoom undoes the GL.Scale, and subtracting xT + xPan
-            // undoes the GL.Translate in OnRenderFrame. For example, with i_d = 2, zoom = 1 and xT
-            // + xPan = 10, a tap at pixel 100 maps to 100 / 2 - 10 = 40.
+            // is 1 / pixelsPerUnit, the division by zoom undoes the GL.Scale, and subtracting
+            // xT + xPan undoes the GL.Translate in OnRenderFrame. For example, with pixelsPerUnit = 2,
+            // zoom = 1 and xT + xPan = 10, a tap at pixel 100 maps to 100 / 2 - 10 = 40.
             float x = viewWidth * pX / (this.Width * zoom) - xT - xPan;
             float y = viewHeight * pY / (this.Height * zoom) - yT - yPan;
 
             // Touches that land outside the controller's rectangle, such as in the letterbox
             // margins, are dropped. In that case no sound plays, no touch mark is set and nothing
             // is sent.
-            if (x < 0 || y < 0 || x > controllerWidth || y > dH)
+            if (x < 0 || y < 0 || x > controllerWidth || y > controllerHeight)
             {
                 return;
             }
@@ -644,11 +644,11 @@ namespace Evteria.Views
 
                     while (IsRunBuildingListThread)
                     {
-                        if (ConnectData.RunPlayer || displayOnes)
+                        if (ConnectData.RunPlayer || displayOnce)
                         {
                             Int64 iStart = DateTime.Now.Ticks;
 
-                            displayOnes = false;
+                            displayOnce = false;
                             try
                             {
                                 // OnUnload disposes the presenter under the same lock, so a pass
@@ -670,7 +670,7 @@ namespace Evteria.Views
                                 // The sleep covers only what is left after the time already spent.
                                 // For example, with RefreshTime 1 and a 0.3 s build, it sleeps 0.7
                                 // s, and if the build took longer it does not sleep at all.
-                                Int64 idelay = (10000000L * ConnectData.RefreshTime) - ifinish;
+                                Int64 idelay = (TimeSpan.TicksPerSecond * ConnectData.RefreshTime) - ifinish;
 
                                 if (idelay > 0)
                                 {
@@ -783,12 +783,12 @@ namespace Evteria.Views
         private void CalcOrtho()
         {
             // Set the viewport
-            if ((float)this.Width / (float)this.Height > controllerWidth / dH)
+            if ((float)this.Width / (float)this.Height > controllerWidth / controllerHeight)
             {
-                viewHeight = dH;
+                viewHeight = controllerHeight;
 
-                i_d = (this.Height) / dH;
-                viewWidth = (this.Width) / i_d;
+                pixelsPerUnit = (this.Height) / controllerHeight;
+                viewWidth = (this.Width) / pixelsPerUnit;
 
                 // Unlike HandleScale, this does not divide by zoom, so the two formulas agree only
                 // while zoom is 1.
@@ -799,10 +799,10 @@ namespace Evteria.Views
             {
                 viewWidth = controllerWidth;
 
-                i_d = this.Width / controllerWidth;
-                viewHeight = this.Height / i_d;
+                pixelsPerUnit = this.Width / controllerWidth;
+                viewHeight = this.Height / pixelsPerUnit;
 
-                yT = (viewHeight - dH * zoom) / 2;
+                yT = (viewHeight - controllerHeight * zoom) / 2;
                 xangle = (-1 * yT) * (this.Width) * zoom / viewWidth;
             }
         }
@@ -815,7 +815,7 @@ namespace Evteria.Views
             // Panning is allowed only along an axis where the zoomed screen is larger than the
             // view. On any other axis the pan is reset to zero, so the screen stays centred there.
             bool isXMore = controllerWidth * zoom > viewWidth;
-            bool isYMore = dH * zoom > viewHeight;
+            bool isYMore = controllerHeight * zoom > viewHeight;
 
             if (!isXMore)
                 xPan = 0;
@@ -911,7 +911,7 @@ namespace Evteria.Views
             GL.LineWidth(1f);
             // This draws a red outline around the controller's area. The loop uses only the first
             // four of the five listed vertices.
-            GL.VertexPointer(2, All.Float, 0, new float[] { 0, dH, controllerWidth, dH, controllerWidth, 0, 0, 0, 0, dH });
+            GL.VertexPointer(2, All.Float, 0, new float[] { 0, controllerHeight, controllerWidth, controllerHeight, controllerWidth, 0, 0, 0, 0, controllerHeight });
             GL.Color4(255, 0, 0, 255);
             GL.DrawArrays(All.LineLoop, 0, 4);
 
@@ -1241,26 +1241,26 @@ namespace Evteria.Views
 
                 bmp.EraseColor(0);
 
-                float tempQDDD = 0;
+                float baseline = 0;
 
                 paint.TextSize = pTextSize;
                 for (int i = 0; i < pText.Split('\n').Length; i++)
                 {
                     // The baseline moves down one font size per line, plus that line's descent
                     // measured earlier. This matches the heights added up in the measuring loop.
-                    tempQDDD += pTextSize;
+                    baseline += pTextSize;
 
-                    tempCanvas.DrawText(pText.Split('\n')[i], 0, tempQDDD, paint);
+                    tempCanvas.DrawText(pText.Split('\n')[i], 0, baseline, paint);
 
-                    tempQDDD += ((bounds[i].Bottom > 0) ? bounds[i].Bottom : 0);
+                    baseline += ((bounds[i].Bottom > 0) ? bounds[i].Bottom : 0);
                 }
 
 
-                int[] tempTextureFontId2 = new int[1];
+                int[] fontTextureIds = new int[1];
 
-                GL.GenTextures(1, tempTextureFontId2);
+                GL.GenTextures(1, fontTextureIds);
 
-                GL.BindTexture(All.Texture2D, tempTextureFontId2[0]);
+                GL.BindTexture(All.Texture2D, fontTextureIds[0]);
                 GL.TexParameter(All.Texture2D, All.TextureMinFilter, (int)All.Nearest);
                 GL.TexParameter(All.Texture2D, All.TextureMagFilter, (int)All.Nearest);
                 GL.TexParameter(All.Texture2D, All.TextureWrapS, (int)All.ClampToEdge);
@@ -1277,7 +1277,7 @@ namespace Evteria.Views
                     Crashes.TrackError(ex);
                 }
 
-                font.FontTextureId = tempTextureFontId2[0];
+                font.FontTextureId = fontTextureIds[0];
 
                 // Height and Width set the size of the drawn quad and include the padding added
                 // above. HeightL and WidthL are the measured size that is returned to callers.
@@ -1434,9 +1434,9 @@ namespace Evteria.Views
 
             // The spinning icon's side equals half of the shorter controller dimension, and it
             // rotates 2 degrees per frame around the screen centre.
-            float pRad = controllerWidth > dH ? dH / 2 : controllerWidth / 2;
+            float pRad = controllerWidth > controllerHeight ? controllerHeight / 2 : controllerWidth / 2;
 
-            GL.Translate(controllerWidth / 2, dH / 2, 0);
+            GL.Translate(controllerWidth / 2, controllerHeight / 2, 0);
             GL.Rotate(-loaderAlfa, 0, 0, 1);
 
             GL.VertexPointer(2, All.Float, 0, new float[] { -pRad / 2, pRad / 2, pRad / 2, pRad / 2, pRad / 2, -pRad / 2, -pRad / 2, -pRad / 2 });
@@ -1484,13 +1484,13 @@ namespace Evteria.Views
             // The mark starts at size zero at full opacity and grows as the opacity falls. Its
             // half-size is converted from pixels to controller units, where 0.5905512 times dpi is
             // 15 mm. Opacity drops by 7 each frame, so the mark lasts about 37 frames.
-            int pHighOffset = (int)(((pXRad - (pXRad * (_showTouchOpacity / 255f))) / zoom) / i_d);
-            int pWidthOffset = (int)(((pYRad - (pYRad * (_showTouchOpacity / 255f))) / zoom) / i_d);
+            int pXOffset = (int)(((pXRad - (pXRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
+            int pYOffset = (int)(((pYRad - (pYRad * (_showTouchOpacity / 255f))) / zoom) / pixelsPerUnit);
 
-            GL.VertexPointer(2, All.Float, 0, new float[] { _showTouchX - pHighOffset, _showTouchY + pWidthOffset,
-                                                            _showTouchX + pHighOffset, _showTouchY + pWidthOffset,
-                                                            _showTouchX + pHighOffset, _showTouchY - pWidthOffset,
-                                                            _showTouchX - pHighOffset, _showTouchY - pWidthOffset });
+            GL.VertexPointer(2, All.Float, 0, new float[] { _showTouchX - pXOffset, _showTouchY + pYOffset,
+                                                            _showTouchX + pXOffset, _showTouchY + pYOffset,
+                                                            _showTouchX + pXOffset, _showTouchY - pYOffset,
+                                                            _showTouchX - pXOffset, _showTouchY - pYOffset });
 
             GL.TexCoordPointer(2, All.Float, 0, new float[] { 0, 1, 1, 1, 1, 0, 0, 0 });
 
@@ -1581,35 +1581,35 @@ namespace Evteria.Views
         /// </summary>
         public void CreateScreenShot()
         {
-            int num = this.Width * this.Height;
+            int pixelCount = this.Width * this.Height;
             // ReadPixels writes four bytes per pixel into this unmanaged block. The block is freed
             // right after Marshal.Copy, so no pointer to it may be kept beyond this step.
-            IntPtr ptr = Marshal.AllocHGlobal(num * 4);
+            IntPtr ptr = Marshal.AllocHGlobal(pixelCount * 4);
             GL.ReadPixels(0, 0, this.Width, this.Height, All.Rgba, All.UnsignedByte, ptr);
-            int[] pixels = new int[num];
+            int[] pixels = new int[pixelCount];
             Marshal.Copy(ptr, pixels, 0, pixels.Length);
             Marshal.FreeHGlobal(ptr);
 
             Android.Graphics.Bitmap bitmap = Android.Graphics.Bitmap.CreateBitmap(Width, Height, Android.Graphics.Bitmap.Config.Argb8888);
-            // GL.ReadPixels returns rows bottom-up, so the offset starts at the last row (num -
-            // Width) and the stride is -Width, which flips the image vertically while copying. For
-            // a 4x3 view, num is 12, the first row read lands at index 8 and each following row
-            // steps back by 4.
-            bitmap.SetPixels(pixels, num - Width, -Width, 0, 0, Width, Height);
+            // GL.ReadPixels returns rows bottom-up, so the offset starts at the last row
+            // (pixelCount - Width) and the stride is -Width, which flips the image vertically while
+            // copying. For a 4x3 view, pixelCount is 12, the first row read lands at index 8 and
+            // each following row steps back by 4.
+            bitmap.SetPixels(pixels, pixelCount - Width, -Width, 0, 0, Width, Height);
 
             pixels = null;
 
             // CopyPixelsToBuffer and CopyPixelsFromBuffer further down both take this same
             // ShortBuffer. Rewind returns its position to zero before the copy back, otherwise the
             // write would start where the read ended.
-            short[] sourceData = new short[num * 4];
+            short[] sourceData = new short[pixelCount * 4];
             ShortBuffer sb = ShortBuffer.Wrap(sourceData);
             bitmap.CopyPixelsToBuffer(sb);
             // ReadPixels gave R, G, B, A bytes, which SetPixels took as ints in A, R, G, B order, so
-            // red and blue traded places. An Argb8888 bitmap of Width x Height fills num * 2 of the
-            // num * 4 shorts, two a pixel: R and G, then B and A, low byte first. The loop trades
-            // the low bytes of each pair back, so 0x2211, 0x4433 becomes 0x2233, 0x4411.
-            for (int i = 0; i < num * 2; i += 2)
+            // red and blue traded places. An Argb8888 bitmap of Width x Height fills pixelCount * 2
+            // of the pixelCount * 4 shorts, two a pixel: R and G, then B and A, low byte first. The
+            // loop trades the low bytes of each pair back, so 0x2211, 0x4433 becomes 0x2233, 0x4411.
+            for (int i = 0; i < pixelCount * 2; i += 2)
             {
                 short color = sourceData[i];
                 sourceData[i] = (short)((color & 0xFF00) | (sourceData[i + 1] & 0xFF));
